@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using Shared.Ordering.Auxiliary;
+using Shared.Setup.Config;
+using Type = Shared.Ordering.Auxiliary.Type;
+
+namespace IxvoNix.DTO.Requests
+{
+    /// <summary>
+    /// Only User, Customers and OrderTypes; all three stay null until assigned.
+    /// </summary>
+    public class OrderMetaRequest
+    {
+        public User User { get; set; }
+        public List<Customer> Customers { get; set; }
+        public List<Type> OrderTypes { get; set; }
+    }
+}
