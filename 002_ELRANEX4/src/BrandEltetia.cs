@@ -1,3 +1,4 @@
+using System;
 using Shared;
 using Xamarin.Forms;
 
@@ -55,7 +56,8 @@ namespace ELRANEX4
 
         public string ServiceURL
         {
-            get { return ""; }
+            // The environment variable points a test or stand-in run at another service.
+            get { return Environment.GetEnvironmentVariable("ELRANEX4_SERVICE_URL") ?? ""; }
         }
 
         public bool UseProcedureBackgroundColors

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Newtonsoft.Json;
 using Shared.Converters;
-using Shared.Managers;
 using Shared.Serializers;
 using SQLite;
 using Xamarin.Forms;

@@ -1,7 +1,5 @@
-using IxvoNix.DTO.Requests.Base;
 using System;
 using System.Collections.Generic;
-using IxvoNix.DTO.Requests.Lookups;
 using Shared.WebApi.Objects;
 using Shared.Setup.Config;
 using Shared.Ordering.Auxiliary;

@@ -1,4 +1,4 @@
-using IxvoNix.DTO.Requests.Base;
+using Shared.Setup.Config;
 using System.Collections.Generic;
 using Shared.Legacy.Objects;
 

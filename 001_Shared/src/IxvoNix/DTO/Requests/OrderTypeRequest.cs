@@ -1,4 +1,3 @@
-using IxvoNix.DTO.Requests.Base;
 using System;
 using System.Collections.Generic;
 using Shared.Ordering.Auxiliary;

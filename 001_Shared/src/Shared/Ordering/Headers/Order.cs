@@ -12,7 +12,6 @@ using Shared.Ordering.Helpers;
 using Shared.Serializers;
 using Shared.ServiceInterfaces;
 using Shared.Setup.Config;
-using Shared.Transmission.Messages.Request.Queries;
 using Shared.WebApi.Objects;
 using SQLite;
 using Xamarin.Forms;

@@ -41,7 +41,7 @@ namespace Shared.Ordering.Starters
             this.settings = settings;
         }
 
-        public virtual async void Start(bool onCreation)
+        public virtual async void Start(bool onCreation = false)
         {
             this.onCreation = onCreation;
             // No view is pushed when the connection check fails.
@@ -76,7 +76,7 @@ namespace Shared.Ordering.Starters
                 // refreshed values.
                 order.ParameterReader = new ParameterReader(order.Parameters);
 
-                order.Save(saveHeader: true);
+                order.Save(true);
 
                 await LoadingPage.Hide();
             }

@@ -7,13 +7,11 @@ using Shared.ViewModels.Base;
 using Shared.AppLinking;
 using P42.Utils;
 using System.Runtime.CompilerServices;
-using Shared.Models.Settings;
 using Shared.Delegates;
 using Shared.Ordering.Headers.Base;
 using Shared.Ordering.Headers;
 using Shared.Ordering.Headers.Architects;
 using Shared.Ordering.Creators;
-using Shared.Ordering.Creators.Base;
 using Shared.Ordering.Containers;
 using Shared.Ordering.Starters;
 

@@ -1,36 +1,13 @@
 using Shared.Controls.Pages;
 
-using Syncfusion.DataSource;
-
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-
-using Shared.Controls.Entries;
-using Shared.Controls.Buttons;
-using Shared.Controls.Panels;
-using Shared.Behaviors;
-using Shared.TemplateSelectors.Templates;
-using Shared.Core.ViewModels.Items;
-using Shared.Converters;
-
-using P42.Utils.ReflectionExtended;
-
-using FFImageLoading.Forms;
-
-using GetPaid;
-using Shared._Providers;
-using Shared.Controls.Footers;
-using Syncfusion.ListView.XForms;
 
 namespace Shared.Views.Items
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views\\Items\\ItemBrowseView.xaml")]
     public partial class ItemBrowseView : ELRANEXContentPage {
-        public ItemBrowseView() {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks up "TemplateConverter" in the page resources first, then in the application
         /// resources. Returns null when neither has it, and null when the entry found is not an

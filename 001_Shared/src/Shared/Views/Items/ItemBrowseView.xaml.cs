@@ -1,22 +1,12 @@
-using FFImageLoading.Forms;
 using Shared.Controls.Panels;
 using Shared.Controls.Buttons;
 using Shared.Controls.Pages;
-using Shared.TemplateSelectors.Headers;
-using Shared.Behaviors;
-using Shared.Controls.Images;
-using Shared.Controls.Views;
-using Shared.Controls.Containers;
 using Shared.Converters;
-using Shared.Foundation.Threading;
-using Shared.ViewModels.Items;
+using Shared.Ordering.Headers;
+using Shared.WebApi.Objects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Shared.Models.Items;
 using SyncList = Syncfusion.ListView.XForms;
-using Shared.Foundation.Interfaces;
-using Shared.Foundation.Managers;
-using Shared.TemplateSelectors.Items;
 
 
 namespace Shared.Views.Items
@@ -43,6 +33,10 @@ namespace Shared.Views.Items
             base.SetWhiteDefaultColor = false;
             this.SetBinding(ELRANEXContentPage.BackgroundColorProperty, new Binding("BackgroundColor"));
             this.SetBinding(ELRANEXContentPage.BackCommandProperty, new Binding("BackCommand"));
+        }
+
+        public ItemBrowseView(Order order, BrowsableItems items) : this()
+        {
         }
 
         /// <summary>

@@ -29,6 +29,11 @@ namespace Shared.Views.Ordering
         private NavigationButton btnBack;
         private NavigationButton btnSend;
 
+        public OrderView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Wraps the XAML image markup extension so embedded resources load from code.
         /// </summary>

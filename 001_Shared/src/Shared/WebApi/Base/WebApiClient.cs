@@ -1,5 +1,4 @@
 using System;
-using Plugin.Media.Abstractions;
 using Shared.Data;
 using Xamarin.Forms;
 using System.Net.Http;

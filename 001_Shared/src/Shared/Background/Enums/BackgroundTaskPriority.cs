@@ -1,0 +1,9 @@
+namespace Shared.Background.Enums
+{
+    public enum BackgroundTaskPriority
+    {
+        Low,
+        Normal,
+        High
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shared.Controls.Buttons
+{
+    /// <summary>
+    /// A flag button shown on an item tile.
+    /// </summary>
+    public class TileFlagButtonModel
+    {
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Shared.Data.Interfaces;
+using Shared.Data.Repositories;
+using Shared.Ordering.Elements.Auxiliary;
+using Shared.Ordering.Headers;
+using Shared.Serializers;
+using Shared.Transmission.Objects;
+
+namespace Shared.Ordering.Elements
+{
+    /// <summary>
+    /// One line of an order, stored with its order's ID as ParentID. The looked-up details are
+    /// kept as JSON in DetailsBlob.
+    /// </summary>
+    public class Item : SendableEntity
+    {
+        public Item()
+        {
+            databaseWriter = new Item.Writer(this);
+        }
+
+        public Item(Order order, string number) : this()
+        {
+            Order = order;
+            ParentID = order.ID;
+            Number = number;
+        }
+
+        public long ParentID { get; set; }
+        public string Number { get; set; }
+        public string ListId { get; set; }
+        public double Qty { get; set; }
+
+        [SQLite.Ignore]
+        [JsonIgnore]
+        public Order Order { get; set; }
+
+        [SQLite.Ignore]
+        [JsonIgnore]
+        public ItemDetail Details { get; set; }
+
+        public string DetailsBlob
+        {
+            get
+            {
+                return JSON.Serialize(Details);
+            }
+            set
+            {
+                if (value != null)
+                    Details = JSON.Deserialize<ItemDetail>(value);
+            }
+        }
+
+        /// <summary>
+        /// True when search is one of the detail's comma-separated search keys.
+        /// </summary>
+        public bool ContainsSearchKey(string search)
+        {
+            if (Details?.SearchKeys == null)
+                return false;
+
+            return Details.SearchKeys.Split(',').Any(x => x.Trim() == search);
+        }
+
+        public void ApplyDetails(ItemDetail detail)
+        {
+            Details = detail;
+        }
+
+        /// <summary>
+        /// Items of a temporary order are never written. A true flag marks the item for sending.
+        /// </summary>
+        public void Save(bool flagToSynchronize = true)
+        {
+            if (Order != null)
+            {
+                if (Order.Temporary)
+                    return;
+
+                ParentID = Order.ID;
+            }
+
+            databaseWriter.Save(flagToSynchronize);
+
+            if (flagToSynchronize)
+                Sync();
+        }
+
+        public class Writer : IDatabaseWriter
+        {
+            private Item _item;
+            Repository<Item> repository = new Repository<Item>();
+
+            public Writer(Item item)
+            {
+                _item = item;
+            }
+
+            public void Save(bool applyModifiedDateTime = true)
+            {
+                _item.ID = repository.Save(_item, applyModifiedDateTime);
+            }
+
+            public void ForceSave()
+            {
+                _item.ID = repository.Save(_item, false);
+            }
+
+            public void Remove()
+            {
+                repository.Delete(_item);
+            }
+
+            public void ReportSynced()
+            {
+                repository.Update(_item);
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using Shared.Dashboard;
+using Shared.Ordering.Auxiliary;
+using Shared.WebApi.Objects;
+using Type = Shared.Ordering.Auxiliary.Type;
+
+namespace Shared.Ordering.Headers.Architects
+{
+    /// <summary>
+    /// Collects what a new header is made of while it is being created.
+    /// </summary>
+    public class HeaderArchitect
+    {
+        public bool Temporary { get; set; }
+        public List<Customer> Customers { get; set; } = new List<Customer>();
+        public List<Type> Types { get; set; } = new List<Type>();
+        public List<Parameter> Parameters { get; set; } = new List<Parameter>();
+        public List<Total> Totals { get; set; } = new List<Total>();
+        public List<Startup> Startups { get; set; } = new List<Startup>();
+        public List<Shortcut> Shortcuts { get; set; } = new List<Shortcut>();
+        public List<DashboardItem> DashboardItems { get; set; } = new List<DashboardItem>();
+        public ItemBrowseFilters Filters { get; set; } = new ItemBrowseFilters();
+        public ItemBrowseSorts Sorts { get; set; } = new ItemBrowseSorts();
+    }
+}

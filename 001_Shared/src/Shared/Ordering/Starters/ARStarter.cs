@@ -1,0 +1,27 @@
+using Shared.Ordering.Headers;
+using Shared.Setup;
+using Xamarin.Forms;
+
+namespace Shared.Ordering.Starters
+{
+    /// <summary>
+    /// Opens an AR record.
+    /// </summary>
+    public class ARStarter
+    {
+        private INavigation navigation;
+        private Settings settings;
+        private AR ar;
+
+        public ARStarter(INavigation navigation, Settings settings, AR ar)
+        {
+            this.navigation = navigation;
+            this.settings = settings;
+            this.ar = ar;
+        }
+
+        public void Start()
+        {
+        }
+    }
+}

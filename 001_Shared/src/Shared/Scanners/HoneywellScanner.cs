@@ -1,0 +1,13 @@
+namespace Shared.Scanners
+{
+    /// <summary>
+    /// Stand-in for the Honeywell hardware scanner: no scanner is attached to this build, so
+    /// Initialize finds none and no scans arrive from it.
+    /// </summary>
+    public class HoneywellScanner
+    {
+        public void Initialize()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Shared.Scanners.Scandit.Services
+{
+    public class MessageService : IMessageService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Shared
+{
+    public enum Theme
+    {
+        Light,
+        Dark
+    }
+}

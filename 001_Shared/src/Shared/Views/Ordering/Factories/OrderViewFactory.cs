@@ -1,0 +1,17 @@
+using Shared.AppLinking;
+using Shared.Ordering.Headers;
+using Xamarin.Forms;
+
+namespace Shared.Views.Ordering.Factories
+{
+    /// <summary>
+    /// Makes the order screen for an order.
+    /// </summary>
+    public static class OrderViewFactory
+    {
+        public static Page Create(Order order, AppLinkProperties linkProperties = null)
+        {
+            return new OrderView();
+        }
+    }
+}

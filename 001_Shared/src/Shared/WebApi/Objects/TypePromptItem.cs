@@ -1,0 +1,9 @@
+namespace Shared.WebApi.Objects
+{
+    /// <summary>
+    /// One order type the type prompt offers, as the service sends it.
+    /// </summary>
+    public class TypePromptItem
+    {
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using Host;
+using Shared.Background.Tasks;
+using Shared.Data;
+using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Headers;
+using Shared.Ordering.Headers.Architects;
+using Shared.Setup.Config.Properties;
+using Shared.Setup;
+using Xunit;
+using Type = Shared.Ordering.Auxiliary.Type;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the app on the Host's platform stand-in over a fresh data folder. The app keeps its
+    /// settings, database and queue in static state, so each start clears them first.
+    /// </summary>
+    public static class AppHost
+    {
+        public static string NewDataFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "elranex4-tests", Guid.NewGuid().ToString("N"));
+        }
+
+        public static void Init(string dataFolder, string serviceUrl = "http://127.0.0.1:9")
+        {
+            Environment.SetEnvironmentVariable("ELRANEX4_SERVICE_URL", serviceUrl);
+            HostPlatform.Init(dataFolder);
+            Settings.Instance = null;
+            Database.Instance = null;
+            BackgroundTaskHandler.Clear();
+        }
+
+        /// <summary>
+        /// Stores the settings of a device activated for the sample supplier.
+        /// </summary>
+        public static void Activate(string homeScreen)
+        {
+            var settings = Settings.Instance;
+            settings.Activated = true;
+            settings.User.SupplierCode = "ELTETIA17";
+            settings.User.DeviceId = "test-device";
+            settings.Configuration.Properties.Add(new Property { Key = "HomeScreen", Value = homeScreen });
+            settings.Save();
+        }
+
+        public static Order NewOrder(string customerNumber, string customerName)
+        {
+            var order = new Order(Settings.Instance.User, new HeaderArchitect());
+            order.Customers.Add(new Customer { Number = customerNumber, Name = customerName });
+            order.Types.Add(new Type { Key = "1", Value = "REG", Description = "Regular" });
+            order.Save(true);
+            return order;
+        }
+
+        public static Screen Start(string dataFolder, string serviceUrl = "http://127.0.0.1:9")
+        {
+            Init(dataFolder, serviceUrl);
+            return HostPlatform.Start();
+        }
+    }
+}
