@@ -1,6 +1,7 @@
 // The phone's stand-in: the console that starts the app and is its screen and finger. Usage:
 //   Host <dataFolder>   then lines on stdin: tap TEXT | enter NAME TEXT | back | show | quit
-// (NAME may be quoted: enter "Search customers" abc). The page is printed whenever it changes.
+// (NAME may be quoted: enter "Search customers" abc; while a prompt is open, enter answer TEXT
+// types the answer). The page is printed whenever it changes.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;

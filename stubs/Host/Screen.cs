@@ -1,6 +1,6 @@
 // The phone's stand-in: the renderer. It shows the current page as plain text (class, title, texts of
 // labels, buttons, entries and list rows), sends Appearing/Disappearing as pages come and go, shows
-// DisplayAlert dialogs, finishes ScrollView scrolls, and acts as the finger and the back button.
+// DisplayAlert and DisplayPromptAsync dialogs, finishes ScrollView scrolls, and acts as the finger and the back button.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -21,6 +21,8 @@ namespace Host
             BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         readonly UiThread ui;
         readonly List<AlertArguments> alerts = new List<AlertArguments>();
+        readonly List<PromptArguments> prompts = new List<PromptArguments>();
+        string answer = "";
         readonly ConditionalWeakTable<ScrollView, object> hooked = new ConditionalWeakTable<ScrollView, object>();
         List<Page> shown = new List<Page>();
         string lastText;
@@ -31,6 +33,11 @@ namespace Host
             this.ui = ui;
             App = app;
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => alerts.Add(alert));
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, prompt) =>
+            {
+                prompts.Add(prompt);
+                answer = prompt.InitialValue ?? "";
+            });
             ui.AfterEach = Track;
         }
 
@@ -59,9 +66,14 @@ namespace Host
             return true;
         }
 
-        /// <summary>Types text into the Entry/Editor/SearchBar whose x:Name or Placeholder is name.</summary>
+        /// <summary>Types text into the open prompt, else into the Entry/Editor/SearchBar whose x:Name or Placeholder is name.</summary>
         public bool Enter(string name, string text)
         {
+            if (ui.Invoke(() => prompts.Count > 0, true))
+            {
+                ui.Invoke(() => answer = text);
+                return true;
+            }
             var input = ui.Invoke(() => Visible().OfType<InputView>().FirstOrDefault(v =>
                 v.IsEnabled && (Same(Name(v), name) || Same(v.Placeholder, name))), true);
             if (input == null)
@@ -78,7 +90,9 @@ namespace Host
             {
                 var main = App.MainPage;
                 var modals = main?.Navigation.ModalStack;
-                if (alerts.Count > 0)
+                if (prompts.Count > 0)
+                    Answer(prompts.Last(), null);
+                else if (alerts.Count > 0)
                     Close(alerts.Last(), false);
                 else if (modals?.Count > 0)
                 {
@@ -131,7 +145,7 @@ namespace Host
                 if (ui.IsQuiet(300))
                 {
                     Report();
-                    if (ui.AsyncOps <= 0 || ui.IsQuiet(2500) || ui.Invoke(() => alerts.Count > 0, true))
+                    if (ui.AsyncOps <= 0 || ui.IsQuiet(2500) || ui.Invoke(() => alerts.Count + prompts.Count > 0, true))
                         return;
                 }
                 if (clock.ElapsedMilliseconds >= nextRender)
@@ -174,6 +188,7 @@ namespace Host
         internal void Detach()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             if (ui.AfterEach == Track)
                 ui.AfterEach = null;
         }
@@ -227,6 +242,16 @@ namespace Host
         string Render()
         {
             var text = new StringBuilder();
+            if (prompts.Count > 0)
+            {
+                var prompt = prompts.Last();
+                text.Append("== prompt \"").Append(prompt.Title).Append("\"\n");
+                Lines(text, prompt.Message);
+                text.Append("<answer: ").Append(OneLine(answer)).Append(">\n");
+                foreach (var button in new[] { prompt.Accept, prompt.Cancel }.Where(b => b != null))
+                    text.Append('[').Append(button).Append("]\n");
+                return text.ToString();
+            }
             if (alerts.Count > 0)
             {
                 var alert = alerts.Last();
@@ -257,6 +282,15 @@ namespace Host
 
         Action FindTap(string text)
         {
+            if (prompts.Count > 0)
+            {
+                var prompt = prompts.Last();
+                if (Same(prompt.Accept, text) || Contains(prompt.Accept, text))
+                    return () => Answer(prompt, answer);
+                if (Same(prompt.Cancel, text) || Contains(prompt.Cancel, text))
+                    return () => Answer(prompt, null);
+                return null;
+            }
             if (alerts.Count > 0)
             {
                 var alert = alerts.Last();
@@ -289,6 +323,12 @@ namespace Host
             return null;
         }
 
+        void Answer(PromptArguments prompt, string result)
+        {
+            prompts.Remove(prompt);
+            prompt.SetResult(result);
+        }
+
         void Close(AlertArguments alert, bool result)
         {
             alerts.Remove(alert);
@@ -299,7 +339,7 @@ namespace Host
         IEnumerable<Element> Visible()
         {
             var page = Chain().LastOrDefault();
-            return page == null || alerts.Count > 0 ? Enumerable.Empty<Element>() : All(page, true);
+            return page == null || alerts.Count + prompts.Count > 0 ? Enumerable.Empty<Element>() : All(page, true);
         }
 
         static IEnumerable<Element> All(Element element, bool visibleOnly)

@@ -1,0 +1,137 @@
+// Stand-in for the supplier's web service: its sample data, read from the JSON files of the data
+// folder (suppliers with their users and configuration, customers, order types, categories, items,
+// open invoices and bank accounts).
+using System.Text.Json;
+
+namespace Server;
+
+public class SampleData
+{
+    public List<SupplierData> Suppliers { get; set; } = new List<SupplierData>();
+    public List<CustomerData> Customers { get; set; } = new List<CustomerData>();
+    public List<OrderTypeData> OrderTypes { get; set; } = new List<OrderTypeData>();
+    public List<CategoryData> Categories { get; set; } = new List<CategoryData>();
+    public List<ItemData> Items { get; set; } = new List<ItemData>();
+    public List<InvoiceData> Invoices { get; set; } = new List<InvoiceData>();
+    public List<BankAccountData> BankAccounts { get; set; } = new List<BankAccountData>();
+
+    public static SampleData Load(string folder)
+    {
+        if (!Directory.Exists(folder))
+            throw new DirectoryNotFoundException("The server's data folder is missing: " + folder);
+
+        return new SampleData
+        {
+            Suppliers = read<SupplierData>(folder, "suppliers.json"),
+            Customers = read<CustomerData>(folder, "customers.json"),
+            OrderTypes = read<OrderTypeData>(folder, "ordertypes.json"),
+            Categories = read<CategoryData>(folder, "categories.json"),
+            Items = read<ItemData>(folder, "items.json"),
+            Invoices = read<InvoiceData>(folder, "invoices.json"),
+            BankAccounts = read<BankAccountData>(folder, "bankaccounts.json"),
+        };
+    }
+
+    private static List<T> read<T>(string folder, string file)
+    {
+        string path = Path.Combine(folder, file);
+        if (!File.Exists(path))
+            return new List<T>();
+        return JsonSerializer.Deserialize<List<T>>(File.ReadAllText(path), ServerApp.Json) ?? new List<T>();
+    }
+
+    /// <summary>The supplier with this code, in any letter case; null when there is none.</summary>
+    public SupplierData FindSupplier(string code) =>
+        Suppliers.FirstOrDefault(s => string.Equals(s.Code, code?.Trim(), StringComparison.OrdinalIgnoreCase));
+}
+
+public class SupplierData
+{
+    public string Code { get; set; }
+    public string Name { get; set; }
+    public string ServiceUrl { get; set; }
+    /// <summary>The configuration properties the app's SettingsReader reads, in file order.</summary>
+    public Dictionary<string, string> Configuration { get; set; } = new Dictionary<string, string>();
+    public List<UserData> Users { get; set; } = new List<UserData>();
+
+    /// <summary>The user with this id, in any letter case; null when there is none.</summary>
+    public UserData FindUser(string userId) =>
+        string.IsNullOrWhiteSpace(userId) ? null
+        : Users.FirstOrDefault(u => string.Equals(u.UserId, userId.Trim(), StringComparison.OrdinalIgnoreCase));
+}
+
+public class UserData
+{
+    public string UserId { get; set; }
+    public string UserType { get; set; }
+    public string Application { get; set; }
+    public bool Disabled { get; set; }
+    public Prompt Prompt { get; set; }
+}
+
+public class CustomerData
+{
+    public string Number { get; set; }
+    public string Name { get; set; }
+}
+
+public class OrderTypeData
+{
+    public string Key { get; set; }
+    public string Value { get; set; }
+    public string Description { get; set; }
+    public bool OnlyOne { get; set; }
+}
+
+public class CategoryData
+{
+    public string ID { get; set; }
+    public string Description { get; set; }
+    public bool HasSubcategories { get; set; }
+    public bool BrowseResults { get; set; }
+    /// <summary>Null for a top-level category.</summary>
+    public string ParentId { get; set; }
+}
+
+public class ItemData
+{
+    public string Number { get; set; }
+    public string Description { get; set; }
+    public string UPC1 { get; set; }
+    public string UPC2 { get; set; }
+    public string UPC3 { get; set; }
+    public string UPC4 { get; set; }
+    public string SearchKeys { get; set; }
+    public decimal SRP1 { get; set; }
+    public decimal SRP2 { get; set; }
+    public decimal SRP3 { get; set; }
+    public decimal Cost1 { get; set; }
+    public decimal Cost2 { get; set; }
+    public decimal Cost3 { get; set; }
+    public string CategoryId { get; set; }
+    public List<ItemOptionData> Options { get; set; } = new List<ItemOptionData>();
+}
+
+public class ItemOptionData
+{
+    public string Key { get; set; }
+    public string Description { get; set; }
+}
+
+public class InvoiceData
+{
+    public string CustomerNumber { get; set; }
+    public string InvoiceNumber { get; set; }
+    public decimal OpenAmount { get; set; }
+    public string InvoiceDate { get; set; }
+    public string DueDate { get; set; }
+}
+
+public class BankAccountData
+{
+    public string CustomerNumber { get; set; }
+    public string EPayBankId { get; set; }
+    public string BankName { get; set; }
+    public string AccountMask { get; set; }
+    public string ABANumber { get; set; }
+}
