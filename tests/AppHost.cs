@@ -38,13 +38,15 @@ namespace Tests
         /// <summary>
         /// Stores the settings of a device activated for the sample supplier.
         /// </summary>
-        public static void Activate(string homeScreen)
+        public static void Activate(string homeScreen, params (string Key, string Value)[] properties)
         {
             var settings = Settings.Instance;
             settings.Activated = true;
             settings.User.SupplierCode = "ELTETIA17";
             settings.User.DeviceId = "test-device";
             settings.Configuration.Properties.Add(new Property { Key = "HomeScreen", Value = homeScreen });
+            foreach (var property in properties)
+                settings.Configuration.Properties.Add(new Property { Key = property.Key, Value = property.Value });
             settings.Save();
         }
 

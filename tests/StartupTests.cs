@@ -62,6 +62,24 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsOfAnEarlierVersionAreMovedIntoTheSettingsFile()
+        {
+            var folder = AppHost.NewDataFolder();
+            AppHost.Init(folder);
+            new Shared.Legacy.Data.Settings.Serializer().Save(new Shared.Legacy.Data.Settings
+            {
+                Activated = true,
+                User = new Shared.Setup.Config.User { SupplierCode = "ELTETIA17", DeviceId = "old-device" }
+            });
+
+            var screen = AppHost.Start(folder);
+
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            Assert.False(File.Exists(Path.Combine(folder, "legacysettings.xml")));
+            Assert.Equal("old-device", new Settings.Serializer().Load().User.DeviceId);
+        }
+
+        [Fact]
         public void ActivatedDeviceWithDashboardHomeOpensTheDashboard()
         {
             var folder = AppHost.NewDataFolder();

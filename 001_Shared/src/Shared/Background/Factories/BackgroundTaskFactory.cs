@@ -20,7 +20,8 @@ namespace Shared.Background.Factories
         }
 
         /// <summary>
-        /// Null while no task can be made for the record; it then waits in the queue.
+        /// Null while no task can be made for the record; it then waits in the queue. No task kinds
+        /// are written yet: they come with the service calls that send records.
         /// </summary>
         public static BackgroundTask Create(SendableEntity entity)
         {

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace Shared.Controls.Panels
 {
     /// <summary>
-    /// The totals strip under a list, in the page's colours.
+    /// The totals strip under a list, in the page's colours. Its lines come with the totals model.
     /// </summary>
     public class TotalPanel : ContentView
     {

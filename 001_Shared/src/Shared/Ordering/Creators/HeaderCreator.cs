@@ -25,10 +25,16 @@ namespace Shared.Ordering.Creators
             this.onHeaderCreated = onHeaderCreated;
         }
 
+        /// <summary>
+        /// Not written yet: the creation steps come with the customer and order type screens.
+        /// </summary>
         public void Next()
         {
         }
 
+        /// <summary>
+        /// Not written yet: it comes with the order type lookup; until then no header is made.
+        /// </summary>
         public Task<Header> AutomateCreation(Settings settings, string[] orderTypes)
         {
             return Task.FromResult<Header>(null);

@@ -20,6 +20,9 @@ namespace Shared.Ordering.Starters
             this.ar = ar;
         }
 
+        /// <summary>
+        /// Not written yet: the app has no AR screen so far.
+        /// </summary>
         public void Start()
         {
         }

@@ -21,6 +21,10 @@ namespace Shared.ViewCellModels.Headers
         public bool Sent => Header.Sent;
 
         public TapCommand ItemTappedCommand { get; set; }
+        /// <summary>
+        /// Runs on a right swipe over the row; a tap just after it is ignored. The row's options
+        /// that it opens are not written yet.
+        /// </summary>
         public TapCommand SwipeRightCommand { get; set; } = new TapCommand(() => { });
         public OnHeaderDeletedDelegate OnHeaderDeleted { get; set; }
 

@@ -7,7 +7,8 @@ using Xamarin.Forms;
 namespace Shared.Views.Dashboards
 {
     /// <summary>
-    /// An order's dashboard of tiles; parentView names the tile it was opened from.
+    /// An order's dashboard of tiles; parentView names the tile it was opened from. So far it shows
+    /// only its header: the tiles come with the dashboard's view model.
     /// </summary>
     public class OrderDashboardView : ELRANEXContentPage
     {

@@ -35,6 +35,10 @@ namespace Shared.Views.Items
             this.SetBinding(ELRANEXContentPage.BackCommandProperty, new Binding("BackCommand"));
         }
 
+        /// <summary>
+        /// The browse screen for an order's items; the view model that binds them is not written
+        /// yet.
+        /// </summary>
         public ItemBrowseView(Order order, BrowsableItems items) : this()
         {
         }

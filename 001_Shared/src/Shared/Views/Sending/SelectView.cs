@@ -8,7 +8,8 @@ using Xamarin.Forms;
 namespace Shared.Views.Sending
 {
     /// <summary>
-    /// Picks which of the unsent headers to send; selected is chosen to begin with.
+    /// Picks which of the unsent headers to send; selected is chosen to begin with. So far it shows
+    /// only how many are unsent: the list and the send come with sending.
     /// </summary>
     public class SelectView : ELRANEXContentPage
     {

@@ -5,7 +5,8 @@ using Xamarin.Forms;
 namespace Shared.Views.Ordering.Factories
 {
     /// <summary>
-    /// Makes the order screen for an order.
+    /// Makes the order screen for an order. Its view model, which binds the order, is not written
+    /// yet.
     /// </summary>
     public static class OrderViewFactory
     {
