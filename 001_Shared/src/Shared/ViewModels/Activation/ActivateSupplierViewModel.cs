@@ -71,7 +71,8 @@ namespace Shared.ViewModels.Activation
                 Application = response.Result?.Application,
                 Version = device.Version
             };
-            user.Properties.AddRange(response.Result?.Properties ?? new System.Collections.Generic.List<Property>());
+            if (response.Result != null)
+                user.Properties.AddRange(response.Result.Properties);
 
             if (response.Prompt != null)
             {
