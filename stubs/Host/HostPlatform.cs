@@ -44,7 +44,6 @@ namespace Host
             DependencyService.RegisterSingleton<IAudio>(new HostAudio());
             DependencyService.RegisterSingleton<IBluetooth>(new HostBluetooth(DataFolder));
             DependencyService.RegisterSingleton<IDownloader>(new HostDownloader());
-            DependencyService.RegisterSingleton<IFtpWebRequest>(new HostFtp());
         }
 
         /// <summary>

@@ -142,10 +142,4 @@ namespace Host
             }
         }
     }
-
-    sealed class HostFtp : IFtpWebRequest
-    {
-        public void Upload(string url, string filePath, string user, string password, string remoteName) =>
-            HostPlatform.Log("[ftp] " + url + " " + System.IO.Path.GetFileName(filePath));
-    }
 }

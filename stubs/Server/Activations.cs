@@ -1,6 +1,4 @@
-// Stand-in for the supplier's web service: the activations it has given, kept in memory and, when
-// a state folder is named, also in <state folder>/activations.json so that they outlive a restart.
-using System.Text.Json;
+// Stand-in for the supplier's web service: the activations it has given, kept in memory.
 
 namespace Server;
 
@@ -18,18 +16,6 @@ public class Activations
 {
     private readonly object gate = new object();
     private readonly List<Activation> all = new List<Activation>();
-    private readonly string file;
-
-    /// <param name="stateFolder">Where activations.json is kept; null or empty keeps them in memory only.</param>
-    public Activations(string stateFolder)
-    {
-        if (string.IsNullOrEmpty(stateFolder))
-            return;
-        Directory.CreateDirectory(stateFolder);
-        file = Path.Combine(stateFolder, "activations.json");
-        if (File.Exists(file))
-            all = JsonSerializer.Deserialize<List<Activation>>(File.ReadAllText(file), ServerApp.Json) ?? all;
-    }
 
     /// <summary>Stores a new activation; its install id counts up from the stored ones.</summary>
     public Activation Add(string deviceId, string supplierCode, string userId, string version)
@@ -46,8 +32,6 @@ public class Activations
                 Activated = DateTime.Now,
             };
             all.Add(activation);
-            if (file != null)
-                File.WriteAllText(file, JsonSerializer.Serialize(all, ServerApp.Json));
             return activation;
         }
     }

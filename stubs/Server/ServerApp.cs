@@ -21,14 +21,13 @@ public static class ServerApp
 
     /// <summary>
     /// The app bound to url (e.g. http://127.0.0.1:5080). dataFolder defaults to the data folder
-    /// next to Server.dll. Activations are kept in memory, and also in
-    /// $ELRANEX4_SERVER_STATE/activations.json when that variable names a folder.
+    /// next to Server.dll. Activations are kept in memory.
     /// </summary>
     public static WebApplication Create(string url, string dataFolder = null)
     {
         dataFolder ??= Path.Combine(Path.GetDirectoryName(typeof(ServerApp).Assembly.Location), "data");
         var data = SampleData.Load(dataFolder);
-        var activations = new Activations(Environment.GetEnvironmentVariable("ELRANEX4_SERVER_STATE"));
+        var activations = new Activations();
 
         var builder = WebApplication.CreateBuilder();
         builder.WebHost.UseUrls(url);
