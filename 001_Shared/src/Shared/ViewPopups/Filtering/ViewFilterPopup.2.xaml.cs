@@ -6,13 +6,9 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Shared.Behaviors;
 using Shared.Controls.Buttons;
-using Shared.Models;
-using Shared.Models.Interfaces;
-using Shared.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static P42.Utils.Constants;
-using static Shared.ViewPopups.Filtering.Sort;
 
 namespace Shared.ViewPopups.Filtering
 {
@@ -128,20 +124,20 @@ namespace Shared.ViewPopups.Filtering
 
             var selectedFiltersList = CreateTappableList("SelectedFilters");
             selectedFiltersList.VerticalOptions = LayoutOptions.Fill;
-            selectedFiltersList.ItemTemplate = new DataTemplate(CreateSelectedFilterCell);
+            selectedFiltersList.ItemTemplate = new DataTemplate(CreateFilterItemCell);
             Grid.SetRow(selectedFiltersList, 0);
             filtersGrid.Children.Add(selectedFiltersList);
 
             var filtersList = CreateTappableList("Filters");
             filtersList.VerticalOptions = LayoutOptions.Fill;
-            filtersList.ItemTemplate = new DataTemplate(CreateFilterCell);
+            filtersList.ItemTemplate = new DataTemplate(new FilterItemTemplate().LoadDataTemplate);
             Grid.SetRow(filtersList, 1);
             filtersGrid.Children.Add(filtersList);
 
             mainGrid.Children.Add(filtersGrid);
 
             var sortsList = CreateTappableList("Sorts");
-            sortsList.ItemTemplate = new DataTemplate(CreateSortCell);
+            sortsList.ItemTemplate = new DataTemplate(LoadDataTemplate);
             Grid.SetRow(sortsList, 3);
             Grid.SetColumn(sortsList, 0);
             Grid.SetColumnSpan(sortsList, 1);

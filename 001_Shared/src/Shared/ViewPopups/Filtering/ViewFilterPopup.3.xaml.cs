@@ -10,7 +10,7 @@ namespace Shared.ViewPopups.Filtering
         void __InitComponentRuntime()
         {
             global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::Shared.ViewPopups.Filtering.ViewFilterPopup)); 
-            this.@this = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Rg.Plugins.Popup.Pages.PopupPage>(this, "this"); 
+            this.@this = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Shared.ViewPopups.Filtering.ViewFilterPopup>(this, "this"); 
             searchEntry = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Entry>(this, "searchEntry"); 
         }
 

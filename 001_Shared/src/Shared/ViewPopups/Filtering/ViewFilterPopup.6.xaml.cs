@@ -2,11 +2,11 @@ using Rg.Plugins.Popup.Pages;
 using Shared.Controls.Images;
 using System.Collections.Generic;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace Shared.ViewPopups.Filtering {
     [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("ViewPopups\\Filtering\\ViewFilterPopup.xaml")]
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class ViewFilterPopup : PopupPage {
         
         /// <summary>

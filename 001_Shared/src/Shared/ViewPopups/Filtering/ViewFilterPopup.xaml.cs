@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using Shared.WebApi.Objects;
 
 namespace Shared.ViewPopups.Filtering {
-   [XamlCompilation(XamlCompilationOptions.Compile)]
    public partial class ViewFilterPopup : Rg.Plugins.Popup.Pages.PopupPage {
       public ViewFilterPopup(
             string title, 
