@@ -1,6 +1,7 @@
 // The phone's stand-in: the renderer. It shows the current page as plain text (class, title, texts of
 // labels, buttons, entries and list rows), sends Appearing/Disappearing as pages come and go, shows
 // DisplayAlert and DisplayPromptAsync dialogs, finishes ScrollView scrolls, and acts as the finger and the back button.
+// ListView rows are shown and tapped like the platform's list (NotifyRowTapped).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -318,7 +319,9 @@ namespace Host
             if (element is ImageButton imageButton)
                 return () => { imageButton.SendPressed(); imageButton.SendReleased(); imageButton.SendClicked(); };
             for (var e = element; e != null && !(e is Page); e = e.Parent)
-                if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                if (e is Cell row && e.Parent is ListView list)
+                    return () => list.NotifyRowTapped(list.TemplatedItems.IndexOf(row), row);
+                else if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                     return () => tap.SendTapped(view);
             return null;
         }
@@ -349,6 +352,7 @@ namespace Host
             yield return element;
             IEnumerable<Element> children = element is ViewCell cell
                 ? new Element[] { cell.View }.Where(v => v != null)
+                : element is ListView list ? list.TemplatedItems
                 : ((IElementController)element).LogicalChildren;
             if (element is Grid)
                 children = children.OrderBy(c => Grid.GetRow(c)).ThenBy(c => Grid.GetColumn(c));

@@ -53,6 +53,10 @@ public class SupplierData
     /// <summary>The configuration properties the app's SettingsReader reads, in file order.</summary>
     public Dictionary<string, string> Configuration { get; set; } = new Dictionary<string, string>();
     public List<UserData> Users { get; set; } = new List<UserData>();
+    /// <summary>The filters, sorts and parameters of the new-order customer list.</summary>
+    public CustomerListData CustomerList { get; set; } = new CustomerListData();
+    /// <summary>Order parameters of every order type; a type's own parameters override them.</summary>
+    public Dictionary<string, string> OrderParameters { get; set; } = new Dictionary<string, string>();
 
     /// <summary>The user with this id, in any letter case; null when there is none.</summary>
     public UserData FindUser(string userId) =>
@@ -67,6 +71,8 @@ public class UserData
     public string Application { get; set; }
     public bool Disabled { get; set; }
     public Prompt Prompt { get; set; }
+    /// <summary>The numbers of the customers this user orders for.</summary>
+    public List<string> Customers { get; set; } = new List<string>();
 }
 
 public class CustomerData
@@ -81,6 +87,32 @@ public class OrderTypeData
     public string Value { get; set; }
     public string Description { get; set; }
     public bool OnlyOne { get; set; }
+    public Dictionary<string, string> Parameters { get; set; } = new Dictionary<string, string>();
+}
+
+public class CustomerListData
+{
+    public Dictionary<string, string> Parameters { get; set; } = new Dictionary<string, string>();
+    public List<FilterData> Filters { get; set; } = new List<FilterData>();
+    public List<SortData> Sorts { get; set; } = new List<SortData>();
+}
+
+/// <summary>A list filter; a leaf compares the list's Field with its Description by CompareType.</summary>
+public class FilterData
+{
+    public string ParentId { get; set; }
+    public string Id { get; set; }
+    public string Description { get; set; }
+    public string Field { get; set; }
+    public int HotAction { get; set; }
+    public string CompareType { get; set; }
+}
+
+public class SortData
+{
+    public string Id { get; set; }
+    public string Description { get; set; }
+    public int Direction { get; set; }
 }
 
 public class CategoryData

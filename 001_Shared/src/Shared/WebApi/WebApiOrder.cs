@@ -24,5 +24,17 @@ namespace Shared.WebApi
             var result = await Post<OrderParameterResponseRev>(url + "/Order/Parameters", new OrderParameterRequest { User = user, Customers = customers, OrderTypes = types });
             return result.Value;
         }
+
+        public async Task<CustomerResponseRev> Customers(User user)
+        {
+            var result = await Post<CustomerResponseRev>(url + "/Order/Customers", new CustomerRequest { User = user });
+            return result.Value;
+        }
+
+        public async Task<OrderTypeResponseRev> Types(User user, List<Customer> customers)
+        {
+            var result = await Post<OrderTypeResponseRev>(url + "/Order/Types", new OrderTypeRequest { User = user, Customers = customers });
+            return result.Value;
+        }
     }
 }

@@ -1,7 +1,18 @@
+using System;
+using System.Linq;
 using System.Threading.Tasks;
+using IxvoNix.DTO.Responses.Base;
+using Shared.Ordering.Containers;
+using Shared.Ordering.Enums;
+using Shared.Ordering.Headers;
 using Shared.Ordering.Headers.Architects;
 using Shared.Ordering.Headers.Base;
+using Shared.Ordering.Helpers;
+using Shared.Ordering.Starters;
 using Shared.Setup;
+using Shared.ViewModels.Creation;
+using Shared.Views.Creation;
+using Shared.WebApi;
 using Xamarin.Forms;
 using static Shared.Delegates.Delegates;
 
@@ -9,6 +20,7 @@ namespace Shared.Ordering.Creators
 {
     /// <summary>
     /// Leads the rep through creating a header: the customer, the order types, then the order.
+    /// Each step fills the architect and calls Next again.
     /// </summary>
     public class HeaderCreator
     {
@@ -21,23 +33,137 @@ namespace Shared.Ordering.Creators
         {
             this.navigation = navigation;
             this.settings = settings;
-            this.architect = architect;
+            this.architect = architect ?? new HeaderArchitect();
             this.onHeaderCreated = onHeaderCreated;
         }
 
         /// <summary>
-        /// Not written yet: the creation steps come with the customer and order type screens.
+        /// Shows the customer list, then the order types, then reuses an open header of an
+        /// OnlyOne type or creates, saves and opens the new one.
         /// </summary>
-        public void Next()
+        public async void Next()
         {
+            if (architect.Customers.Count == 0)
+            {
+                var response = await new WebApiOrder(settings).Customers(settings.User);
+                if (!await succeeded(response))
+                    return;
+
+                var page = App.Customizer?.GetCustomCustomerList(navigation, architect, response.CustomerSet, response.Customers, onHeaderCreated)
+                    ?? new CustomerBrowseView(architect, response.CustomerSet, response.Customers, response.Filters, response.Sorts, response.Parameters, onHeaderCreated);
+                await navigation.PushAsync(page, false);
+            }
+            else if (architect.Types.Count == 0)
+            {
+                var response = await new WebApiOrder(settings).Types(settings.User, architect.Customers);
+                if (!await succeeded(response))
+                    return;
+
+                var types = response.Types.Select(x => App.Customizer?.GetTypeItemViewCellModel(architect, x) ?? new TypeItemViewCellModel(architect, x)).ToList();
+                await navigation.PushAsync(new TypeBrowseView(types, type =>
+                {
+                    architect.Types.Add(type.Type);
+                    Next();
+                }), false);
+            }
+            else
+            {
+                var helper = new OrderTypeHelper(architect.Customers[0], architect.Types[0], settings);
+                if (helper.UseExisting())
+                {
+                    await returnHome();
+                    helper.Navigate(navigation);
+                    return;
+                }
+
+                var header = await create();
+                if (header == null)
+                    return;
+
+                await returnHome();
+                start(header);
+            }
         }
 
         /// <summary>
-        /// Not written yet: it comes with the order type lookup; until then no header is made.
+        /// Makes the header of the given type values (in order; empty ones are skipped) without
+        /// screens. Null when the service does not offer such a type.
         /// </summary>
-        public Task<Header> AutomateCreation(Settings settings, string[] orderTypes)
+        public async Task<Header> AutomateCreation(Settings settings, string[] orderTypes)
         {
-            return Task.FromResult<Header>(null);
+            var response = await new WebApiOrder(settings).Types(settings.User, architect.Customers);
+            if (response == null)
+                return null;
+
+            foreach (var value in orderTypes.Where(x => !string.IsNullOrEmpty(x)))
+            {
+                var item = response.Types.FirstOrDefault(x => string.Equals(x.Type.Value, value, StringComparison.OrdinalIgnoreCase));
+                if (item == null)
+                    return null;
+                architect.Types.Add(item.Type);
+            }
+
+            return await create();
+        }
+
+        private async Task<Header> create()
+        {
+            var response = await new WebApiOrder(settings).Parameters(settings.User, architect.Customers, architect.Types);
+            if (!await succeeded(response))
+                return null;
+
+            architect.Parameters = response.Parameters;
+            architect.Totals = response.Totals;
+            architect.Startups = response.Startups;
+            architect.Shortcuts = response.Shortcuts;
+            architect.DashboardItems = response.DashboardItems;
+            architect.Filters = response.Filters;
+            architect.Sorts = response.Sorts;
+
+            var header = architect.Build(settings.User);
+            header.Save(true);
+            HeaderContainer.All.Insert(0, header);
+            onHeaderCreated?.Invoke(header);
+            return header;
+        }
+
+        /// <summary>
+        /// Closes the creation screens; the home page's navigation opens the header.
+        /// </summary>
+        private async Task returnHome()
+        {
+            var home = navigation.NavigationStack[0].Navigation;
+            await navigation.PopToRootAsync(false);
+            navigation = home;
+        }
+
+        private void start(Header header)
+        {
+            if (header is AR ar)
+            {
+                new ARStarter(navigation, settings, ar).Start();
+                return;
+            }
+
+            var order = (Order)header;
+            var type = order.ParameterReader.TypeOfHeader;
+            var starter = type == TypeOfHeader.CheckIn ? new CheckInStarter(navigation, settings, order)
+                : type == TypeOfHeader.Survey ? new SurveyStarter(navigation, settings, order)
+                : new OrderStarter(navigation, settings, order);
+            starter.Start(true);
+        }
+
+        /// <summary>
+        /// Shows the service's message when a reply is missing or failed.
+        /// </summary>
+        private async Task<bool> succeeded(Response response)
+        {
+            if (response?.Status == Status.Success)
+                return true;
+
+            if (navigation != null)
+                await Application.Current.MainPage.DisplayAlert("Order", response?.Message ?? "The service could not be reached.", "Okay");
+            return false;
         }
     }
 }

@@ -9,6 +9,7 @@ namespace Shared.Ordering.Enums
         Browse,
         CheckIn,
         Survey,
-        Receiving
+        Receiving,
+        AR
     }
 }

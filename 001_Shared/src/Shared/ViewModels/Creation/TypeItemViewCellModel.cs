@@ -1,3 +1,7 @@
+using Shared.Ordering.Headers.Architects;
+using Shared.WebApi.Objects;
+using Type = Shared.Ordering.Auxiliary.Type;
+
 namespace Shared.ViewModels.Creation
 {
     /// <summary>
@@ -5,5 +9,12 @@ namespace Shared.ViewModels.Creation
     /// </summary>
     public class TypeItemViewCellModel
     {
+        public TypeItemViewCellModel(HeaderArchitect architect, TypePromptItem item)
+        {
+            Type = item.Type;
+        }
+
+        public Type Type { get; }
+        public string Text => Type.Description;
     }
 }

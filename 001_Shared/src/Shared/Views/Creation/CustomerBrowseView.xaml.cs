@@ -9,11 +9,9 @@ using Syncfusion.ListView.XForms;
 
 using Shared.Resources;
 using Shared.ViewModels.Creation;
-using Shared.ViewModels.Items;
 using Shared.WebApi.Objects;
 using P42.Utils;
-using Shared.Interfaces;
-using Shared.Delegates.Delegates;
+using static Shared.Delegates.Delegates;
 using Shared.Ordering.Headers.Architects;
 using Shared.Legacy.Objects;
 using Shared.Controls.Buttons;
@@ -32,7 +30,7 @@ namespace Shared.Views.Creation
             NavigationPage.SetHasNavigationBar(this, false);
 
             var columns = 2;
-            if (parameters != null && parameters.HasProperty("columns"))
+            if (parameters != null && parameters.GetParameterValue("columns") != null)
                 columns = parameters.GetParameterIntValue("columns");
 
             // The XAML SpanCount of 1 is replaced here: two columns by default, or the "columns"

@@ -1,3 +1,5 @@
+using Shared.Ordering.Auxiliary;
+
 namespace Shared.WebApi.Objects
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Shared.WebApi.Objects
     /// </summary>
     public class TypePromptItem
     {
+        public Type Type { get; set; }
     }
 }

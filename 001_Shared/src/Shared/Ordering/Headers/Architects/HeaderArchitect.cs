@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using Shared.Dashboard;
 using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Enums;
+using Shared.Ordering.Headers.Base;
+using Shared.Setup.Config;
 using Shared.WebApi.Objects;
 using Type = Shared.Ordering.Auxiliary.Type;
 
@@ -21,5 +24,20 @@ namespace Shared.Ordering.Headers.Architects
         public List<DashboardItem> DashboardItems { get; set; } = new List<DashboardItem>();
         public ItemBrowseFilters Filters { get; set; } = new ItemBrowseFilters();
         public ItemBrowseSorts Sorts { get; set; } = new ItemBrowseSorts();
+
+        /// <summary>
+        /// An AR record when the parameters' TypeOfHeader says AR, else an order.
+        /// </summary>
+        public Header Build(User user)
+        {
+            if (new ParameterReader(Parameters).TypeOfHeader != TypeOfHeader.AR)
+                return new Order(user, this);
+
+            var ar = new AR { Temporary = Temporary, DeviceId = user.DeviceId };
+            ar.Customers.AddRange(Customers);
+            ar.Types.AddRange(Types);
+            ar.Parameters.AddRange(Parameters);
+            return ar;
+        }
     }
 }
