@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using SQLite;
 using Shared.Helpers;
 using Shared.ServiceInterfaces;
 using Shared.Setup;
