@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Shared.WebApi.FTNI
+{
+    public class CustomerResponse
+    {
+        public List<EPayCustomer> Results { get; set; }
+    }
+}

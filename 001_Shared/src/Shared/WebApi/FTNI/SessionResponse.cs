@@ -1,0 +1,7 @@
+namespace Shared.WebApi.FTNI
+{
+    public class SessionResponse
+    {
+        public string EncryptedToken { get; set; }
+    }
+}

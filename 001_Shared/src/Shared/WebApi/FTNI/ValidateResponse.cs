@@ -1,0 +1,7 @@
+namespace Shared.WebApi.FTNI
+{
+    public class ValidateResponse
+    {
+        public bool IsActive { get; set; }
+    }
+}
