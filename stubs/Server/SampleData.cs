@@ -1,6 +1,6 @@
 // Stand-in for the supplier's web service: its sample data, read from the JSON files of the data
 // folder (suppliers with their users and configuration, customers, order types, categories, items,
-// open invoices and bank accounts).
+// open invoices and bank accounts, and the FTNI payment service's users with their e-pay customers).
 using System.Text.Json;
 
 namespace Server;
@@ -14,6 +14,7 @@ public class SampleData
     public List<ItemData> Items { get; set; } = new List<ItemData>();
     public List<InvoiceData> Invoices { get; set; } = new List<InvoiceData>();
     public List<BankAccountData> BankAccounts { get; set; } = new List<BankAccountData>();
+    public List<FTNIUserData> FTNIUsers { get; set; } = new List<FTNIUserData>();
 
     public static SampleData Load(string folder)
     {
@@ -29,6 +30,7 @@ public class SampleData
             Items = read<ItemData>(folder, "items.json"),
             Invoices = read<InvoiceData>(folder, "invoices.json"),
             BankAccounts = read<BankAccountData>(folder, "bankaccounts.json"),
+            FTNIUsers = read<FTNIUserData>(folder, "ftniusers.json"),
         };
     }
 
@@ -134,4 +136,18 @@ public class BankAccountData
     public string BankName { get; set; }
     public string AccountMask { get; set; }
     public string ABANumber { get; set; }
+}
+
+/// <summary>A user of the FTNI payment service and the supplier's customers it can collect from.</summary>
+public class FTNIUserData
+{
+    public string Username { get; set; }
+    public string Password { get; set; }
+    public List<EPayCustomerData> Customers { get; set; } = new List<EPayCustomerData>();
+}
+
+public class EPayCustomerData
+{
+    public string CustomerId { get; set; }
+    public long EPayCustomerId { get; set; }
 }

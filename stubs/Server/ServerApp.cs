@@ -35,6 +35,8 @@ public static class ServerApp
 
         ActivationRoutes.Map(app, data, activations);
         PingRoutes.Map(app, data, activations);
+        FTNIRoutes.Map(app, data);
+        ARRoutes.Map(app, data);
         return app;
     }
 

@@ -1,5 +1,6 @@
 using Shared.Ordering.Headers;
 using Shared.Setup;
+using Shared.Views.Headers;
 using Xamarin.Forms;
 
 namespace Shared.Ordering.Starters
@@ -20,11 +21,9 @@ namespace Shared.Ordering.Starters
             this.ar = ar;
         }
 
-        /// <summary>
-        /// Not written yet: the app has no AR screen so far.
-        /// </summary>
-        public void Start()
+        public async void Start()
         {
+            await navigation.PushAsync(new ARView(ar), false);
         }
     }
 }
