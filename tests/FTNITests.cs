@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Host;
 using Shared.FTNI;
 using Shared.Ordering.Auxiliary;
@@ -51,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SelectedInvoicesArePaidFromTheChosenAccountAndTheDashboardFollows()
+        public async Task SelectedInvoicesArePaidFromTheChosenAccountAndTheDashboardFollows()
         {
             var screen = openInvoices("C1001");
             Assert.Contains("INV-50042", screen.Text);
@@ -72,13 +73,13 @@ namespace Tests
             Assert.True(screen.WaitFor("OrderDashboardView"), screen.Text);
 
             var session = FTNISession.Current;
-            var invoices = api.Invoice(session.Token, session.EPayCustomer.EPayCustomerId).Result.Results[0].Invoices;
+            var invoices = (await api.Invoice(session.Token, session.EPayCustomer.EPayCustomerId)).Results[0].Invoices;
             Assert.Equal(new[] { ("INV-50011", "Paid", 412.80m), ("INV-50042", "Paid", 96.15m) },
                 invoices.Select(i => (i.InvoiceNumber, i.StatusFlag, i.PaymentAmount)));
         }
 
         [Fact]
-        public void AnInvoicePaidMeanwhileIsRefusedAndThePageStays()
+        public async Task AnInvoicePaidMeanwhileIsRefusedAndThePageStays()
         {
             var screen = openInvoices("C1002");
             screen.Tap("INV-50027");
@@ -87,8 +88,8 @@ namespace Tests
             screen.Tap("Maple Valley Savings");
 
             var session = FTNISession.Current;
-            var invoice = api.Invoice(session.Token, session.EPayCustomer.EPayCustomerId).Result.Results[0].Invoices.ToList();
-            var paid = api.PayExisting(session.Token, session.EPayCustomer.EPayCustomerId, new Account { EPayBankId = "70003" }, invoice).Result;
+            var invoice = (await api.Invoice(session.Token, session.EPayCustomer.EPayCustomerId)).Results[0].Invoices.ToList();
+            var paid = await api.PayExisting(session.Token, session.EPayCustomer.EPayCustomerId, new Account { EPayBankId = "70003" }, invoice);
             Assert.Equal("Approved", paid.StatusFlag);
 
             screen.Tap("PAY SELECTED");
@@ -112,15 +113,16 @@ namespace Tests
         }
 
         [Fact]
-        public void AStoredTokenTheServiceNoLongerAcceptsIsRenewed()
+        public async Task AStoredTokenTheServiceNoLongerAcceptsIsRenewed()
         {
+            AppHost.Init(AppHost.NewDataFolder(), service.Url);
             FTNISession.Reset();
-            FTNISession.Validate(user, pass, service.Url + "/FTNI", "C1003").Wait();
+            await FTNISession.Validate(user, pass, service.Url + "/FTNI", "C1003");
             FTNISession.Current.Token = "expired0token";
-            FTNISession.Validate(user, pass, service.Url + "/FTNI", "C1003").Wait();
+            await FTNISession.Validate(user, pass, service.Url + "/FTNI", "C1003");
             Assert.NotEqual("expired0token", FTNISession.Current.Token);
-            Assert.True(api.Validate(FTNISession.Current.Token).Result.IsActive);
-            Assert.False(api.Validate("expired0token").Result.IsActive);
+            Assert.True((await api.Validate(FTNISession.Current.Token)).IsActive);
+            Assert.False((await api.Validate("expired0token")).IsActive);
         }
 
         [Fact]
@@ -131,6 +133,17 @@ namespace Tests
             Assert.Contains("Sorry, but we were unable to retrieve invoices for this customer.", screen.Text);
             Assert.Null(FTNISession.Current.EPayCustomer);
             Assert.NotEmpty(FTNISession.Current.Token);
+        }
+
+        [Fact]
+        public void TheAddPaymentPageOpensOverTheListAndDoneReturns()
+        {
+            var screen = openInvoices("C1003");
+            screen.OnUi(() => screen.CurrentPage.Navigation.PushAsync(new FTNIAddPaymentView(null), false));
+            Assert.True(screen.WaitFor("FTNIAddPaymentView"), screen.Text);
+
+            screen.Tap("DONE");
+            Assert.True(screen.WaitFor("INV-50033"), screen.Text);
         }
     }
 }
