@@ -98,7 +98,7 @@ public static class FTNIRoutes
                 return ServerApp.Reply(new FTNIPayExistingResponse
                 {
                     StatusFlag = "Approved",
-                    Message = $"Payment {payments} of {request.SelectedInvoices.Count} invoice(s).",
+                    Message = $"Payment {payments} covers {request.SelectedInvoices.Count} invoice(s).",
                     Amount = request.Amount,
                 });
             }
