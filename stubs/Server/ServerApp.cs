@@ -36,6 +36,8 @@ public static class ServerApp
         ActivationRoutes.Map(app, data, activations);
         PingRoutes.Map(app, data, activations);
         OrderRoutes.Map(app, data);
+        FTNIRoutes.Map(app, data);
+        ARRoutes.Map(app, data);
         return app;
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the supplier's web service: the new-order routes. POST /Order/Customers lists the
 // customers of the requesting user with the supplier's customer-list filters, sorts and
 // parameters; POST /Order/Types lists the order types; POST /Order/Parameters gives the
-// supplier's order parameters merged with those of the requested types.
+// supplier's order parameters merged with those of the requested types (the FTNI payment
+// service's address among them, on this same server).
 namespace Server.Routes;
 
 public static class OrderRoutes
@@ -13,7 +14,7 @@ public static class OrderRoutes
         app.MapPost("/Order/Types", async (HttpRequest http) =>
             ServerApp.Reply(Types(await ServerApp.ReadAsync<OrderRequest>(http), data)));
         app.MapPost("/Order/Parameters", async (HttpRequest http) =>
-            ServerApp.Reply(Parameters(await ServerApp.ReadAsync<OrderRequest>(http), data)));
+            ServerApp.Reply(Parameters(await ServerApp.ReadAsync<OrderRequest>(http), data, $"{http.Scheme}://{http.Host}")));
     }
 
     public static Response Customers(OrderRequest request, SampleData data)
@@ -41,7 +42,8 @@ public static class OrderRoutes
         return new TypeResponse { Status = Status.Success, Types = data.OrderTypes.Select(t => new TypePromptItem { Type = t }).ToList() };
     }
 
-    public static Response Parameters(OrderRequest request, SampleData data)
+    /// <summary>"{service}" in a parameter's value stands for this service's own address.</summary>
+    public static Response Parameters(OrderRequest request, SampleData data, string service)
     {
         var supplier = data.FindSupplier(request?.User?.SupplierCode);
         if (supplier == null)
@@ -57,7 +59,7 @@ public static class OrderRoutes
                 parameters[parameter.Key] = parameter.Value;
         }
 
-        return new ParameterResponse { Status = Status.Success, OrderParameters = parameters.Select(p => new Property { Key = p.Key, Value = p.Value }).ToList() };
+        return new ParameterResponse { Status = Status.Success, OrderParameters = parameters.Select(p => new Property { Key = p.Key, Value = p.Value.Replace("{service}", service) }).ToList() };
     }
 }
 
