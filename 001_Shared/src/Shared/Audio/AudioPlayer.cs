@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Shared.Ordering.Auxiliary;
-using Shared.Ordering.Devices;
 using Shared.Ordering.Headers;
 using Shared.ServiceInterfaces;
 using Shared.Setup;

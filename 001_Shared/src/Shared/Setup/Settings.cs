@@ -29,6 +29,7 @@ namespace Shared.Setup
             public bool PrintOnDemand { get; set; }
             public string PrinterName { get; set; }
             public string PrinterAddress { get; set; }
+            public LabelFormat LabelFormat { get; set; }
         }
 
         public class OfflineSettings

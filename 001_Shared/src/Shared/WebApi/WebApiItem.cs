@@ -1,6 +1,8 @@
+using System;
 using System.Threading.Tasks;
 using IxvoNix.DTO.Requests;
 using IxvoNix.DTO.Responses;
+using Shared.Ordering.Elements;
 using Shared.Ordering.Headers;
 using Shared.Setup;
 using Shared.Setup.Config;
@@ -15,6 +17,11 @@ namespace Shared.WebApi
     /// </summary>
     public class WebApiItem : WebApiClient
     {
+        /// <summary>
+        /// The lookup's timeout in milliseconds; 0 leaves the client's own.
+        /// </summary>
+        public int lookupTimeoutOverride;
+
         public WebApiItem(Settings settings) : base(30000, -1)
         {
         }
@@ -28,6 +35,27 @@ namespace Shared.WebApi
                 Customers = order.Customers,
                 OrderTypes = order.Types,
                 Parameters = parameters
+            });
+            return result.Value;
+        }
+
+        /// <summary>
+        /// The details of the item whose number, UPC or search key is the item's number;
+        /// milliseconds tells the service how long the item waited for it.
+        /// </summary>
+        public async Task<ItemDetailResponseRev> Lookup(User user, Order order, Item item, double milliseconds)
+        {
+            if (lookupTimeoutOverride > 0)
+                client.Timeout = TimeSpan.FromMilliseconds(lookupTimeoutOverride);
+
+            var result = await Post<ItemDetailResponseRev>(url + "/Item/Detail", new ItemDetailRequest
+            {
+                User = user,
+                ActiveOrderKey = order.Key,
+                Customers = order.Customers,
+                OrderTypes = order.Types,
+                Value = item.Number,
+                Params = new LookupParameters { Millis = (int)milliseconds }
             });
             return result.Value;
         }

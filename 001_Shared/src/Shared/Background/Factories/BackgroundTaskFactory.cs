@@ -1,4 +1,7 @@
+using System;
 using Shared.Background.Abstracts;
+using Shared.Background.Tasks;
+using Shared.Ordering.Elements;
 using Shared.Setup;
 using Shared.Transmission.Objects;
 
@@ -20,11 +23,15 @@ namespace Shared.Background.Factories
         }
 
         /// <summary>
-        /// Null while no task can be made for the record; it then waits in the queue. No task kinds
-        /// are written yet: they come with the service calls that send records.
+        /// Null while no task can be made for the record; it then waits in the queue. An item of an
+        /// order that has no details yet is looked up; the tasks that send records come with
+        /// those service calls.
         /// </summary>
         public static BackgroundTask Create(SendableEntity entity)
         {
+            if (entity is Item item && item.Details == null && item.Order != null)
+                return new ItemLookupTask(settings, item.Order, item, DateTime.Now.Subtract(item.Modified).TotalMilliseconds);
+
             return null;
         }
     }

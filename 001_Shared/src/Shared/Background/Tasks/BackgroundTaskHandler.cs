@@ -133,9 +133,16 @@ namespace Shared.Background.Tasks
                         tasks.Remove(task);
                     }
                 }
-                else if (!Aggressive)
+                else
                 {
-                    await Task.Delay(1000);
+                    // A task that is not done goes behind the others of its priority.
+                    lock (locker)
+                    {
+                        if (tasks.Remove(task))
+                            tasks.Add(task);
+                    }
+                    if (!Aggressive)
+                        await Task.Delay(1000);
                 }
             }
 

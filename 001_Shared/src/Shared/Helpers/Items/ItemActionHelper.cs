@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using IxvoNix.Model.Atlis.Support;
 using IxvoNix.DTO.Responses;
 using Shared.Controls.Buttons;
 using Shared.Ordering.Elements;

@@ -39,7 +39,12 @@ namespace Shared.Ordering.Auxiliary
         /// </summary>
         private int getMillis(string key)
         {
-            return int.TryParse(get(key), out int millis) ? millis : 800;
+            return getInt(key, 800);
+        }
+
+        private int getInt(string key, int fallback)
+        {
+            return int.TryParse(get(key), out int value) ? value : fallback;
         }
 
         public bool EnableStatTracking => getBool("EnableStatTracking");
@@ -49,6 +54,11 @@ namespace Shared.Ordering.Auxiliary
         public bool EnableLabelPrinting => getBool("EnableLabelPrinting");
         public bool HasCustomHeader => getBool("HasCustomHeader");
         public bool BrowseSearch => getBool("BrowseSearch");
+
+        /// <summary>
+        /// "1" opens the order screen with the camera showing.
+        /// </summary>
+        public bool CameraPopup => getBool("camera popup");
 
         /// <summary>
         /// Anything but a known header type reads as an order.
@@ -88,6 +98,14 @@ namespace Shared.Ordering.Auxiliary
 
         public int PrintingDelayMillis => getMillis("PrintingDelayMillis");
         public int PrintingReceiptDelayMillis => getMillis("PrintingReceiptDelayMillis");
+
+        /// <summary>
+        /// The camera takes reads of 6 characters or more, each at its first read, and drops a
+        /// repeat of its last result for 3 seconds, unless the parameters say otherwise.
+        /// </summary>
+        public int ScanMinimumLength => getInt("ScanMinimumLength", 6);
+        public int ScanReadRedundancy => getInt("ScanReadRedundancy", 1);
+        public int ScanDuplicateRejectionMillis => getInt("ScanDuplicateRejectionMillis", 3000);
 
         /// <summary>
         /// A hex colour; a missing value gives Color.Default.

@@ -33,6 +33,31 @@ namespace Shared.Ordering.Elements
         public string Number { get; set; }
         public string ListId { get; set; }
         public double Qty { get; set; }
+        public int UOM { get; set; } = 1;
+        public bool Printed { get; set; }
+        public string PrintedLabel { get; set; }
+
+        /// <summary>
+        /// The numbers a lookup replaced by their substitutes, each followed by a comma.
+        /// </summary>
+        public string SubstitutionChain { get; set; } = "";
+        public string OriginalItem { get; set; }
+        public string OriginalDescription { get; set; }
+
+        [SQLite.Ignore]
+        [JsonIgnore]
+        public bool OrderDeleted => Order != null && Order.Deleted;
+
+        /// <summary>
+        /// The extended price and cost: the quantity times the price and cost of the item's unit.
+        /// </summary>
+        [SQLite.Ignore]
+        [JsonIgnore]
+        public ItemPricing Pricing => new ItemPricing
+        {
+            SRP = (float)(Qty * (UOM == 2 ? Details?.SRP2 : UOM == 3 ? Details?.SRP3 : Details?.SRP1) ?? 0),
+            Cost = (float)(Qty * (UOM == 2 ? Details?.Cost2 : UOM == 3 ? Details?.Cost3 : Details?.Cost1) ?? 0)
+        };
 
         [SQLite.Ignore]
         [JsonIgnore]
@@ -66,9 +91,23 @@ namespace Shared.Ordering.Elements
             return Details.SearchKeys.Split(',').Any(x => x.Trim() == search);
         }
 
+        /// <summary>
+        /// The item takes the detail's number, so an item added by UPC or search key is then
+        /// found by its number.
+        /// </summary>
         public void ApplyDetails(ItemDetail detail)
         {
             Details = detail;
+            Number = detail.Number;
+        }
+
+        /// <summary>
+        /// A lookup's answer: the first detail applies, and the order's screens hear of it.
+        /// </summary>
+        public void ApplyDetails(List<ItemDetail> details)
+        {
+            ApplyDetails(details[0]);
+            Order?.NotifyItemModified(this);
         }
 
         /// <summary>
@@ -88,6 +127,12 @@ namespace Shared.Ordering.Elements
 
             if (flagToSynchronize)
                 Sync();
+        }
+
+        public class ItemPricing
+        {
+            public float SRP { get; set; }
+            public float Cost { get; set; }
         }
 
         public class Writer : IDatabaseWriter

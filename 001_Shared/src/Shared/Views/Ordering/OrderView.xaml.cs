@@ -1,6 +1,10 @@
 using Shared.Controls.Buttons;
 using Shared.Controls.Panels;
 using FFImageLoading.Forms;
+using CameraScan;
+using Shared.AppLinking;
+using Shared.Ordering.Headers;
+using Shared.ViewModels.Orders;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
@@ -29,9 +33,28 @@ namespace Shared.Views.Ordering
         private NavigationButton btnBack;
         private NavigationButton btnSend;
 
-        public OrderView()
+        private CameraScanView cameraScanView;
+
+        public OrderView(Order order, AppLinkProperties linkProperties)
         {
             InitializeComponent();
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
+
+            var viewModel = new OrderViewModel(Navigation, order, linkProperties);
+            BindingContext = viewModel;
+
+            // The camera shows in the camera area while the view model asks for it; its reads go
+            // to the same search as typed ones.
+            cameraScanView = new CameraScanView { Order = order };
+            cameraScanView.OnDecodeResult = viewModel.Scanned;
+            gridCameraArea.Children.Add(cameraScanView);
+            viewModel.OnCameraVisibility = async visible =>
+            {
+                if (visible)
+                    cameraScanView.Start();
+                else
+                    await cameraScanView.Stop();
+            };
         }
 
         /// <summary>

@@ -1,7 +1,12 @@
+using System.Collections.Generic;
+using Shared.Controls.Buttons;
+
 namespace Shared.Ordering.Elements.Auxiliary
 {
     /// <summary>
-    /// What the service tells of an item: its number, description, codes and search keys.
+    /// What the service tells of an item: its number, description, codes and search keys, its
+    /// prices and costs per unit, the high quantity that asks for confirmation, a substitute
+    /// number when the item is replaced, the sound to play when it is found, and its tile actions.
     /// </summary>
     public class ItemDetail
     {
@@ -14,5 +19,20 @@ namespace Shared.Ordering.Elements.Auxiliary
         public string SearchKeys { get; set; }
         public string GroupColor { get; set; }
         public string GroupLink { get; set; }
+        public double SRP1 { get; set; }
+        public double SRP2 { get; set; }
+        public double SRP3 { get; set; }
+        public double Cost1 { get; set; }
+        public double Cost2 { get; set; }
+        public double Cost3 { get; set; }
+        public double HighQty { get; set; }
+        public string Substitute { get; set; }
+        public string Audio { get; set; }
+        public bool AllowTagPrint { get; set; }
+        public bool AllowReceiptPrint { get; set; }
+        public List<Option> OptionList { get; set; } = new List<Option>();
+        public List<TileActionViewModel> TileActions { get; set; } = new List<TileActionViewModel>();
+
+        public bool HasSubstitute => !string.IsNullOrEmpty(Substitute);
     }
 }

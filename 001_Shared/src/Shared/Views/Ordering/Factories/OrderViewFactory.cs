@@ -5,14 +5,13 @@ using Xamarin.Forms;
 namespace Shared.Views.Ordering.Factories
 {
     /// <summary>
-    /// Makes the order screen for an order. Its view model, which binds the order, is not written
-    /// yet.
+    /// Makes the order screen for an order; an app link's item is added when it first shows.
     /// </summary>
     public static class OrderViewFactory
     {
         public static Page Create(Order order, AppLinkProperties linkProperties = null)
         {
-            return new OrderView();
+            return new OrderView(order, linkProperties);
         }
     }
 }

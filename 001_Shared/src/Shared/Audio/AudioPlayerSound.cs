@@ -1,0 +1,9 @@
+namespace Shared.Audio
+{
+    public enum AudioPlayerSound
+    {
+        Camera,
+        Rescan,
+        Alert
+    }
+}

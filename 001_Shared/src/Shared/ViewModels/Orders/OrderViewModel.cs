@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using CameraScan;
+using Shared.AppLinking;
+using Shared.Audio;
+using Shared.Commands;
+using Shared.Controls.Buttons;
+using Shared.Helpers.Barcodes;
+using Shared.Helpers.Items;
+using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Containers;
+using Shared.Ordering.Elements;
+using Shared.Ordering.Headers;
+using Shared.Ordering.Helpers;
+using Shared.Setup;
+using Shared.ViewCellModels.Items;
+using Shared.Views.Ordering;
+using Shared.Views.Sending;
+using Xamarin.Forms;
+using static Shared.Delegates.Delegates;
+
+namespace Shared.ViewModels.Orders
+{
+    /// <summary>
+    /// The order screen: the order's items, newest first, with their quantities; the search bar
+    /// that finds an item in the order or adds it for a background lookup; the camera, whose reads
+    /// go the same way with a sound; the keypad toggle, the shortcut, and the way to send.
+    /// </summary>
+    public class OrderViewModel : Base.BaseViewModel
+    {
+        /// <summary>
+        /// The list shows at most this many items; the limit text tells of the rest.
+        /// </summary>
+        private const int maximumVisibleItems = 100;
+
+        private Order order;
+        private ParameterReader parameterReader;
+        private SettingsReader settingsReader;
+        private AppLinkProperties linkProperties;
+        private AudioPlayer audioPlayer;
+        private bool numericKeypad = true;
+        private bool orderedOnly;
+        private bool cameraScanVisible;
+        private int itemCount;
+
+        public OrderViewModel(INavigation navigation, Order order, AppLinkProperties linkProperties) : base(navigation)
+        {
+            this.order = order;
+            this.linkProperties = linkProperties;
+            parameterReader = order.ParameterReader;
+            settingsReader = new SettingsReader(settings);
+            audioPlayer = new AudioPlayer(settings, parameterReader);
+
+            TextDoneCommand = new TapCommand(async () => await search(SearchText, false));
+            SearchCommand = TextDoneCommand;
+            OrderActionCommand = new TapCommand(orderActionMethod);
+            ShortcutCommand = new TapCommand(async obj => await search((obj as Shortcut)?.Value, false));
+            KeypadToggleCommand = new TapCommand(keypadToggleMethod);
+            CameraCommand = new TapCommand(() => CameraScanVisible = !CameraScanVisible);
+            DoneCommand = new TapCommand(doneMethod, tapThresholdMillis: 1000);
+
+            order.OnItemModified = item => refresh();
+            order.OnItemDeleted = item => refresh();
+            refresh();
+        }
+
+        public OnCameraVisibilityDelegate OnCameraVisibility { get; set; }
+
+        public override string SecondaryHeaderDisplayString
+        {
+            get
+            {
+                var customer = order.Customers.FirstOrDefault();
+                return (customer == null ? "" : customer.Name + " (" + customer.Number + ")  ") + order.HumanRedableId;
+            }
+        }
+
+        public Color Backcolor => settingsReader.BackcolorLight ?? Color.White;
+        public bool HasWarning => order.Warnings;
+        public bool HasRequirements => order.Incomplete;
+
+        public bool AllowFiltering => false;
+        public string FilterSortText => "";
+        public bool HasFilterText => !string.IsNullOrEmpty(FilterSortText);
+        public double FilterTextHeight => HasFilterText ? 20 : 0;
+
+        public string ActionButtonText => orderedOnly ? "ALL ITEMS" : "ORDERED";
+        public bool ShowActionButton => true;
+
+        public bool SearchBarVisible => true;
+        public double SearchBarHeight => SearchBarVisible ? 60 : 0;
+        public string SearchText { get; set; }
+        public Keyboard KeyboardType => numericKeypad ? Keyboard.Numeric : Keyboard.Text;
+        public bool ShowKeypadToggle => true;
+        public double KeypadToggleWidth => ShowKeypadToggle ? 60 : 0;
+        public ImageSource KeypadImage => ImageSource.FromResource(numericKeypad ? "Shared.Resources.Images.circle_keyboard.png" : "Shared.Resources.Images.circle_keypad.png", typeof(OrderViewModel).Assembly);
+
+        public bool AllowCameraScanning => true;
+        public bool CameraScanVisible
+        {
+            get
+            {
+                return cameraScanVisible;
+            }
+            set
+            {
+                if (cameraScanVisible == value)
+                    return;
+                cameraScanVisible = value;
+                NotifyPropertyChanged();
+                OnCameraVisibility?.Invoke(value);
+            }
+        }
+
+        public double ItemTileHeight => 90;
+        public DataTemplate ItemTemplate { get; } = new DataTemplate(typeof(ItemViewCell));
+        public ObservableCollection<ItemViewCellModel> VisibleItems { get; private set; } = new ObservableCollection<ItemViewCellModel>();
+
+        public bool HasLimitText => itemCount > maximumVisibleItems;
+        public string LimitText => HasLimitText ? "SHOWING " + maximumVisibleItems + " OF " + itemCount + " ITEMS: SEARCH TO FIND THE REST" : "";
+        public double LimitTextHeight => HasLimitText ? 20 : 0;
+
+        /// <summary>
+        /// The service's shortcuts; an empty order has one hidden shortcut so the button binds.
+        /// </summary>
+        public List<Shortcut> Shortcuts => order.Shortcuts.Count > 0 ? order.Shortcuts : new List<Shortcut> { new Shortcut() };
+
+        public string BackButtonText => "BACK";
+        public int BackColumnSpan => Shortcuts[0].IsVisible ? 1 : IsBaseSendVisible ? 2 : 3;
+        public string DoneText => "SEND";
+        public ImageSource DoneImage => ImageSource.FromResource("Shared.Resources.Images.circle_send.png", typeof(OrderViewModel).Assembly);
+        public bool IsBaseSendVisible => !order.Sent;
+
+        public TotalAccessor TotalModel => order.TotalAccessor;
+
+        public TapCommand FilterSortCommand { get; set; }
+        public TapCommand OrderActionCommand { get; set; }
+        public TapCommand TextDoneCommand { get; set; }
+        public TapCommand SearchCommand { get; set; }
+        public TapCommand ShortcutCommand { get; set; }
+        public TapCommand KeypadToggleCommand { get; set; }
+        public TapCommand CameraCommand { get; set; }
+        public TapCommand DoneCommand { get; set; }
+
+        /// <summary>
+        /// On the first appearance an "additem" app link adds its item, and the "camera popup"
+        /// parameter opens the camera.
+        /// </summary>
+        public override async void ViewAppearing(bool firstAppearance)
+        {
+            base.ViewAppearing(firstAppearance);
+            NotifyPropertyChanged(null);
+
+            if (!firstAppearance)
+                return;
+
+            CameraScanVisible = parameterReader.CameraPopup;
+            if (linkProperties?.Type == "additem")
+                await search(linkProperties.Value, false);
+        }
+
+        /// <summary>
+        /// A camera read: a UPC-E read is expanded to its UPC-A before the search.
+        /// </summary>
+        public async void Scanned(ScanResult result)
+        {
+            string value = result.Value;
+            if (Barcode.IsUPCE0(value))
+                value = Barcode.ExpandUPCE0(value);
+
+            await search(value, true);
+        }
+
+        /// <summary>
+        /// Finds the value (number, search key or UPC) among the order's items, else adds a new
+        /// item by that number, which the background queue looks up. A scan adds one to the
+        /// quantity and sounds: the camera sound for a new item, the rescan sound for one the
+        /// order has.
+        /// </summary>
+        private async Task search(string value, bool scanned)
+        {
+            value = value?.Trim();
+            if (string.IsNullOrEmpty(value))
+                return;
+
+            SearchText = "";
+            NotifyPropertyChanged(nameof(SearchText));
+
+            Item item = order.Find(value);
+            bool found = item != null;
+            if (!found)
+            {
+                item = new Item(order, value);
+                order.Add(item);
+                item.Save(true);
+            }
+
+            if (scanned)
+            {
+                audioPlayer.Play(found ? AudioPlayerSound.Rescan : AudioPlayerSound.Camera);
+                if (await ItemQtyHelper.Assess(item, item.Qty + 1))
+                {
+                    item.Qty++;
+                    item.Save(true);
+                }
+            }
+
+            refresh();
+        }
+
+        private void refresh()
+        {
+            var items = order.All().Where(x => !x.Deleted && (!orderedOnly || x.Qty > 0)).Reverse().ToList();
+            itemCount = items.Count;
+
+            var cells = new ObservableCollection<ItemViewCellModel>();
+            foreach (Item item in items.Take(maximumVisibleItems))
+                cells.Add(new ItemViewCellModel(item) { OnTileActionClicked = tileActionClicked });
+
+            VisibleItems = cells;
+            NotifyPropertyChanged(nameof(VisibleItems));
+            NotifyPropertyChanged(nameof(HasLimitText));
+            NotifyPropertyChanged(nameof(LimitText));
+            NotifyPropertyChanged(nameof(LimitTextHeight));
+        }
+
+        private void tileActionClicked(Item item, TileActionViewModel model)
+        {
+            new ItemActionHelper().ShowItems(navigation, settings, order, item, model, refresh);
+        }
+
+        /// <summary>
+        /// The action button shows only the items with a quantity, or all items again.
+        /// </summary>
+        private void orderActionMethod()
+        {
+            orderedOnly = !orderedOnly;
+            NotifyPropertyChanged(nameof(ActionButtonText));
+            refresh();
+        }
+
+        private void keypadToggleMethod()
+        {
+            numericKeypad = !numericKeypad;
+            NotifyPropertyChanged(nameof(KeyboardType));
+            NotifyPropertyChanged(nameof(KeypadImage));
+        }
+
+        private void doneMethod()
+        {
+            SelectView view = new SelectView(HeaderContainer.All.FindAll(x => x.Sent == false), order);
+            navigation.PushAsync(view, false);
+        }
+    }
+}
