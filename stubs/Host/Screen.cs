@@ -78,7 +78,23 @@ namespace Host
                 v.IsEnabled && (Same(Name(v), name) || Same(v.Placeholder, name))), true);
             if (input == null)
                 return false;
-            ui.Post(() => input.Text = text);
+            // Typing ends with the return key, which runs an Entry's ReturnCommand.
+            ui.Post(() =>
+            {
+                input.Text = text;
+                (input as Entry)?.SendCompleted();
+            });
+            WaitIdle();
+            return true;
+        }
+
+        /// <summary>The camera's renderer: reports a read of code to the shown camera view; false if none shows.</summary>
+        public bool Scan(string code)
+        {
+            var camera = ui.Invoke(() => Visible().OfType<CameraScan.CameraScanView>().FirstOrDefault(), true);
+            if (camera == null)
+                return false;
+            ui.Post(() => camera.ReportScanResults(new CameraScan.ScanResult { Value = code, Format = "UPC", Timestamp = DateTime.Now }));
             WaitIdle();
             return true;
         }

@@ -110,6 +110,12 @@ public class ItemData
     public decimal Cost3 { get; set; }
     public string CategoryId { get; set; }
     public List<ItemOptionData> Options { get; set; } = new List<ItemOptionData>();
+    /// <summary>The number that replaces this item; null when it is not replaced.</summary>
+    public string Substitute { get; set; }
+    /// <summary>The quantity from which the app asks for confirmation; 0 for none.</summary>
+    public decimal HighQty { get; set; }
+    /// <summary>The order type values the item is sold on; empty for all.</summary>
+    public List<string> OrderTypes { get; set; } = new List<string>();
 }
 
 public class ItemOptionData

@@ -35,6 +35,7 @@ public static class ServerApp
 
         ActivationRoutes.Map(app, data, activations);
         PingRoutes.Map(app, data, activations);
+        ItemRoutes.Map(app, data);
         return app;
     }
 
