@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using CameraScan;
@@ -10,6 +11,8 @@ using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Headers;
 using Shared.Setup;
+using Shared.ViewPopups.Filtering;
+using Shared.WebApi.Objects;
 using Xunit;
 
 namespace Tests
@@ -24,26 +27,28 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts the app on the home screen with one stored order (items with the given details,
-        /// the given parameters) and opens it.
+        /// Starts the app on the home screen with one stored order, made ready by setup, and
+        /// opens it.
         /// </summary>
-        private Screen openOrder(out Order order, ItemDetail[] details = null, params (string Key, string Value)[] parameters)
+        private Screen openOrder(out Order order, Action<Order> setup = null)
         {
             var folder = AppHost.NewDataFolder();
             AppHost.Init(folder, service.Url);
             AppHost.Activate("headers");
             order = AppHost.NewOrder("C1001", "Harbor Street Market");
-            foreach (var parameter in parameters)
-                order.Parameters.Add(new Parameter { Key = parameter.Key, Value = parameter.Value });
+            setup?.Invoke(order);
             order.Save(true);
-            foreach (var detail in details ?? new ItemDetail[0])
-                new Repository<Item>().Save(new Item(order, detail.Number) { Details = detail }, true);
 
             var screen = AppHost.Start(folder, service.Url);
             Assert.True(screen.WaitFor("Harbor Street Market"), screen.Text);
             screen.Tap("Harbor Street Market");
             Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
             return screen;
+        }
+
+        private static void addItem(Order order, string number, string description, double highQty = 0)
+        {
+            new Repository<Item>().Save(new Item(order, number) { Details = new ItemDetail { Number = number, Description = description, HighQty = highQty } }, true);
         }
 
         private static Item stored(Order order, string number)
@@ -72,7 +77,11 @@ namespace Tests
             HostPlatform.Log = line => lines.Add(line);
             try
             {
-                var screen = openOrder(out Order order, null, ("camera popup", "1"), ("ScanDuplicateRejectionMillis", "0"));
+                var screen = openOrder(out Order order, o =>
+                {
+                    o.Parameters.Add(new Parameter { Key = "camera popup", Value = "1" });
+                    o.Parameters.Add(new Parameter { Key = "ScanDuplicateRejectionMillis", Value = "0" });
+                });
 
                 Assert.True(screen.Scan("01234565"));
                 Assert.True(screen.WaitFor("Drywall anchors, pack of 50"), screen.Text);
@@ -90,7 +99,7 @@ namespace Tests
         [Fact]
         public void AQuantityThatReachesTheHighQuantityIsConfirmedFirst()
         {
-            var screen = openOrder(out Order order, new[] { new ItemDetail { Number = "10010", Description = "Cola", HighQty = 50 } });
+            var screen = openOrder(out Order order, o => addItem(o, "10010", "Cola", 50));
 
             screen.Enter("QTY 10010", "60");
             Assert.Contains("High Quantity", screen.Text);
@@ -104,6 +113,34 @@ namespace Tests
             screen.Enter("QTY 10010", "70");
             Assert.DoesNotContain("High Quantity", screen.Text);
             Assert.Equal(70, stored(order, "10010").Qty);
+        }
+
+        [Fact]
+        public void TheFilterPopupNarrowsAndSortsTheItems()
+        {
+            var screen = openOrder(out Order order, o =>
+            {
+                o.Filters.Collection.Add(new ItemBrowseFilter { Id = "10", Field = "Number", CompareType = "startswith", Description = "Drinks" });
+                o.Sorts.Collection.Add(new ItemBrowseSort { Id = "Description", Description = "Name" });
+                addItem(o, "10020", "Soda");
+                addItem(o, "20010", "Chips");
+                addItem(o, "10010", "Cola");
+            });
+
+            // The popup's lists are ListViews, whose rows the Host does not show: the taps go to
+            // the popup's view model.
+            screen.Tap("FILTER");
+            screen.OnUi(() =>
+            {
+                var popup = (ViewFilterPopupViewModel)screen.CurrentPage.BindingContext;
+                popup.ItemTapped.Execute(popup.Filters.Single());
+                popup.ItemTapped.Execute(popup.Sorts.Single());
+                popup.ApplyCommand.Execute(null);
+            });
+
+            Assert.True(screen.WaitFor("FILTER: Drinks  SORT: Name"), screen.Text);
+            Assert.DoesNotContain("Chips", screen.Text);
+            Assert.True(screen.Text.IndexOf("Cola") < screen.Text.IndexOf("Soda"), screen.Text);
         }
 
         [Fact]

@@ -13,12 +13,16 @@ using Shared.Helpers.Items;
 using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Containers;
 using Shared.Ordering.Elements;
+using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Headers;
 using Shared.Ordering.Helpers;
 using Shared.Setup;
 using Shared.ViewCellModels.Items;
 using Shared.Views.Ordering;
+using Shared.ViewPopups.Filtering;
 using Shared.Views.Sending;
+using Shared.WebApi.Objects;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using static Shared.Delegates.Delegates;
 
@@ -45,6 +49,9 @@ namespace Shared.ViewModels.Orders
         private bool orderedOnly;
         private bool cameraScanVisible;
         private int itemCount;
+        private List<ItemBrowseFilter> filters = new List<ItemBrowseFilter>();
+        private ItemBrowseSort sort;
+        private string filterText = "";
 
         public OrderViewModel(INavigation navigation, Order order, AppLinkProperties linkProperties) : base(navigation)
         {
@@ -54,6 +61,7 @@ namespace Shared.ViewModels.Orders
             settingsReader = new SettingsReader(settings);
             audioPlayer = new AudioPlayer(settings, parameterReader);
 
+            FilterSortCommand = new TapCommand(filterSortMethod, tapThresholdMillis: 1000);
             TextDoneCommand = new TapCommand(async () => await search(SearchText, false));
             SearchCommand = TextDoneCommand;
             OrderActionCommand = new TapCommand(orderActionMethod);
@@ -82,8 +90,25 @@ namespace Shared.ViewModels.Orders
         public bool HasWarning => order.Warnings;
         public bool HasRequirements => order.Incomplete;
 
-        public bool AllowFiltering => false;
-        public string FilterSortText => "";
+        public bool AllowFiltering => order.Filters.Collection.Count > 0 || order.Sorts.Collection.Count > 0;
+
+        /// <summary>
+        /// What the filter popup applied: the filters, the sort and the text.
+        /// </summary>
+        public string FilterSortText
+        {
+            get
+            {
+                var parts = new List<string>();
+                if (filters.Count > 0)
+                    parts.Add("FILTER: " + string.Join(", ", filters.Select(x => x.Description)));
+                if (sort != null)
+                    parts.Add("SORT: " + sort.Description + (sort.Direction < 0 ? " (DESC)" : ""));
+                if (!string.IsNullOrEmpty(filterText))
+                    parts.Add("TEXT: " + filterText);
+                return string.Join("  ", parts);
+            }
+        }
         public bool HasFilterText => !string.IsNullOrEmpty(FilterSortText);
         public double FilterTextHeight => HasFilterText ? 20 : 0;
 
@@ -211,10 +236,18 @@ namespace Shared.ViewModels.Orders
             refresh();
         }
 
+        /// <summary>
+        /// The items shown: the live ones (with a quantity, when only those are asked for) that
+        /// pass every applied filter and contain the filter text, newest first unless sorted.
+        /// </summary>
         private void refresh()
         {
-            var items = order.All().Where(x => !x.Deleted && (!orderedOnly || x.Qty > 0)).Reverse().ToList();
-            itemCount = items.Count;
+            var items = order.All().Where(x => !x.Deleted && (!orderedOnly || x.Qty > 0)
+                && filters.All(f => matches(field(x, f.Field), f))
+                && (string.IsNullOrEmpty(filterText) || (x.Number + " " + x.Details?.Description).IndexOf(filterText, StringComparison.OrdinalIgnoreCase) >= 0)).Reverse();
+            if (sort != null)
+                items = sort.Direction < 0 ? items.OrderByDescending(x => field(x, sort.Id)) : items.OrderBy(x => field(x, sort.Id));
+            itemCount = items.Count();
 
             var cells = new ObservableCollection<ItemViewCellModel>();
             foreach (Item item in items.Take(maximumVisibleItems))
@@ -225,6 +258,55 @@ namespace Shared.ViewModels.Orders
             NotifyPropertyChanged(nameof(HasLimitText));
             NotifyPropertyChanged(nameof(LimitText));
             NotifyPropertyChanged(nameof(LimitTextHeight));
+            NotifyPropertyChanged(nameof(FilterSortText));
+            NotifyPropertyChanged(nameof(HasFilterText));
+            NotifyPropertyChanged(nameof(FilterTextHeight));
+        }
+
+        /// <summary>
+        /// The value of the item's (else its details') property of that name; null when there is
+        /// none.
+        /// </summary>
+        private static object field(Item item, string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            object value = typeof(Item).GetProperty(name)?.GetValue(item);
+            if (value == null && item.Details != null)
+                value = typeof(ItemDetail).GetProperty(name)?.GetValue(item.Details);
+            return value;
+        }
+
+        /// <summary>
+        /// A filter's Id is the value its field must have ("contains" and "startswith" compare
+        /// so; anything else must be equal), in any letter case.
+        /// </summary>
+        private static bool matches(object field, ItemBrowseFilter filter)
+        {
+            string value = field?.ToString();
+            if (value == null)
+                return false;
+            switch (filter.CompareType?.ToLower())
+            {
+                case "contains":
+                    return value.IndexOf(filter.Id, StringComparison.OrdinalIgnoreCase) >= 0;
+                case "startswith":
+                    return value.StartsWith(filter.Id, StringComparison.OrdinalIgnoreCase);
+                default:
+                    return string.Equals(value, filter.Id, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        private async void filterSortMethod()
+        {
+            await PopupNavigation.Instance.PushAsync(new ViewFilterPopup("", order.Filters.Collection, order.Sorts.Collection, filters, sort, filterText, null, 3, true,
+                (applied, appliedSort, text) =>
+                {
+                    filters = applied;
+                    sort = appliedSort;
+                    filterText = text ?? "";
+                    refresh();
+                }));
         }
 
         private void tileActionClicked(Item item, TileActionViewModel model)
