@@ -287,6 +287,8 @@ namespace Host
                     text.Append('[').Append(OneLine(button.Text)).Append("]\n");
                 else if (element is ImageButton imageButton)
                     text.Append('[').Append(Name(imageButton) ?? "image button").Append("]\n");
+                else if (NamedTappable(element))
+                    text.Append('[').Append(Name(element)).Append("]\n");
                 else if (element is InputView input)
                     text.Append('<').Append(Name(input) ?? input.Placeholder ?? "entry").Append(": ")
                         .Append(OneLine(input.Text)).Append(">\n");
@@ -377,7 +379,12 @@ namespace Host
             element is Button button ? button.Text
             : element is ImageButton imageButton ? Name(imageButton)
             : element is Label label ? LabelText(label)
+            : NamedTappable(element) ? Name(element)
             : null;
+
+        // An icon made tappable by a gesture (no text of its own) that has a name.
+        static bool NamedTappable(Element element) =>
+            element is View view && Name(view) != null && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         static string LabelText(Label label) => label.FormattedText != null ? label.FormattedText.ToString() : label.Text;
 

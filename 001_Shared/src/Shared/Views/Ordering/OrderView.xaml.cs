@@ -40,6 +40,11 @@ namespace Shared.Views.Ordering
             InitializeComponent();
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
 
+            // The icon buttons are known by their names, as x:Name would give them.
+            btnCamera.StyleId = nameof(btnCamera);
+            btnSearch.StyleId = nameof(btnSearch);
+            btnKeypadToggle.StyleId = nameof(btnKeypadToggle);
+
             var viewModel = new OrderViewModel(Navigation, order, linkProperties);
             BindingContext = viewModel;
 
