@@ -11,6 +11,7 @@ using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Headers;
 using Shared.Setup;
+using Shared.ViewModels.Orders;
 using Shared.ViewPopups.Filtering;
 using Shared.WebApi.Objects;
 using Xunit;
@@ -113,6 +114,26 @@ namespace Tests
             screen.Enter("QTY 10010", "70");
             Assert.DoesNotContain("High Quantity", screen.Text);
             Assert.Equal(70, stored(order, "10010").Qty);
+        }
+
+        [Fact]
+        public void TheShortcutAddsItsItemTheTileActionListsItsCategoryAndTheKeypadToggles()
+        {
+            var screen = openOrder(out Order order, o => o.Shortcuts.Add(new Shortcut { Label = "ADD COLA", Value = "10010" }));
+
+            screen.Tap("ADD COLA");
+            Assert.True(screen.WaitFor("Cola 12 oz can, 24 pack"), screen.Text);
+            screen.Tap("SOFT DRINKS");
+            Assert.True(screen.WaitFor("Shared.Views.Items.ItemActionListView"), screen.Text);
+            Assert.DoesNotContain("Cola", screen.Text);
+            screen.Tap("Lemon-lime soda 2 L bottle");
+            screen.Tap("DONE");
+
+            Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
+            Assert.Contains("Lemon-lime soda 2 L bottle", screen.Text);
+            Assert.NotNull(stored(order, "10020"));
+            screen.Tap("btnKeypadToggle");
+            Assert.Equal(Xamarin.Forms.Keyboard.Text, screen.OnUi(() => ((OrderViewModel)screen.CurrentPage.BindingContext).KeyboardType));
         }
 
         [Fact]
