@@ -79,7 +79,23 @@ namespace Host
                 v.IsEnabled && (Same(Name(v), name) || Same(v.Placeholder, name))), true);
             if (input == null)
                 return false;
-            ui.Post(() => input.Text = text);
+            // Typing ends with the return key, which runs an Entry's ReturnCommand.
+            ui.Post(() =>
+            {
+                input.Text = text;
+                (input as Entry)?.SendCompleted();
+            });
+            WaitIdle();
+            return true;
+        }
+
+        /// <summary>The camera's renderer: reports a read of code to the shown camera view; false if none shows.</summary>
+        public bool Scan(string code)
+        {
+            var camera = ui.Invoke(() => Visible().OfType<CameraScan.CameraScanView>().FirstOrDefault(), true);
+            if (camera == null)
+                return false;
+            ui.Post(() => camera.ReportScanResults(new CameraScan.ScanResult { Value = code, Format = "UPC", Timestamp = DateTime.Now }));
             WaitIdle();
             return true;
         }
@@ -272,6 +288,8 @@ namespace Host
                     text.Append('[').Append(OneLine(button.Text)).Append("]\n");
                 else if (element is ImageButton imageButton)
                     text.Append('[').Append(Name(imageButton) ?? "image button").Append("]\n");
+                else if (NamedTappable(element))
+                    text.Append('[').Append(Name(element)).Append("]\n");
                 else if (element is InputView input)
                     text.Append('<').Append(Name(input) ?? input.Placeholder ?? "entry").Append(": ")
                         .Append(OneLine(input.Text)).Append(">\n");
@@ -365,7 +383,12 @@ namespace Host
             element is Button button ? button.Text
             : element is ImageButton imageButton ? Name(imageButton)
             : element is Label label ? LabelText(label)
+            : NamedTappable(element) ? Name(element)
             : null;
+
+        // An icon made tappable by a gesture (no text of its own) that has a name.
+        static bool NamedTappable(Element element) =>
+            element is View view && Name(view) != null && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         static string LabelText(Label label) => label.FormattedText != null ? label.FormattedText.ToString() : label.Text;
 

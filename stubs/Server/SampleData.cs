@@ -59,6 +59,8 @@ public class SupplierData
     public CustomerListData CustomerList { get; set; } = new CustomerListData();
     /// <summary>Order parameters of every order type; a type's own parameters override them.</summary>
     public Dictionary<string, string> OrderParameters { get; set; } = new Dictionary<string, string>();
+    /// <summary>The order screen's shortcut buttons: Label shown, Value the item number added.</summary>
+    public List<ShortcutData> OrderShortcuts { get; set; } = new List<ShortcutData>();
 
     /// <summary>The user with this id, in any letter case; null when there is none.</summary>
     public UserData FindUser(string userId) =>
@@ -110,6 +112,12 @@ public class FilterData
     public string CompareType { get; set; }
 }
 
+public class ShortcutData
+{
+    public string Label { get; set; }
+    public string Value { get; set; }
+}
+
 public class SortData
 {
     public string Id { get; set; }
@@ -144,6 +152,12 @@ public class ItemData
     public decimal Cost3 { get; set; }
     public string CategoryId { get; set; }
     public List<ItemOptionData> Options { get; set; } = new List<ItemOptionData>();
+    /// <summary>The number that replaces this item; null when it is not replaced.</summary>
+    public string Substitute { get; set; }
+    /// <summary>The quantity from which the app asks for confirmation; 0 for none.</summary>
+    public decimal HighQty { get; set; }
+    /// <summary>The order type values the item is sold on; empty for all.</summary>
+    public List<string> OrderTypes { get; set; } = new List<string>();
 }
 
 public class ItemOptionData

@@ -38,6 +38,7 @@ public static class ServerApp
         OrderRoutes.Map(app, data);
         FTNIRoutes.Map(app, data);
         ARRoutes.Map(app, data);
+        ItemRoutes.Map(app, data);
         return app;
     }
 

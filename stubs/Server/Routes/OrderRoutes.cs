@@ -59,7 +59,8 @@ public static class OrderRoutes
                 parameters[parameter.Key] = parameter.Value;
         }
 
-        return new ParameterResponse { Status = Status.Success, OrderParameters = parameters.Select(p => new Property { Key = p.Key, Value = p.Value.Replace("{service}", service) }).ToList() };
+        return new ParameterResponse { Status = Status.Success, OrderParameters = parameters.Select(p => new Property { Key = p.Key, Value = p.Value.Replace("{service}", service) }).ToList(),
+            OrderShortcuts = supplier.OrderShortcuts };
     }
 }
 
@@ -96,4 +97,5 @@ public class TypeResponse : Response
 public class ParameterResponse : Response
 {
     public List<Property> OrderParameters { get; set; }
+    public List<ShortcutData> OrderShortcuts { get; set; }
 }
