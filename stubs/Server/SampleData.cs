@@ -14,6 +14,9 @@ public class SampleData
     public List<ItemData> Items { get; set; } = new List<ItemData>();
     public List<InvoiceData> Invoices { get; set; } = new List<InvoiceData>();
     public List<BankAccountData> BankAccounts { get; set; } = new List<BankAccountData>();
+    public List<SendRuleData> SendRules { get; set; } = new List<SendRuleData>();
+    public List<InstructionData> Instructions { get; set; } = new List<InstructionData>();
+    public List<PrintFormatData> PrintFormats { get; set; } = new List<PrintFormatData>();
 
     public static SampleData Load(string folder)
     {
@@ -29,6 +32,9 @@ public class SampleData
             Items = read<ItemData>(folder, "items.json"),
             Invoices = read<InvoiceData>(folder, "invoices.json"),
             BankAccounts = read<BankAccountData>(folder, "bankaccounts.json"),
+            SendRules = read<SendRuleData>(folder, "sendrules.json"),
+            Instructions = read<InstructionData>(folder, "instructions.json"),
+            PrintFormats = read<PrintFormatData>(folder, "printformats.json"),
         };
     }
 

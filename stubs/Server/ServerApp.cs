@@ -35,6 +35,7 @@ public static class ServerApp
 
         ActivationRoutes.Map(app, data, activations);
         PingRoutes.Map(app, data, activations);
+        SendRoutes.Map(app, data);
         return app;
     }
 

@@ -1,5 +1,6 @@
 using System;
 using Shared.FileSystem;
+using Shared.Helpers.Printing;
 using Shared.Legacy.Objects;
 using Shared.ServiceInterfaces;
 using Shared.Setup.Config;
@@ -29,6 +30,8 @@ namespace Shared.Setup
             public bool PrintOnDemand { get; set; }
             public string PrinterName { get; set; }
             public string PrinterAddress { get; set; }
+            public LabelFormat LabelFormat { get; set; }
+            public ReceiptFormat ReceiptFormat { get; set; }
         }
 
         public class OfflineSettings

@@ -24,5 +24,11 @@ namespace Shared.WebApi
             var result = await Post<OrderParameterResponseRev>(url + "/Order/Parameters", new OrderParameterRequest { User = user, Customers = customers, OrderTypes = types });
             return result.Value;
         }
+
+        public async Task<OrderMetaResponse> Meta(User user, List<Customer> customers, List<Type> types)
+        {
+            var result = await Post<OrderMetaResponse>(url + "/Order/Meta", new OrderMetaRequest { User = user, Customers = customers, OrderTypes = types });
+            return result.Value;
+        }
     }
 }

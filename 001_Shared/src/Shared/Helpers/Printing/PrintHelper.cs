@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using IxvoNix.Model.Atlis.Objects.Response;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;
 

@@ -7,6 +7,7 @@ namespace Shared.Ordering.Auxiliary
     {
         public string AlertID { get; set; }
         public string Type { get; set; }
+        public string Message { get; set; }
         public bool Active { get; set; }
         public bool Bypassed { get; set; }
         public bool AttentionRequired { get; set; }

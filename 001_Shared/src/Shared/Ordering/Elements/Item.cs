@@ -33,6 +33,42 @@ namespace Shared.Ordering.Elements
         public string Number { get; set; }
         public string ListId { get; set; }
         public double Qty { get; set; }
+        public int UOM { get; set; }
+        public bool Orderable { get; set; }
+        public bool Touched { get; set; }
+        public bool Printed { get; set; }
+        public string PrintedLabel { get; set; }
+        public double QtyOnHand { get; set; }
+        public double PAR { get; set; }
+        public double Percent { get; set; }
+        public bool OverrideApplied { get; set; }
+        public double UOM1OnHand { get; set; } = -1;
+        public double UOM2OnHand { get; set; } = -1;
+        public string OriginalItem { get; set; }
+        public string OriginalDescription { get; set; }
+        public int ScanditTestScans { get; set; }
+        public int ScanditProdScans { get; set; }
+        public string CustomValue1 { get; set; }
+        public string CustomValue2 { get; set; }
+        public string CustomValue3 { get; set; }
+        public string CustomValue4 { get; set; }
+
+        /// <summary>
+        /// The extended values: the quantity times the SRP and cost of the item's unit of measure
+        /// (UOM 1, 2 or 3); zero without details.
+        /// </summary>
+        [SQLite.Ignore]
+        [JsonIgnore]
+        public ItemPricing Pricing
+        {
+            get
+            {
+                float[] srp = { Details?.SRP1 ?? 0, Details?.SRP2 ?? 0, Details?.SRP3 ?? 0 };
+                float[] cost = { Details?.Cost1 ?? 0, Details?.Cost2 ?? 0, Details?.Cost3 ?? 0 };
+                int unit = UOM >= 1 && UOM <= 3 ? UOM - 1 : 0;
+                return new ItemPricing { SRP = (float)Qty * srp[unit], Cost = (float)Qty * cost[unit] };
+            }
+        }
 
         [SQLite.Ignore]
         [JsonIgnore]

@@ -14,6 +14,10 @@ namespace Shared.Ordering.Headers
             databaseWriter = new AR.Writer(this);
         }
 
+        public float Cash { get; set; }
+        public float Check { get; set; }
+        public string CheckNumber { get; set; }
+
         public class Writer : IDatabaseWriter
         {
             private AR _ar;

@@ -101,9 +101,9 @@ namespace Shared.Ordering.Senders
 
                     var proxy = new WebApiSend();
 
-                    var response = await proxy.Batch(this.settings.User, this.order);
+                    var batchResponse = await proxy.Batch(this.settings.User, this.order);
                     // A status of 0 is the failure signal from both Batch and Finish.
-                    if (response.Status == 0)
+                    if (batchResponse.Status == 0)
                     {
                         this.reportStatus(Shared.Enums.Status.Failed, "ERROR ENCOUNTERED");
                         return false;

@@ -26,5 +26,14 @@ namespace Shared.Transmission.Objects
 
             BackgroundTaskHandler.Enqueue(this);
         }
+
+        /// <summary>
+        /// Clears the flag once the service has the row, and writes that through the row's writer.
+        /// </summary>
+        public void ReportSynced()
+        {
+            RequiresSync = false;
+            databaseWriter?.ReportSynced();
+        }
     }
 }

@@ -22,8 +22,8 @@ namespace Shared.ViewCellModels.Headers
 
         public TapCommand ItemTappedCommand { get; set; }
         /// <summary>
-        /// Runs on a right swipe over the row; a tap just after it is ignored. The row's options
-        /// that it opens are not written yet.
+        /// Runs on a right swipe over the row; a tap just after it is ignored. An order's row opens
+        /// the order's popup; other rows do nothing.
         /// </summary>
         public TapCommand SwipeRightCommand { get; set; } = new TapCommand(() => { });
         public OnHeaderDeletedDelegate OnHeaderDeleted { get; set; }

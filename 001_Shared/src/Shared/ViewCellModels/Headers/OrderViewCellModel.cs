@@ -1,4 +1,9 @@
+using System;
+using Rg.Plugins.Popup.Services;
+using Shared.Commands;
 using Shared.Ordering.Headers;
+using Shared.ViewModels.Headers;
+using Shared.ViewPopups.Headers;
 
 namespace Shared.ViewCellModels.Headers
 {
@@ -7,6 +12,7 @@ namespace Shared.ViewCellModels.Headers
         public OrderViewCellModel(Order order) : base(order)
         {
             Order = order;
+            SwipeRightCommand = new TapCommand(new Action(swipeRightMethod), tapThresholdMillis: 1000);
         }
 
         public Order Order { get; private set; }
@@ -17,6 +23,12 @@ namespace Shared.ViewCellModels.Headers
             {
                 return base.StatusText + " - " + Order.GetItemCount() + " ITEMS";
             }
+        }
+
+        private void swipeRightMethod()
+        {
+            OrderHeaderPopupViewModel model = new OrderHeaderPopupViewModel(Order) { OnHeaderDeleted = OnHeaderDeleted };
+            PopupNavigation.Instance.PushAsync(new OrderHeaderPopup(model));
         }
     }
 }
