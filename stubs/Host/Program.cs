@@ -1,5 +1,5 @@
 // The phone's stand-in: the console that starts the app and is its screen and finger. Usage:
-//   Host <dataFolder>   then lines on stdin: tap TEXT | enter NAME TEXT | back | show | quit
+//   Host <dataFolder>   then lines on stdin: tap TEXT | swipe TEXT | enter NAME TEXT | back | show | quit
 // (NAME may be quoted: enter "Search customers" abc; while a prompt is open, enter answer TEXT
 // types the answer). The page is printed whenever it changes.
 using System;
@@ -70,6 +70,10 @@ namespace Host
             {
                 case "tap":
                     if (!screen.Tap(rest))
+                        HostPlatform.Log("no match: " + rest);
+                    break;
+                case "swipe":
+                    if (!screen.Swipe(rest))
                         HostPlatform.Log("no match: " + rest);
                     break;
                 case "enter":

@@ -66,6 +66,26 @@ namespace Host
             return true;
         }
 
+        /// <summary>Swipes the first visible row whose text equals (else contains) text, in its recognizer's direction; false if none.</summary>
+        public bool Swipe(string text)
+        {
+            var action = ui.Invoke(() =>
+            {
+                var candidates = Visible().Select(e => (Element: e, Text: OwnText(e))).Where(c => c.Text != null).ToList();
+                foreach (var exact in new[] { true, false })
+                    foreach (var candidate in candidates.Where(c => exact ? Same(c.Text, text) : Contains(c.Text, text)))
+                        for (var e = candidate.Element; e != null && !(e is Page); e = e.Parent)
+                            if (e is View view && view.GestureRecognizers.OfType<SwipeGestureRecognizer>().FirstOrDefault() is SwipeGestureRecognizer swipe)
+                                return (Action)(() => swipe.SendSwiped(view, swipe.Direction));
+                return null;
+            }, true);
+            if (action == null)
+                return false;
+            ui.Post(action);
+            WaitIdle();
+            return true;
+        }
+
         /// <summary>Types text into the open prompt, else into the Entry/Editor/SearchBar whose x:Name or Placeholder is name.</summary>
         public bool Enter(string name, string text)
         {

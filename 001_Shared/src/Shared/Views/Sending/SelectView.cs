@@ -58,7 +58,7 @@ namespace Shared.Views.Sending
                 RowDefinitions = { new RowDefinition { Height = 50 }, new RowDefinition(), new RowDefinition { Height = 60 } },
                 ColumnDefinitions = { new ColumnDefinition(), new ColumnDefinition() },
             };
-            grid.Children.Add(new HeaderPanel { TopLine = "SEND", BottomLine = rows.Count + " UNSENT" }, 0, 2, 0, 1);
+            grid.Children.Add(new HeaderPanel { TopLine = "SEND ORDERS", BottomLine = rows.Count + " UNSENT" }, 0, 2, 0, 1);
             grid.Children.Add(new ScrollView { Content = list }, 0, 2, 1, 2);
             grid.Children.Add(button("BACK", BackCommand), 0, 2);
             grid.Children.Add(button("SEND", new TapCommand(send, tapThresholdMillis: 1000)), 1, 2);

@@ -1,0 +1,194 @@
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using Host;
+using Shared.Data.Repositories;
+using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Elements;
+using Shared.Ordering.Elements.Auxiliary;
+using Shared.Ordering.Headers;
+using Shared.Setup;
+using Xunit;
+
+namespace Tests
+{
+    public class SendTests : IClassFixture<ServiceFixture>
+    {
+        private readonly ServiceFixture service;
+        private string folder;
+
+        public SendTests(ServiceFixture service)
+        {
+            this.service = service;
+        }
+
+        /// <summary>
+        /// An activated device (background send) with one order of an item, stored before the app starts.
+        /// </summary>
+        private Order storeOrder(string customerNumber, string customerName, params (string Key, string Value)[] parameters)
+        {
+            folder ??= AppHost.NewDataFolder();
+            AppHost.Init(folder);
+            if (!Settings.Instance.Activated)
+                AppHost.Activate("headers", ("SendMethod", "background"));
+            var order = AppHost.NewOrder(customerNumber, customerName);
+            order.Parameters.AddRange(parameters.Select(p => new Parameter { Key = p.Key, Value = p.Value }));
+            order.Save(false);
+            var item = new Item(order, "10010") { Qty = 2, UOM = 1 };
+            item.Details = new ItemDetail { Number = "10010", Description = "Cola 12 oz can, 24 pack", UPC1 = "012345100101", SRP1 = 12.99f, Cost1 = 8.4f, AllowTagPrint = true, AllowReceiptPrint = true };
+            item.Save();
+            return order;
+        }
+
+        private static Order stored(Order order) => new Repository<Order>().Get(x => x.ID == order.ID).SingleOrDefault();
+
+        private JsonElement serverOrder(string key)
+        {
+            var body = JsonSerializer.Serialize(new { User = new { SupplierCode = "ELTETIA17" }, OrderKey = key });
+            var reply = new HttpClient().PostAsync(service.Url + "/Send/Status", new StringContent(body, Encoding.UTF8, "application/json")).Result;
+            return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
+        }
+
+        [Fact]
+        public void AnOrderSentFromSelectViewIsStoredAsSentWithTheServiceConfirmation()
+        {
+            var order = storeOrder("C1001", "Harbor Street Market");
+            var screen = AppHost.Start(folder, service.Url);
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+
+            screen.Tap("SEND");
+            Assert.True(screen.WaitFor("Shared.Views.Sending.SelectView"), screen.Text);
+            screen.Tap("SEND");
+            Assert.Null(stored(order).ConfirmationNumber);
+            screen.Tap("Harbor Street Market");
+            screen.Tap("SEND");
+
+            Assert.True(screen.WaitFor("SENT - CONFIRM:", 30000), screen.Text);
+            var sent = stored(order);
+            Assert.True(sent.Locked);
+            var held = serverOrder(sent.Key);
+            Assert.Equal(sent.ConfirmationNumber, held.GetProperty("ConfirmationNumber").GetString());
+            Assert.Contains("SENT - CONFIRM:" + sent.ConfirmationNumber, screen.Text);
+            var item = held.GetProperty("Order").GetProperty("Items").EnumerateArray().Single();
+            Assert.Equal(("10010", 2.0), (item.GetProperty("Number").GetString(), item.GetProperty("Qty").GetDouble()));
+        }
+
+        [Fact]
+        public void AnAlertThatNeedsAttentionIsShownAndStopsTheSend()
+        {
+            var order = storeOrder("C1004", "Sunrise Convenience");
+            var screen = AppHost.Start(folder, service.Url);
+            Assert.True(screen.WaitFor("Sunrise Convenience"), screen.Text);
+
+            Assert.True(screen.Swipe("Sunrise Convenience"));
+            screen.Tap("SEND");
+            Assert.True(screen.WaitFor("[X] Sunrise Convenience"), screen.Text);
+            screen.Tap("SEND");
+
+            Assert.True(screen.WaitFor("credit hold", 30000), screen.Text);
+            screen.Tap("Okay");
+            Assert.Contains("ATTENTION NEEDED", screen.Text);
+            Assert.False(stored(order).Sent);
+            Assert.Equal(JsonValueKind.Null, serverOrder(order.Key).GetProperty("ConfirmationNumber").ValueKind);
+        }
+
+        [Fact]
+        public void DeleteRemovesASentOrderAndFlagsAnUnsentOne()
+        {
+            var unsent = storeOrder("C1001", "Harbor Street Market");
+            var sent = storeOrder("C1002", "Maple Grove Grocery");
+            sent.ConfirmationNumber = "900001";
+            sent.Save(false);
+            var screen = AppHost.Start(folder, service.Url);
+            Assert.True(screen.WaitFor("Maple Grove Grocery"), screen.Text);
+
+            foreach (var name in new[] { "Maple Grove Grocery", "Harbor Street Market" })
+            {
+                screen.Swipe(name);
+                screen.Tap("DELETE");
+                Assert.True(screen.WaitFor("Delete?"), screen.Text);
+                screen.Tap("Yes");
+                Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+                Assert.DoesNotContain(name, screen.Text);
+            }
+
+            Assert.Null(stored(sent));
+            Assert.Empty(new Repository<Item>().Get(x => x.ParentID == sent.ID));
+            Assert.True(stored(unsent).Deleted);
+        }
+
+        [Fact]
+        public void LabelsAndReceiptPrintInTheFormatsChosenInThePrintSetup()
+        {
+            var order = storeOrder("C1001", "Harbor Street Market", ("EnableLabelPrinting", "true"), ("EnableReceiptPrinting", "true"));
+            var screen = AppHost.Start(folder, service.Url);
+            Assert.True(screen.WaitFor("Harbor Street Market"), screen.Text);
+
+            screen.Swipe("Harbor Street Market");
+            screen.Tap("PRINT SETUP");
+            Assert.True(screen.WaitFor("[ ] Shelf tag 2x1"), screen.Text);
+            screen.Enter("entryPrinterName", "Zebra 1");
+            screen.Tap("Shelf tag 2x1");
+            screen.Tap("Standard receipt");
+            screen.Tap("SAVE");
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            screen.Swipe("Harbor Street Market");
+            screen.Tap("PRINT LABELS");
+            screen.WaitFor("Shared.Views.Headers.HeaderView");
+            screen.Tap("PRINT RECEIPT");
+            screen.WaitIdle();
+
+            var printed = File.ReadAllText(Path.Combine(folder, "printer-Zebra 1.txt"));
+            Assert.StartsWith("SIZE 2,1\nCLS\nTEXT 10,10,\"3\",0,1,1,\"10010\"\nTEXT 10,40,\"2\",0,1,1,\"Cola 12 oz can, 24 pack\"\nTEXT 10,70,\"4\",0,1,1,\"$12.99\"\n", printed);
+            Assert.Contains("10010 Cola 12 oz can, 24 pack\n  2 x 12.99 = 25.98\n", printed);
+            Assert.Contains("1 ITEMS  TOTAL 25.98", printed);
+            var item = new Repository<Item>().Get(x => x.ParentID == order.ID).Single();
+            Assert.Equal((true, "Shelf tag 2x1"), (item.Printed, item.PrintedLabel));
+        }
+
+        [Fact]
+        public void ARequiredInstructionLeftEmptyKeepsTheOrderIncompleteAndFilledOnesAreKept()
+        {
+            var order = storeOrder("C1001", "Harbor Street Market");
+            var screen = AppHost.Start(folder, service.Url);
+            Assert.True(screen.WaitFor("Harbor Street Market"), screen.Text);
+
+            screen.Swipe("Harbor Street Market");
+            screen.Tap("META");
+            Assert.True(screen.WaitFor("PO Number: REQUIRED"), screen.Text);
+            screen.Tap("PO Number");
+            screen.Enter("entryValue", "PO-77");
+            screen.Tap("DONE");
+            Assert.True(screen.WaitFor("PO Number: PO-77"), screen.Text);
+            Assert.True(stored(order).Incomplete);
+
+            screen.Tap("Delivery Dock");
+            screen.Tap("Back dock");
+            Assert.True(screen.WaitFor("Delivery Dock: Back dock"), screen.Text);
+            var kept = stored(order);
+            Assert.False(kept.Incomplete);
+            Assert.Equal("PO-77", kept.Instructions.Single(x => x.Key == "PO").Value);
+        }
+
+        [Fact]
+        public void AFailedSyncLeavesTheRecordQueuedUntilTheServiceTakesIt()
+        {
+            var order = storeOrder("C1001", "Harbor Street Market");
+            var screen = AppHost.Start(folder);
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            Thread.Sleep(3000);
+            Assert.True(stored(order).RequiresSync);
+            Assert.True(Shared.Background.Tasks.BackgroundTaskHandler.TasksInQueue);
+
+            System.Environment.SetEnvironmentVariable("ELRANEX4_SERVICE_URL", service.Url);
+            for (int i = 0; i < 100 && stored(order).RequiresSync; i++)
+                Thread.Sleep(100);
+            Assert.False(stored(order).RequiresSync);
+            Assert.True(serverOrder(order.Key).GetProperty("Synced").GetBoolean());
+            Assert.Equal(1, serverOrder(order.Key).GetProperty("SyncedItems").GetInt32());
+        }
+    }
+}
