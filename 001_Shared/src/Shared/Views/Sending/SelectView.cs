@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Linq;
+using Shared.Background.Tasks;
 using Shared.Commands;
 using Shared.Controls.Buttons;
 using Shared.Controls.Pages;
@@ -117,6 +118,9 @@ namespace Shared.Views.Sending
                     row.Show();
                 }
             }
+
+            // A send stops the background queue once it has flushed it; the queue runs on after.
+            BackgroundTaskHandler.Start();
 
             if (sent > 0 && !rows.Any(x => x.Selected))
                 back();
