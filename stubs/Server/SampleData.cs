@@ -15,6 +15,9 @@ public class SampleData
     public List<InvoiceData> Invoices { get; set; } = new List<InvoiceData>();
     public List<BankAccountData> BankAccounts { get; set; } = new List<BankAccountData>();
     public List<FTNIUserData> FTNIUsers { get; set; } = new List<FTNIUserData>();
+    public List<SendRuleData> SendRules { get; set; } = new List<SendRuleData>();
+    public List<InstructionData> Instructions { get; set; } = new List<InstructionData>();
+    public List<PrintFormatData> PrintFormats { get; set; } = new List<PrintFormatData>();
 
     public static SampleData Load(string folder)
     {
@@ -31,6 +34,9 @@ public class SampleData
             Invoices = read<InvoiceData>(folder, "invoices.json"),
             BankAccounts = read<BankAccountData>(folder, "bankaccounts.json"),
             FTNIUsers = read<FTNIUserData>(folder, "ftniusers.json"),
+            SendRules = read<SendRuleData>(folder, "sendrules.json"),
+            Instructions = read<InstructionData>(folder, "instructions.json"),
+            PrintFormats = read<PrintFormatData>(folder, "printformats.json"),
         };
     }
 

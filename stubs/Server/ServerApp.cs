@@ -39,6 +39,7 @@ public static class ServerApp
         FTNIRoutes.Map(app, data);
         ARRoutes.Map(app, data);
         ItemRoutes.Map(app, data);
+        SendRoutes.Map(app, data);
         return app;
     }
 

@@ -1,5 +1,6 @@
 using System;
 using Shared.FileSystem;
+using Shared.Helpers.Printing;
 using Shared.Legacy.Objects;
 using Shared.ServiceInterfaces;
 using Shared.Setup.Config;
@@ -30,6 +31,7 @@ namespace Shared.Setup
             public string PrinterName { get; set; }
             public string PrinterAddress { get; set; }
             public LabelFormat LabelFormat { get; set; }
+            public ReceiptFormat ReceiptFormat { get; set; }
         }
 
         public class OfflineSettings

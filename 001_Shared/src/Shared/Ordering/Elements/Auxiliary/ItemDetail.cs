@@ -19,12 +19,12 @@ namespace Shared.Ordering.Elements.Auxiliary
         public string SearchKeys { get; set; }
         public string GroupColor { get; set; }
         public string GroupLink { get; set; }
-        public double SRP1 { get; set; }
-        public double SRP2 { get; set; }
-        public double SRP3 { get; set; }
-        public double Cost1 { get; set; }
-        public double Cost2 { get; set; }
-        public double Cost3 { get; set; }
+        public float SRP1 { get; set; }
+        public float SRP2 { get; set; }
+        public float SRP3 { get; set; }
+        public float Cost1 { get; set; }
+        public float Cost2 { get; set; }
+        public float Cost3 { get; set; }
         public double HighQty { get; set; }
         public string Substitute { get; set; }
         public string Audio { get; set; }
