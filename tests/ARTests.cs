@@ -1,5 +1,4 @@
 using System.Linq;
-using Shared.Background.Tasks;
 using Shared.Data.Repositories;
 using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Headers;
@@ -18,7 +17,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnARRecordOpensFromHomeWithTheServicesDetailsAndKeepsTheCashAndCheckQueued()
+        public void AnARRecordOpensFromHomeWithTheServicesDetailsAndSendsTheCashAndCheck()
         {
             var folder = AppHost.NewDataFolder();
             AppHost.Init(folder, service.Url);
@@ -41,8 +40,10 @@ namespace Tests
 
             Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
             var stored = new Repository<AR>().Get().Single();
-            Assert.Equal((25.5f, 100f, "1042", true), (stored.Cash, stored.Check, stored.CheckNumber, stored.RequiresSync));
-            Assert.True(BackgroundTaskHandler.TasksInQueue);
+            Assert.Equal((25.5f, 100f, "1042"), (stored.Cash, stored.Check, stored.CheckNumber));
+            for (int i = 0; i < 100 && new Repository<AR>().Get().Single().RequiresSync; i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.False(new Repository<AR>().Get().Single().RequiresSync);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace Tests
             Assert.Contains("$2.49", screen.Text);
             var item = stored(order, "10020");
             Assert.Equal("Lemon-lime soda 2 L bottle", item.Details.Description);
-            Assert.Equal(2.49, item.Details.SRP1);
+            Assert.Equal(2.49f, item.Details.SRP1);
         }
 
         [Fact]

@@ -14,6 +14,7 @@ namespace Shared.Ordering.Headers
             databaseWriter = new AR.Writer(this);
         }
 
+        public override string Key => "AR_" + ID + "_" + Created.ToString("yyyyMMddHHmmssfff") + "_" + DeviceId;
         public float Cash { get; set; }
         public float Check { get; set; }
         public string CheckNumber { get; set; }
