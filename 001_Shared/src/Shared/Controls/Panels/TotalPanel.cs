@@ -3,7 +3,8 @@ using Xamarin.Forms;
 namespace Shared.Controls.Panels
 {
     /// <summary>
-    /// The totals strip under a list, in the page's colours. Its lines come with the totals model.
+    /// The totals strip under a list, in the page's colours: one line per total of its binding
+    /// context's Lines (a TotalAccessor), label on the left and value on the right.
     /// </summary>
     public class TotalPanel : ContentView
     {
@@ -16,6 +17,20 @@ namespace Shared.Controls.Panels
         public TotalPanel()
         {
             SetBinding(BackgroundColorProperty, new Binding(nameof(BackColor), source: this));
+
+            StackLayout lines = new StackLayout { Spacing = 0, Padding = new Thickness(6, 3) };
+            lines.SetBinding(BindableLayout.ItemsSourceProperty, "Lines");
+            BindableLayout.SetItemTemplate(lines, new DataTemplate(() =>
+            {
+                Label label = new Label { FontSize = 12 };
+                label.SetBinding(Label.TextProperty, "DisplayLabel");
+                label.SetBinding(Label.TextColorProperty, new Binding(nameof(FontColor), source: this));
+                Label value = new Label { FontSize = 12, FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.EndAndExpand };
+                value.SetBinding(Label.TextProperty, "DisplayValue");
+                value.SetBinding(Label.TextColorProperty, new Binding(nameof(FontColor), source: this));
+                return new StackLayout { Orientation = StackOrientation.Horizontal, Children = { label, value } };
+            }));
+            Content = lines;
         }
     }
 }

@@ -38,8 +38,8 @@ namespace Shared.Ordering.Elements
         public bool Touched { get; set; }
         public bool Printed { get; set; }
         public string PrintedLabel { get; set; }
-        public double QtyOnHand { get; set; }
-        public double PAR { get; set; }
+        public int QtyOnHand { get; set; }
+        public int PAR { get; set; }
         public double Percent { get; set; }
         public bool OverrideApplied { get; set; }
         public double UOM1OnHand { get; set; } = -1;
@@ -64,7 +64,7 @@ namespace Shared.Ordering.Elements
 
         /// <summary>
         /// The extended values: the quantity times the SRP and cost of the item's unit of measure
-        /// (UOM 1, 2 or 3); zero without details.
+        /// (UOM 1, 2 or 3), and times the unit savings; zero without details.
         /// </summary>
         [SQLite.Ignore]
         [JsonIgnore]
@@ -75,7 +75,7 @@ namespace Shared.Ordering.Elements
                 float[] srp = { Details?.SRP1 ?? 0, Details?.SRP2 ?? 0, Details?.SRP3 ?? 0 };
                 float[] cost = { Details?.Cost1 ?? 0, Details?.Cost2 ?? 0, Details?.Cost3 ?? 0 };
                 int unit = UOM >= 1 && UOM <= 3 ? UOM - 1 : 0;
-                return new ItemPricing { SRP = (float)Qty * srp[unit], Cost = (float)Qty * cost[unit] };
+                return new ItemPricing { SRP = (float)Qty * srp[unit], Cost = (float)Qty * cost[unit], Savings = (float)Qty * (Details?.Savings ?? 0) };
             }
         }
 
@@ -86,6 +86,13 @@ namespace Shared.Ordering.Elements
         [SQLite.Ignore]
         [JsonIgnore]
         public ItemDetail Details { get; set; }
+
+        /// <summary>
+        /// Every detail the lookup gave; more than one leaves the item ambiguous.
+        /// </summary>
+        [SQLite.Ignore]
+        [JsonIgnore]
+        public List<ItemDetail> ItemDetails { get; set; } = new List<ItemDetail>();
 
         public string DetailsBlob
         {
@@ -113,12 +120,13 @@ namespace Shared.Ordering.Elements
 
         /// <summary>
         /// The item takes the detail's number, so an item added by UPC or search key is then
-        /// found by its number.
+        /// found by its number, and can be ordered.
         /// </summary>
         public void ApplyDetails(ItemDetail detail)
         {
             Details = detail;
             Number = detail.Number;
+            Orderable = true;
         }
 
         /// <summary>
@@ -126,6 +134,7 @@ namespace Shared.Ordering.Elements
         /// </summary>
         public void ApplyDetails(List<ItemDetail> details)
         {
+            ItemDetails = details;
             ApplyDetails(details[0]);
             Order?.NotifyItemModified(this);
         }

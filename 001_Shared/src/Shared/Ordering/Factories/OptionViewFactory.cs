@@ -1,6 +1,4 @@
 using System;
-using Shared.Enumerations.Ordering;
-using Shared.Helpers.Formatting;
 using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;

@@ -1,17 +1,38 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Headers;
 
 namespace Shared.Ordering.Helpers
 {
     /// <summary>
-    /// Access to an order's totals.
+    /// Access to an order's totals: the filled "general" total lines that the total panels show,
+    /// worked out again by Refresh as the items change.
     /// </summary>
-    public class TotalAccessor
+    public class TotalAccessor : INotifyPropertyChanged
     {
         private Order order;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public TotalAccessor(Order order)
         {
             this.order = order;
+        }
+
+        /// <summary>
+        /// The lines with text after the last Refresh; a total hidden by Apply is left out.
+        /// </summary>
+        public List<Total> Lines { get; private set; } = new List<Total>();
+
+        public void Refresh()
+        {
+            OrderTotalHelper helper = new OrderTotalHelper(order, "general");
+            helper.Calculate();
+            helper.Apply();
+
+            Lines = helper.Totals.FindAll(x => !string.IsNullOrEmpty(x.DisplayLabel) || !string.IsNullOrEmpty(x.DisplayValue));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Lines)));
         }
     }
 }

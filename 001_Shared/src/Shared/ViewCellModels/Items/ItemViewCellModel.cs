@@ -6,14 +6,16 @@ using Shared.Commands;
 using Shared.Controls.Buttons;
 using Shared.Helpers.Items;
 using Shared.Ordering.Elements;
+using Shared.Ordering.Factories;
+using Xamarin.Forms;
 using static Shared.Delegates.Delegates;
 
 namespace Shared.ViewCellModels.Items
 {
     /// <summary>
     /// One item row of an item list: the item's description, number, price and quantity, and its
-    /// first tile action. A quantity typed into the row is confirmed when it reaches the item's
-    /// high quantity, then saved.
+    /// first tile action and its options. A quantity typed into the row is confirmed when it reaches
+    /// the item's high quantity, then saved, and the order's totals follow.
     /// </summary>
     public class ItemViewCellModel : INotifyPropertyChanged
     {
@@ -23,11 +25,13 @@ namespace Shared.ViewCellModels.Items
         {
             Item = item;
             ActionCommand = new TapCommand(() => OnTileActionClicked?.Invoke(Item, Action));
+            OptionsCommand = new TapCommand(showOptions, tapThresholdMillis: 1000);
         }
 
         public Item Item { get; set; }
         public ICommand LinkTappedCommand { get; set; }
         public ICommand ActionCommand { get; }
+        public ICommand OptionsCommand { get; }
         public OnItemTileActionClickedHandler OnTileActionClicked { get; set; }
 
         public string Description => Item.Details?.Description ?? "looking up...";
@@ -37,6 +41,7 @@ namespace Shared.ViewCellModels.Items
 
         public TileActionViewModel Action => Item.Details?.TileActions?.FirstOrDefault();
         public bool HasAction => Action != null;
+        public bool HasOptions => Item.Details?.OptionList?.Count > 0;
 
         public string Qty
         {
@@ -56,9 +61,23 @@ namespace Shared.ViewCellModels.Items
             if (await ItemQtyHelper.Assess(Item, qty))
             {
                 Item.Qty = qty;
+                Item.Touched = true;
                 Item.Save(true);
+                Item.Order?.TotalAccessor.Refresh();
             }
             Refresh();
+        }
+
+        /// <summary>
+        /// Opens the editor of each of the item's options that has one, the first on top; each
+        /// DONE or BACK leads to the next.
+        /// </summary>
+        private async void showOptions()
+        {
+            var factory = new OptionViewFactory();
+            var views = Item.Details.OptionList.Select(x => factory.Create(Item, x, false)).Where(x => x != null).Reverse().ToList();
+            foreach (var view in views)
+                await Application.Current.MainPage.Navigation.PushAsync(view.Page, false);
         }
 
         /// <summary>

@@ -87,8 +87,8 @@ namespace Shared.ViewModels.Orders
         }
 
         public Color Backcolor => settingsReader.BackcolorLight ?? Color.White;
-        public bool HasWarning => order.Warnings;
-        public bool HasRequirements => order.Incomplete;
+        public bool HasWarning => order.Warnings || order.OptionTracker.Warnings;
+        public bool HasRequirements => order.Incomplete || order.OptionTracker.Incomplete;
 
         public bool AllowFiltering => order.Filters.Collection.Count > 0 || order.Sorts.Collection.Count > 0;
 
@@ -229,6 +229,7 @@ namespace Shared.ViewModels.Orders
                 if (await ItemQtyHelper.Assess(item, item.Qty + 1))
                 {
                     item.Qty++;
+                    item.Touched = true;
                     item.Save(true);
                 }
             }
@@ -254,6 +255,7 @@ namespace Shared.ViewModels.Orders
                 cells.Add(new ItemViewCellModel(item) { OnTileActionClicked = tileActionClicked });
 
             VisibleItems = cells;
+            order.TotalAccessor.Refresh();
             NotifyPropertyChanged(nameof(VisibleItems));
             NotifyPropertyChanged(nameof(HasLimitText));
             NotifyPropertyChanged(nameof(LimitText));
@@ -261,6 +263,8 @@ namespace Shared.ViewModels.Orders
             NotifyPropertyChanged(nameof(FilterSortText));
             NotifyPropertyChanged(nameof(HasFilterText));
             NotifyPropertyChanged(nameof(FilterTextHeight));
+            NotifyPropertyChanged(nameof(HasRequirements));
+            NotifyPropertyChanged(nameof(HasWarning));
         }
 
         /// <summary>

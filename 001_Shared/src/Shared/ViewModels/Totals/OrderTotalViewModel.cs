@@ -59,7 +59,12 @@ namespace Shared.ViewModels.Totals
 
             this.Totals.Add(new TotalHeaderViewCellModel("ALL ITEMS"));
 
-            OrderTotalHelper.Values values = orderTotalHelper.Calculations["*"];
+            // No counted item (only deleted or not yet looked up ones) leaves no "*" bucket.
+            OrderTotalHelper.Values values;
+            if (!orderTotalHelper.Calculations.TryGetValue("*", out values))
+            {
+                return;
+            }
 
             foreach (Total total in totals)
             {

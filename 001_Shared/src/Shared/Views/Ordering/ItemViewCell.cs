@@ -5,7 +5,7 @@ namespace Shared.Views.Ordering
 {
     /// <summary>
     /// The order screen's item row (an ItemViewCellModel): description, number and price, the
-    /// quantity entry and the item's tile action.
+    /// quantity entry, the item's tile action and its options.
     /// </summary>
     public class ItemViewCell : ViewCell
     {
@@ -25,6 +25,10 @@ namespace Shared.Views.Ordering
             action.SetBinding(Button.CommandProperty, "ActionCommand");
             action.SetBinding(VisualElement.IsVisibleProperty, "HasAction");
 
+            var options = new Button { FontSize = 10, Text = "OPTIONS" };
+            options.SetBinding(Button.CommandProperty, "OptionsCommand");
+            options.SetBinding(VisualElement.IsVisibleProperty, "HasOptions");
+
             var qty = new Entry { Keyboard = Keyboard.Numeric, WidthRequest = 60, HorizontalTextAlignment = TextAlignment.Center };
             qty.SetBinding(Entry.TextProperty, new Binding("Qty", BindingMode.TwoWay));
             qty.SetBinding(Entry.PlaceholderProperty, "QtyPlaceholder");
@@ -32,7 +36,7 @@ namespace Shared.Views.Ordering
             var grid = new Grid { Padding = new Thickness(6, 3), ColumnSpacing = 3 };
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = 70 });
-            grid.Children.Add(new StackLayout { Spacing = 0, Children = { description, number, price, action } });
+            grid.Children.Add(new StackLayout { Spacing = 0, Children = { description, number, price, new StackLayout { Orientation = StackOrientation.Horizontal, Children = { action, options } } } });
             Grid.SetColumn(qty, 1);
             grid.Children.Add(qty);
 
