@@ -67,6 +67,8 @@ public class SupplierData
     public Dictionary<string, string> OrderParameters { get; set; } = new Dictionary<string, string>();
     /// <summary>The order screen's shortcut buttons: Label shown, Value the item number added.</summary>
     public List<ShortcutData> OrderShortcuts { get; set; } = new List<ShortcutData>();
+    /// <summary>The order's totals definitions: "general" ones for the whole order, "group" ones per item group.</summary>
+    public List<TotalData> OrderTotals { get; set; } = new List<TotalData>();
 
     /// <summary>The user with this id, in any letter case; null when there is none.</summary>
     public UserData FindUser(string userId) =>
@@ -124,6 +126,15 @@ public class ShortcutData
     public string Value { get; set; }
 }
 
+/// <summary>A totals line: Label and Value are templates with {tokens} the app fills.</summary>
+public class TotalData
+{
+    public string Section { get; set; }
+    public string Label { get; set; }
+    public string Value { get; set; }
+    public bool HideIfNoSRP { get; set; }
+}
+
 public class SortData
 {
     public string Id { get; set; }
@@ -166,10 +177,14 @@ public class ItemData
     public List<string> OrderTypes { get; set; } = new List<string>();
 }
 
+/// <summary>An item's option: Type picks the app's editor, Options are a list's choices.</summary>
 public class ItemOptionData
 {
     public string Key { get; set; }
+    public string Type { get; set; }
     public string Description { get; set; }
+    public List<string> Options { get; set; } = new List<string>();
+    public bool Required { get; set; }
 }
 
 public class InvoiceData

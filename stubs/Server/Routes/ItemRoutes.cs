@@ -55,9 +55,16 @@ public static class ItemRoutes
         data.Items.Where(i => i.OrderTypes.Count == 0
             || (request.OrderTypes ?? new List<TypeRef>()).All(t => i.OrderTypes.Contains(t.Value)));
 
+    static CategoryData Top(ItemData item, SampleData data)
+    {
+        var category = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId);
+        return data.Categories.FirstOrDefault(c => c.ID == category?.ParentId) ?? category;
+    }
+
     static string[] Keys(ItemData item) => (item.SearchKeys ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 
-    /// <summary>The app's ItemDetail; its tile action lists the other items of its category.</summary>
+    /// <summary>The app's ItemDetail; its tile action lists the other items of its category, its
+    /// totals group is its top category.</summary>
     static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
     {
         ["Number"] = item.Number,
@@ -68,6 +75,9 @@ public static class ItemRoutes
         ["Cost1"] = item.Cost1, ["Cost2"] = item.Cost2, ["Cost3"] = item.Cost3,
         ["HighQty"] = item.HighQty,
         ["Substitute"] = item.Substitute,
+        ["TotalGroupId"] = Top(item, data)?.ID,
+        ["TotalGroupDescription"] = Top(item, data)?.Description,
+        ["OptionList"] = item.Options,
         ["TileActions"] = new[]
         {
             new { Text = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId)?.Description?.ToUpper() ?? item.CategoryId,

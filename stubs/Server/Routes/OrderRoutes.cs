@@ -2,7 +2,7 @@
 // customers of the requesting user with the supplier's customer-list filters, sorts and
 // parameters; POST /Order/Types lists the order types; POST /Order/Parameters gives the
 // supplier's order parameters merged with those of the requested types (the FTNI payment
-// service's address among them, on this same server).
+// service's address among them, on this same server), its shortcuts and totals definitions.
 namespace Server.Routes;
 
 public static class OrderRoutes
@@ -60,7 +60,7 @@ public static class OrderRoutes
         }
 
         return new ParameterResponse { Status = Status.Success, OrderParameters = parameters.Select(p => new Property { Key = p.Key, Value = p.Value.Replace("{service}", service) }).ToList(),
-            OrderShortcuts = supplier.OrderShortcuts };
+            OrderShortcuts = supplier.OrderShortcuts, OrderTotals = supplier.OrderTotals };
     }
 }
 
@@ -98,4 +98,5 @@ public class ParameterResponse : Response
 {
     public List<Property> OrderParameters { get; set; }
     public List<ShortcutData> OrderShortcuts { get; set; }
+    public List<TotalData> OrderTotals { get; set; }
 }
