@@ -20,10 +20,21 @@ namespace Shared.Ordering.Helpers
             this.order = order;
         }
 
+        private List<Total> lines;
+
         /// <summary>
-        /// The lines with text after the last Refresh; a total hidden by Apply is left out.
+        /// The lines with text after the last Refresh (the first read refreshes); a total hidden
+        /// by Apply is left out.
         /// </summary>
-        public List<Total> Lines { get; private set; } = new List<Total>();
+        public List<Total> Lines
+        {
+            get
+            {
+                if (lines == null)
+                    Refresh();
+                return lines;
+            }
+        }
 
         public void Refresh()
         {
@@ -31,7 +42,7 @@ namespace Shared.Ordering.Helpers
             helper.Calculate();
             helper.Apply();
 
-            Lines = helper.Totals.FindAll(x => !string.IsNullOrEmpty(x.DisplayLabel) || !string.IsNullOrEmpty(x.DisplayValue));
+            lines = helper.Totals.FindAll(x => !string.IsNullOrEmpty(x.DisplayLabel) || !string.IsNullOrEmpty(x.DisplayValue));
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Lines)));
         }
     }
