@@ -67,6 +67,8 @@ public class SupplierData
     public Dictionary<string, string> OrderParameters { get; set; } = new Dictionary<string, string>();
     /// <summary>The order screen's shortcut buttons: Label shown, Value the item number added.</summary>
     public List<ShortcutData> OrderShortcuts { get; set; } = new List<ShortcutData>();
+    /// <summary>The parameters, filters and sorts of the item browse list.</summary>
+    public CustomerListData ItemBrowse { get; set; } = new CustomerListData();
 
     /// <summary>The user with this id, in any letter case; null when there is none.</summary>
     public UserData FindUser(string userId) =>
@@ -137,6 +139,12 @@ public class CategoryData
     public string Description { get; set; }
     public bool HasSubcategories { get; set; }
     public bool BrowseResults { get; set; }
+    public bool IsSelectable { get; set; }
+    public bool IsDeletable { get; set; }
+    /// <summary>The colour of its group of items (hex); null for white.</summary>
+    public string Color { get; set; }
+    /// <summary>Its item-set PDF in the data folder's "files"; null for none.</summary>
+    public string Document { get; set; }
     /// <summary>Null for a top-level category.</summary>
     public string ParentId { get; set; }
 }

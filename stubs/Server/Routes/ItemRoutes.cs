@@ -1,6 +1,6 @@
 // Stand-in for the supplier's web service: POST /Item/Detail looks an item up by number, UPC or
 // search key, POST /Item/Search lists the items of categories (and their subcategories), narrowed
-// by a text; both answer for a known customer with the items sold on the order's types.
+// by a text (with the item-set display of a single category); both answer for a known customer with the items sold on the order's types.
 namespace Server.Routes;
 
 public static class ItemRoutes
@@ -10,7 +10,7 @@ public static class ItemRoutes
         app.MapPost("/Item/Detail", async (HttpRequest http) =>
             ServerApp.Reply(Detail(await ServerApp.ReadAsync<DetailRequest>(http), data)));
         app.MapPost("/Item/Search", async (HttpRequest http) =>
-            ServerApp.Reply(Search(await ServerApp.ReadAsync<SearchRequest>(http), data)));
+            ServerApp.Reply(Search(await ServerApp.ReadAsync<SearchRequest>(http), data, $"{http.Scheme}://{http.Host}")));
     }
 
     public static Response Detail(DetailRequest request, SampleData data)
@@ -26,7 +26,7 @@ public static class ItemRoutes
         return new ItemResponse { Status = Status.Success, ItemDetails = items.Select(i => ToDetail(i, data)).ToList() };
     }
 
-    public static Response Search(SearchRequest request, SampleData data)
+    public static Response Search(SearchRequest request, SampleData data, string service = "")
     {
         var refusal = Check(request, data);
         if (refusal != null)
@@ -37,10 +37,15 @@ public static class ItemRoutes
         var items = Sold(request, data).Where(i =>
             (ids.Count == 0 || ids.Contains(i.CategoryId) || ids.Contains(data.Categories.FirstOrDefault(c => c.ID == i.CategoryId)?.ParentId))
             && (value == "" || i.Number.Contains(value) || i.Description.Contains(value, StringComparison.OrdinalIgnoreCase)));
-        return new ItemResponse { Status = Status.Success, ItemDetails = items.Select(i => ToDetail(i, data)).ToList() };
+        return new ItemResponse
+        {
+            Status = Status.Success,
+            ItemDetails = items.Select(i => ToDetail(i, data)).ToList(),
+            ItemSetDisplay = ids.Count == 1 ? CategoryRoutes.Display(ids[0], data, service) : null,
+        };
     }
 
-    static Response Check(DetailRequest request, SampleData data)
+    internal static Response Check(DetailRequest request, SampleData data)
     {
         if (request == null)
             return Response.Refuse("The item request is empty.");
@@ -51,14 +56,14 @@ public static class ItemRoutes
     }
 
     /// <summary>The items sold on every one of the request's order types.</summary>
-    static IEnumerable<ItemData> Sold(DetailRequest request, SampleData data) =>
+    internal static IEnumerable<ItemData> Sold(DetailRequest request, SampleData data) =>
         data.Items.Where(i => i.OrderTypes.Count == 0
             || (request.OrderTypes ?? new List<TypeRef>()).All(t => i.OrderTypes.Contains(t.Value)));
 
     static string[] Keys(ItemData item) => (item.SearchKeys ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 
     /// <summary>The app's ItemDetail; its tile action lists the other items of its category.</summary>
-    static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
+    internal static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
     {
         ["Number"] = item.Number,
         ["Description"] = item.Description,
@@ -68,6 +73,9 @@ public static class ItemRoutes
         ["Cost1"] = item.Cost1, ["Cost2"] = item.Cost2, ["Cost3"] = item.Cost3,
         ["HighQty"] = item.HighQty,
         ["Substitute"] = item.Substitute,
+        ["CategoryId1"] = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId)?.ParentId ?? item.CategoryId,
+        ["CategoryId2"] = item.CategoryId,
+        ["GroupColor"] = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId)?.Color ?? "#FFFFFF",
         ["TileActions"] = new[]
         {
             new { Text = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId)?.Description?.ToUpper() ?? item.CategoryId,
@@ -111,5 +119,6 @@ public static class ItemRoutes
     public class ItemResponse : Response
     {
         public List<Dictionary<string, object>> ItemDetails { get; set; } = new List<Dictionary<string, object>>();
+        public CategoryRoutes.SetDisplay ItemSetDisplay { get; set; }
     }
 }

@@ -1,7 +1,8 @@
 namespace Shared.Ordering.Auxiliary
 {
     /// <summary>
-    /// An item category. HasSubcategories and BrowseResults tell how a tap on it opens.
+    /// An item category. HasSubcategories and BrowseResults tell how a tap on it opens;
+    /// a selectable one can be picked to add all its items, a deletable one removed.
     /// </summary>
     public class Category
     {
@@ -18,5 +19,7 @@ namespace Shared.Ordering.Auxiliary
         public string Description { get; set; }
         public bool HasSubcategories { get; set; }
         public bool BrowseResults { get; set; }
+        public bool IsSelectable { get; set; }
+        public bool IsDeletable { get; set; }
     }
 }

@@ -9,36 +9,23 @@ using Xamarin.Forms;
 using IxvoNix.DTO.Requests;
 using IxvoNix.DTO.Responses;
 
-using Shared.Caching;
-using Shared.Caching.Objects;
 using Shared.Commands;
 using Shared.Extensions;
 using Shared.Helpers.Navigation;
 using Shared.ViewCellModels.Categories;
 using Shared.ViewModels.Base;
-using Shared.ViewModels.Categories.Managers;
-using Shared.ViewModels.Items.Selections;
-using Shared.ViewModels.Ordering.Aggregation;
 using Shared.WebApi;
 using Shared.WebApi.Objects;
-using Shared.Views.Account;
 using Shared.Views.Categories;
 using Shared.Views.Items;
 using Shared.Views.Ordering;
-using Shared.Ordering.Templates;
 using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Headers;
-using Shared.Preferences;
-using Shared.Shapes;
-using Shared.Setup.Resources;
 using Shared.Views.Dashboards;
 
-using IxvoNix.DTO.Abstractions.Responses;
 using Shared.Helpers;
-using Shared.ViewModels.Base.Enums;
-using Shared.Exceptions;
 using Shared.Setup;
 
 namespace Shared.ViewModels.Categories

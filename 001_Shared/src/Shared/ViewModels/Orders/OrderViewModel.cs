@@ -267,7 +267,7 @@ namespace Shared.ViewModels.Orders
         /// The value of the item's (else its details') property of that name; null when there is
         /// none.
         /// </summary>
-        private static object field(Item item, string name)
+        internal static object field(Item item, string name)
         {
             if (string.IsNullOrEmpty(name))
                 return null;
@@ -281,7 +281,7 @@ namespace Shared.ViewModels.Orders
         /// A filter's Id is the value its field must have ("contains" and "startswith" compare
         /// so; anything else must be equal), in any letter case.
         /// </summary>
-        private static bool matches(object field, ItemBrowseFilter filter)
+        internal static bool matches(object field, ItemBrowseFilter filter)
         {
             string value = field?.ToString();
             if (value == null)

@@ -3,9 +3,13 @@ using Shared.Controls.Buttons;
 using Shared.Controls.Pages;
 using Shared.Converters;
 using Shared.Ordering.Headers;
+using Shared.ViewCellModels.Items;
+using Shared.ViewModels.Items;
+using Shared.ViewModels.Orders;
 using Shared.WebApi.Objects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Syncfusion.DataSource;
 using SyncList = Syncfusion.ListView.XForms;
 
 
@@ -36,11 +40,15 @@ namespace Shared.Views.Items
         }
 
         /// <summary>
-        /// The browse screen for an order's items; the view model that binds them is not written
-        /// yet.
+        /// The browse screen for an order's items, grouped when the items name a group field.
         /// </summary>
         public ItemBrowseView(Order order, BrowsableItems items) : this()
         {
+            NavigationPage.SetHasNavigationBar(this, false);
+            var model = new ItemBrowseViewModel(Navigation, order, items);
+            if (model.GroupField != "")
+                lstItems.DataSource.GroupDescriptors.Add(new GroupDescriptor { KeySelector = x => OrderViewModel.field(((ItemViewCellModel)x).Item, model.GroupField) });
+            BindingContext = model;
         }
 
         /// <summary>

@@ -6,7 +6,8 @@ namespace Shared.Ordering.Elements.Auxiliary
     /// <summary>
     /// What the service tells of an item: its number, description, codes and search keys, its
     /// prices and costs per unit, the high quantity that asks for confirmation, a substitute
-    /// number when the item is replaced, the sound to play when it is found, and its tile actions.
+    /// number when the item is replaced, its categories, list and group (colour, link), the sound
+    /// to play when it is found, and its tile actions.
     /// </summary>
     public class ItemDetail
     {
@@ -17,6 +18,9 @@ namespace Shared.Ordering.Elements.Auxiliary
         public string UPC3 { get; set; }
         public string UPC4 { get; set; }
         public string SearchKeys { get; set; }
+        public string ListId { get; set; }
+        public string CategoryId1 { get; set; }
+        public string CategoryId2 { get; set; }
         public string GroupColor { get; set; }
         public string GroupLink { get; set; }
         public float SRP1 { get; set; }

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using IxvoNix.DTO.Requests;
+using IxvoNix.DTO.Responses;
+using IxvoNix.DTO.Responses.Base;
+using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Headers;
+using Shared.Setup;
+using Shared.Setup.Config;
+using Shared.WebApi.Base;
+
+namespace Shared.WebApi
+{
+    /// <summary>
+    /// The supplier's item categories for an order; null when the service cannot be reached.
+    /// </summary>
+    public class WebApiCategory : WebApiClient
+    {
+        public WebApiCategory(Settings settings) : base(30000, -1)
+        {
+        }
+
+        /// <summary>
+        /// The categories under the path (the top ones for an empty path).
+        /// </summary>
+        public async Task<CategoryResponseRev> Get(User user, Order order, List<Category> path)
+        {
+            var result = await Post<CategoryResponseRev>(url + "/Category", request(user, order, path));
+            return result.Value;
+        }
+
+        public async Task<bool> Delete(User user, Order order, Category category)
+        {
+            var result = await Post<Response>(url + "/Category/Delete", request(user, order, new List<Category> { category }));
+            return result.Value != null && result.Value.Status != Status.Error;
+        }
+
+        private static CategoryRequest request(User user, Order order, List<Category> categories)
+        {
+            return new CategoryRequest { User = user, ActiveOrderKey = order.Key, Customers = order.Customers, OrderTypes = order.Types, Categories = categories };
+        }
+    }
+}
