@@ -64,7 +64,7 @@ public static class CategoryRoutes
 
         var keywords = request.Parameters?.Keywords ?? new List<string>();
         var text = request.Parameters?.Text?.Trim() ?? "";
-        var items = ItemRoutes.Sold(request, data).Where(i => keywords.All(k => Path(i.CategoryId, data).Contains(k))
+        var items = ItemRoutes.Sold(request, data).Where(i => keywords.All(k => Ancestry(i.CategoryId, data).Contains(k))
             && (text == "" || i.Number.Contains(text) || i.Description.Contains(text, StringComparison.OrdinalIgnoreCase)));
         var browse = data.FindSupplier(request.User?.SupplierCode)?.ItemBrowse ?? new CustomerListData();
         return new BrowseResponse
@@ -95,7 +95,7 @@ public static class CategoryRoutes
     }
 
     /// <summary>The category's id and the ids above it.</summary>
-    static List<string> Path(string id, SampleData data)
+    static List<string> Ancestry(string id, SampleData data)
     {
         var path = new List<string>();
         for (var c = data.Categories.FirstOrDefault(x => x.ID == id); c != null; c = data.Categories.FirstOrDefault(x => x.ID == c.ParentId))

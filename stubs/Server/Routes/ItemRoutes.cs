@@ -1,6 +1,7 @@
 // Stand-in for the supplier's web service: POST /Item/Detail looks an item up by number, UPC or
-// search key, POST /Item/Search lists the items of categories (and their subcategories), narrowed
-// by a text (with the item-set display of a single category); both answer for a known customer with the items sold on the order's types.
+// search key, POST /Item/Search lists the items of categories (and their subcategories; "*" for
+// all), narrowed by a text, with the item-set display of a single category; both answer for a
+// known customer with the items sold on the order's types.
 namespace Server.Routes;
 
 public static class ItemRoutes
@@ -33,9 +34,12 @@ public static class ItemRoutes
             return refusal;
 
         var ids = (request.Filter?.Categories ?? new List<CategoryRef>()).Select(c => c.ID).ToList();
+        // A path (each category under the one before) stands for its last category.
+        if (ids.Count > 1 && ids.Skip(1).Select((id, n) => data.Categories.FirstOrDefault(c => c.ID == id)?.ParentId == ids[n]).All(x => x))
+            ids = ids.TakeLast(1).ToList();
         var value = request.Value?.Trim() ?? "";
         var items = Sold(request, data).Where(i =>
-            (ids.Count == 0 || ids.Contains(i.CategoryId) || ids.Contains(data.Categories.FirstOrDefault(c => c.ID == i.CategoryId)?.ParentId))
+            (ids.Count == 0 || ids.Contains("*") || ids.Contains(i.CategoryId) || ids.Contains(data.Categories.FirstOrDefault(c => c.ID == i.CategoryId)?.ParentId))
             && (value == "" || i.Number.Contains(value) || i.Description.Contains(value, StringComparison.OrdinalIgnoreCase)));
         return new ItemResponse
         {

@@ -1,0 +1,195 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Host;
+using Shared.Data.Repositories;
+using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Elements;
+using Shared.Ordering.Headers;
+using Shared.Setup;
+using Shared.ViewModels.Categories;
+using Shared.ViewModels.Items;
+using Shared.Views.Categories;
+using Shared.Views.Items;
+using Shared.WebApi;
+using Xunit;
+
+namespace Tests
+{
+    public class BrowseTests : IClassFixture<ServiceFixture>
+    {
+        private readonly ServiceFixture service;
+
+        public BrowseTests(ServiceFixture service)
+        {
+            this.service = service;
+        }
+
+        /// <summary>
+        /// Starts the app on the home screen with one stored order and opens page on it, as the
+        /// order dashboard's tile does.
+        /// </summary>
+        private Screen open(out Order order, System.Func<Order, Xamarin.Forms.Page> page)
+        {
+            var folder = AppHost.NewDataFolder();
+            AppHost.Init(folder, service.Url);
+            AppHost.Activate("headers");
+            order = AppHost.NewOrder("C1001", "Harbor Street Market");
+            var screen = AppHost.Start(folder, service.Url);
+            Assert.True(screen.WaitFor("Harbor Street Market"), screen.Text);
+            var opened = order;
+            screen.OnUi(() => screen.CurrentPage.Navigation.PushAsync(page(opened), false));
+            return screen;
+        }
+
+        private Screen openCategories(out Order order, System.Action<Order> setup = null)
+        {
+            return open(out order, o =>
+            {
+                setup?.Invoke(o);
+                var response = Task.Run(() => new WebApiCategory(Settings.Instance).Get(Settings.Instance.User, o, new List<Category>())).Result;
+                return new OrderCategoryView(o, response.CategorySet, response.Categories, new List<Category>());
+            });
+        }
+
+        private static List<Item> stored(Order order)
+        {
+            return new Repository<Item>().Get(x => x.ParentID == order.ID && !x.Deleted).ToList();
+        }
+
+        [Fact]
+        public void ABrowseOrderShowsTheServicesItemsGroupedFilteredAndSortedAndKeepsAnEnteredQuantity()
+        {
+            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
+            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
+            screen.Enter("entryUserId", "rep1");
+            screen.Tap("ACTIVATE");
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            screen.Tap("NEW");
+            Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
+            screen.Tap("Harbor");
+            Assert.True(screen.WaitFor("Browse the catalog"), screen.Text);
+            screen.Tap("Browse the catalog");
+
+            Assert.True(screen.WaitFor("Shared.Views.Items.ItemBrowseView"), screen.Text);
+            Assert.True(screen.Text.IndexOf("BEV-SODA") < screen.Text.IndexOf("Cola 12 oz") && screen.Text.IndexOf("HW") > screen.Text.IndexOf("Trail mix"), screen.Text);
+            Assert.Contains("VIEW PDF", screen.Text);
+
+            screen.Tap("FILTER/SORT");
+            screen.Tap("Group");
+            screen.Tap("Snacks");
+            screen.Tap("DESCRIPTION");
+            screen.Tap("APPLY");
+            Assert.True(screen.WaitFor("FILTER: Snacks  SORT: DESCRIPTION"), screen.Text);
+            Assert.DoesNotContain("Cola", screen.Text);
+            Assert.True(screen.Text.IndexOf("Sea salt") < screen.Text.IndexOf("Trail mix 10") && screen.Text.IndexOf("Trail mix 10") < screen.Text.IndexOf("Trail mix 12"), screen.Text);
+
+            screen.Enter("QTY 20020", "3");
+            var order = new Repository<Order>().Get().Single();
+            var item = new Repository<Item>().Get(x => x.ParentID == order.ID).Single();
+            Assert.Equal(("20020", 3d), (item.Number, item.Qty));
+        }
+
+        [Fact]
+        public void ACategoryDrillsBrowsesOrListsItsItemsAndAPdfLinkPicksAnItem()
+        {
+            var screen = openCategories(out Order order);
+            Assert.True(screen.WaitFor("My favorites"), screen.Text);
+            screen.Swipe("My favorites");
+            screen.Tap("Yes");
+            Assert.True(screen.WaitFor("Hardware"), screen.Text);
+            Assert.DoesNotContain("My favorites", screen.Text);
+
+            screen.Tap("Beverages");
+            Assert.True(screen.WaitFor("Bottled water"), screen.Text);
+            screen.Tap("Bottled water");
+            Assert.True(screen.WaitFor("Shared.Views.Items.ItemActionListView"), screen.Text);
+            Assert.Contains("Spring water", screen.Text);
+            screen.Tap("BACK");
+
+            Assert.True(screen.WaitFor("Soft drinks"), screen.Text);
+            Thread.Sleep(600);
+            screen.Tap("Soft drinks");
+            Assert.True(screen.WaitFor("item/10020"), screen.Text);
+            Assert.Contains("ItemPDFView", screen.Text);
+            screen.Tap("item/10020");
+            Assert.True(screen.WaitFor("Added"), screen.Text);
+            screen.Tap("Okay");
+            Assert.Equal(new[] { ("10020", 1d) }, stored(order).Select(x => (x.Number, x.Qty)));
+            screen.Tap("DONE");
+
+            Assert.True(screen.WaitFor("Soft drinks"), screen.Text);
+            screen.Back();
+            Assert.True(screen.WaitFor("Snacks"), screen.Text);
+            screen.Tap("Snacks");
+            Assert.True(screen.WaitFor("Shared.Views.Items.ItemBrowseView"), screen.Text);
+            Assert.Contains("Trail mix", screen.Text);
+            Assert.DoesNotContain("Cola", screen.Text);
+        }
+
+        [Fact]
+        public void AddingSelectedCategoriesAddsEachNewItemOnceUnderItsFirstCategory()
+        {
+            var screen = openCategories(out Order order, o =>
+            {
+                var existing = new Item(o, "10020");
+                o.Add(existing);
+                existing.Save(true);
+            });
+            Assert.True(screen.WaitFor("All items"), screen.Text);
+
+            // "All items" comes last, so it finds only items the other categories found.
+            screen.OnUi(() =>
+            {
+                var model = (CategoryViewModel)screen.CurrentPage.BindingContext;
+                model.SelectAllCommand.Execute(null);
+                model.AddSelectedCommand.Execute(null);
+            });
+            Assert.True(screen.WaitFor("Add Selected?"), screen.Text);
+            screen.Tap("Yes");
+
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            var items = stored(order).OrderBy(x => x.Number).Select(x => x.Number + " " + x.ListId);
+            Assert.Equal(new[] { "10010 BEV", "10020 ", "10110 BEV", "20010 SNK", "20020 SNK", "20030 SNK", "30010 HW", "30020 HW" }, items);
+        }
+
+        [Fact]
+        public void CategorySearchMatchesByStartOrAnywhereAsTheSetSays()
+        {
+            AppHost.Init(AppHost.NewDataFolder());
+            var all = new List<Category> { new Category("BEV") { Description = "Beverages" }, new Category("W") { Description = "Bottled water" } };
+            string[] found(string searchType, string text)
+            {
+                var model = new CategoryViewModel(null, null, new CategorySet { SearchType = searchType }, all);
+                model.TextChangedCommand.Execute(text);
+                return model.Categories.Select(x => x.Category.ID).ToArray();
+            }
+
+            Assert.Equal(new[] { "BEV", "W" }, found("StartsWith", "b"));
+            Assert.Empty(found("StartsWith", "wat"));
+            Assert.Equal(new[] { "W" }, found("contains", "WAT"));
+            Assert.Equal(new[] { "BEV", "W" }, found("contains", ""));
+        }
+
+        [Fact]
+        public void SearchingAllItemsListsTheMatchesOrNoneAndBrowseSearchAsksTheService()
+        {
+            var screen = open(out Order order, o => new SearchItemListView(o));
+            screen.Enter("search all items", "nothing like it");
+            Assert.True(screen.WaitFor("Shared.Views.Items.ItemActionListView"), screen.Text);
+            Assert.DoesNotContain("(", screen.Text);
+            screen.Tap("BACK");
+            screen.Enter("search all items", "trail");
+            Assert.True(screen.WaitFor("Trail mix 12 oz bag"), screen.Text);
+            screen.Tap("Trail mix 12 oz bag");
+            Assert.Equal(new[] { "20020" }, stored(order).Select(x => x.Number));
+
+            screen.OnUi(() => screen.CurrentPage.Navigation.PushAsync(new ItemBrowseSearchView(order), false));
+            Assert.True(screen.WaitFor("ItemBrowseSearchView"), screen.Text);
+            screen.Enter("search for...", "chips");
+            Assert.True(screen.WaitFor("Sea salt potato chips"), screen.Text);
+            Assert.Equal(new[] { "20010" }, screen.OnUi(() => ((ItemBrowseViewModel)screen.CurrentPage.BindingContext).VisibleItems.Select(x => x.Number).ToArray()));
+        }
+    }
+}
