@@ -101,6 +101,15 @@ namespace Shared.ViewModels.Items
         public TapCommand DashCommand { get; set; }
 
         /// <summary>
+        /// Back from another screen, the rows take up the order's lines added there.
+        /// </summary>
+        public override void ViewAppearing(bool firstAppearance)
+        {
+            if (!firstAppearance)
+                load(items);
+        }
+
+        /// <summary>
         /// One row per item: the order's own line when it has the number, else a new line that
         /// joins the order when a quantity is entered on it.
         /// </summary>
