@@ -69,6 +69,8 @@ public class SupplierData
     public List<ShortcutData> OrderShortcuts { get; set; } = new List<ShortcutData>();
     /// <summary>The order's totals definitions: "general" ones for the whole order, "group" ones per item group.</summary>
     public List<TotalData> OrderTotals { get; set; } = new List<TotalData>();
+    /// <summary>The parameters, filters and sorts of the item browse list.</summary>
+    public CustomerListData ItemBrowse { get; set; } = new CustomerListData();
 
     /// <summary>The user with this id, in any letter case; null when there is none.</summary>
     public UserData FindUser(string userId) =>
@@ -148,6 +150,12 @@ public class CategoryData
     public string Description { get; set; }
     public bool HasSubcategories { get; set; }
     public bool BrowseResults { get; set; }
+    public bool IsSelectable { get; set; }
+    public bool IsDeletable { get; set; }
+    /// <summary>The colour of its group of items (hex); null for white.</summary>
+    public string Color { get; set; }
+    /// <summary>Its item-set PDF in the data folder's "files"; null for none.</summary>
+    public string Document { get; set; }
     /// <summary>Null for a top-level category.</summary>
     public string ParentId { get; set; }
 }

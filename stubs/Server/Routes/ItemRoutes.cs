@@ -1,6 +1,7 @@
 // Stand-in for the supplier's web service: POST /Item/Detail looks an item up by number, UPC or
-// search key, POST /Item/Search lists the items of categories (and their subcategories), narrowed
-// by a text; both answer for a known customer with the items sold on the order's types.
+// search key, POST /Item/Search lists the items of categories (and their subcategories; "*" for
+// all), narrowed by a text, with the item-set display of a single category; both answer for a
+// known customer with the items sold on the order's types.
 namespace Server.Routes;
 
 public static class ItemRoutes
@@ -10,7 +11,7 @@ public static class ItemRoutes
         app.MapPost("/Item/Detail", async (HttpRequest http) =>
             ServerApp.Reply(Detail(await ServerApp.ReadAsync<DetailRequest>(http), data)));
         app.MapPost("/Item/Search", async (HttpRequest http) =>
-            ServerApp.Reply(Search(await ServerApp.ReadAsync<SearchRequest>(http), data)));
+            ServerApp.Reply(Search(await ServerApp.ReadAsync<SearchRequest>(http), data, $"{http.Scheme}://{http.Host}")));
     }
 
     public static Response Detail(DetailRequest request, SampleData data)
@@ -26,21 +27,29 @@ public static class ItemRoutes
         return new ItemResponse { Status = Status.Success, ItemDetails = items.Select(i => ToDetail(i, data)).ToList() };
     }
 
-    public static Response Search(SearchRequest request, SampleData data)
+    public static Response Search(SearchRequest request, SampleData data, string service = "")
     {
         var refusal = Check(request, data);
         if (refusal != null)
             return refusal;
 
         var ids = (request.Filter?.Categories ?? new List<CategoryRef>()).Select(c => c.ID).ToList();
+        // A path (each category under the one before) stands for its last category.
+        if (ids.Count > 1 && ids.Skip(1).Select((id, n) => data.Categories.FirstOrDefault(c => c.ID == id)?.ParentId == ids[n]).All(x => x))
+            ids = ids.TakeLast(1).ToList();
         var value = request.Value?.Trim() ?? "";
         var items = Sold(request, data).Where(i =>
-            (ids.Count == 0 || ids.Contains(i.CategoryId) || ids.Contains(data.Categories.FirstOrDefault(c => c.ID == i.CategoryId)?.ParentId))
+            (ids.Count == 0 || ids.Contains("*") || ids.Contains(i.CategoryId) || ids.Contains(data.Categories.FirstOrDefault(c => c.ID == i.CategoryId)?.ParentId))
             && (value == "" || i.Number.Contains(value) || i.Description.Contains(value, StringComparison.OrdinalIgnoreCase)));
-        return new ItemResponse { Status = Status.Success, ItemDetails = items.Select(i => ToDetail(i, data)).ToList() };
+        return new ItemResponse
+        {
+            Status = Status.Success,
+            ItemDetails = items.Select(i => ToDetail(i, data)).ToList(),
+            ItemSetDisplay = ids.Count == 1 ? CategoryRoutes.Display(ids[0], data, service) : null,
+        };
     }
 
-    static Response Check(DetailRequest request, SampleData data)
+    internal static Response Check(DetailRequest request, SampleData data)
     {
         if (request == null)
             return Response.Refuse("The item request is empty.");
@@ -51,7 +60,7 @@ public static class ItemRoutes
     }
 
     /// <summary>The items sold on every one of the request's order types.</summary>
-    static IEnumerable<ItemData> Sold(DetailRequest request, SampleData data) =>
+    internal static IEnumerable<ItemData> Sold(DetailRequest request, SampleData data) =>
         data.Items.Where(i => i.OrderTypes.Count == 0
             || (request.OrderTypes ?? new List<TypeRef>()).All(t => i.OrderTypes.Contains(t.Value)));
 
@@ -65,7 +74,7 @@ public static class ItemRoutes
 
     /// <summary>The app's ItemDetail; its tile action lists the other items of its category, its
     /// totals group is its top category.</summary>
-    static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
+    internal static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
     {
         ["Number"] = item.Number,
         ["Description"] = item.Description,
@@ -78,6 +87,9 @@ public static class ItemRoutes
         ["TotalGroupId"] = Top(item, data)?.ID,
         ["TotalGroupDescription"] = Top(item, data)?.Description,
         ["OptionList"] = item.Options,
+        ["CategoryId1"] = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId)?.ParentId ?? item.CategoryId,
+        ["CategoryId2"] = item.CategoryId,
+        ["GroupColor"] = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId)?.Color ?? "#FFFFFF",
         ["TileActions"] = new[]
         {
             new { Text = data.Categories.FirstOrDefault(c => c.ID == item.CategoryId)?.Description?.ToUpper() ?? item.CategoryId,
@@ -121,5 +133,6 @@ public static class ItemRoutes
     public class ItemResponse : Response
     {
         public List<Dictionary<string, object>> ItemDetails { get; set; } = new List<Dictionary<string, object>>();
+        public CategoryRoutes.SetDisplay ItemSetDisplay { get; set; }
     }
 }
