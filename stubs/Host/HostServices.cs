@@ -70,21 +70,28 @@ namespace Host
         public Stream GetStream(string path) => File.OpenRead(Full(path));
     }
 
-    /// <summary>Version 1.0.0 on a phone-sized screen, with an id kept in the data folder.</summary>
+    /// <summary>
+    /// A phone-sized screen with an id and a version (host-version.txt, else 1.0.0) kept in the data
+    /// folder; the latest version is the one the service publishes for the Host.
+    /// </summary>
     sealed class HostDevice : IDevice
     {
+        static readonly HttpClient http = new HttpClient();
+
         public HostDevice(string folder)
         {
             var file = System.IO.Path.Combine(folder, "host-device-id.txt");
             if (!File.Exists(file))
                 File.WriteAllText(file, Guid.NewGuid().ToString("N"));
             DeviceId = File.ReadAllText(file).Trim();
+            var version = System.IO.Path.Combine(folder, "host-version.txt");
+            Version = File.Exists(version) ? File.ReadAllText(version).Trim() : "1.0.0";
         }
 
-        public string Version => "1.0.0";
-        public int Major => 1;
-        public int Minor => 0;
-        public int Build => 0;
+        public string Version { get; }
+        public int Major => System.Version.Parse(Version).Major;
+        public int Minor => System.Version.Parse(Version).Minor;
+        public int Build => Math.Max(0, System.Version.Parse(Version).Build);
         public object AppContext => null;
         public int SDK => 30;
         public int DisplayWidth => 1080;
@@ -97,8 +104,19 @@ namespace Host
         public string DeviceId { get; }
         public string CarrierName => "Host";
 
-        public Task<DeviceVersionInfo> GetLatestVersion() =>
-            Task.FromResult(new DeviceVersionInfo { Version = Version });
+        /// <summary>Null when the service cannot be reached.</summary>
+        public async Task<DeviceVersionInfo> GetLatestVersion()
+        {
+            try
+            {
+                var json = await http.GetStringAsync(Environment.GetEnvironmentVariable("ELRANEX4_SERVICE_URL") + "/Device/LatestVersion?platform=Host");
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<DeviceVersionInfo>(json);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
 
         public void ShowUpdatePage() => HostPlatform.Log("[device] show update page");
 

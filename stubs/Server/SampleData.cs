@@ -18,6 +18,7 @@ public class SampleData
     public List<SendRuleData> SendRules { get; set; } = new List<SendRuleData>();
     public List<InstructionData> Instructions { get; set; } = new List<InstructionData>();
     public List<PrintFormatData> PrintFormats { get; set; } = new List<PrintFormatData>();
+    public List<VersionData> Versions { get; set; } = new List<VersionData>();
 
     public static SampleData Load(string folder)
     {
@@ -37,6 +38,7 @@ public class SampleData
             SendRules = read<SendRuleData>(folder, "sendrules.json"),
             Instructions = read<InstructionData>(folder, "instructions.json"),
             PrintFormats = read<PrintFormatData>(folder, "printformats.json"),
+            Versions = read<VersionData>(folder, "versions.json"),
         };
     }
 
@@ -83,6 +85,8 @@ public class UserData
     public Prompt Prompt { get; set; }
     /// <summary>The numbers of the customers this user orders for.</summary>
     public List<string> Customers { get; set; } = new List<string>();
+    /// <summary>The urls of the files the user's configuration lists.</summary>
+    public List<string> Assets { get; set; } = new List<string>();
 }
 
 public class CustomerData
@@ -202,4 +206,11 @@ public class EPayCustomerData
 {
     public string CustomerId { get; set; }
     public long EPayCustomerId { get; set; }
+}
+
+/// <summary>The newest app version published for a platform.</summary>
+public class VersionData
+{
+    public string Platform { get; set; }
+    public string Version { get; set; }
 }

@@ -34,12 +34,13 @@ public static class ServerApp
         var app = builder.Build();
 
         ActivationRoutes.Map(app, data, activations);
-        PingRoutes.Map(app, data, activations);
+        PingRoutes.Map(app, dataFolder, activations);
         OrderRoutes.Map(app, data);
         FTNIRoutes.Map(app, data);
         ARRoutes.Map(app, data);
         ItemRoutes.Map(app, data);
         SendRoutes.Map(app, data);
+        OfflineRoutes.Map(app, data, activations, dataFolder);
         return app;
     }
 

@@ -8,10 +8,11 @@ public static class ActivationRoutes
     public static void Map(WebApplication app, SampleData data, Activations activations)
     {
         app.MapPost("/Activation/Activate", async (HttpRequest http) =>
-            ServerApp.Reply(Activate(await ServerApp.ReadAsync<ActivateRequest>(http), data, activations)));
+            ServerApp.Reply(Activate(await ServerApp.ReadAsync<ActivateRequest>(http), data, activations, $"{http.Scheme}://{http.Host}")));
     }
 
-    public static Response Activate(ActivateRequest request, SampleData data, Activations activations)
+    /// <summary>"{service}" in a configuration value or asset stands for this service's own address.</summary>
+    public static Response Activate(ActivateRequest request, SampleData data, Activations activations, string service = "")
     {
         if (request == null)
             return Response.Refuse("The activation request is empty.");
@@ -46,7 +47,8 @@ public static class ActivationRoutes
             },
             Configuration = new UserConfiguration
             {
-                Properties = supplier.Configuration.Select(p => new Property { Key = p.Key, Value = p.Value }).ToList(),
+                Properties = supplier.Configuration.Select(p => new Property { Key = p.Key, Value = p.Value.Replace("{service}", service) }).ToList(),
+                Assets = user.Assets.Select(a => new Asset { Value = a.Replace("{service}", service) }).ToList(),
             },
             Prompt = user.Prompt,
             Description = supplier.Name,

@@ -55,10 +55,10 @@ public static class ItemRoutes
         data.Items.Where(i => i.OrderTypes.Count == 0
             || (request.OrderTypes ?? new List<TypeRef>()).All(t => i.OrderTypes.Contains(t.Value)));
 
-    static string[] Keys(ItemData item) => (item.SearchKeys ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    public static string[] Keys(ItemData item) => (item.SearchKeys ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 
     /// <summary>The app's ItemDetail; its tile action lists the other items of its category.</summary>
-    static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
+    public static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
     {
         ["Number"] = item.Number,
         ["Description"] = item.Description,

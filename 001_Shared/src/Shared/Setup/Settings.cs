@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using Shared.FileSystem;
 using Shared.Helpers.Printing;
 using Shared.Legacy.Objects;
 using Shared.ServiceInterfaces;
 using Shared.Setup.Config;
+using Shared.WebApi.Offline.Assets;
 using Xamarin.Forms;
 
 namespace Shared.Setup
@@ -37,6 +39,8 @@ namespace Shared.Setup
         public class OfflineSettings
         {
             public DateTime? PreviousDataDateTime { get; set; }
+            /// <summary>The downloaded sets; a call's set names the procedure that answers it offline.</summary>
+            public List<OfflineAssetSet> Sets { get; set; } = new List<OfflineAssetSet>();
         }
 
         private static Settings instance;

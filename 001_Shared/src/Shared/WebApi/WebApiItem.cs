@@ -1,19 +1,24 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using IxvoNix.DTO.Requests;
 using IxvoNix.DTO.Responses;
+using IxvoNix.DTO.Responses.Base;
+using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Headers;
 using Shared.Setup;
 using Shared.Setup.Config;
 using Shared.WebApi.Base;
 using Shared.WebApi.Objects;
+using Shared.WebApi.Offline.DB;
 
 namespace Shared.WebApi
 {
     /// <summary>
-    /// Items from the service for an order's customers and types; null when the service cannot
-    /// be reached.
+    /// Items from the service for an order's customers and types (from the downloaded procedures
+    /// while offline); null when the service cannot be reached.
     /// </summary>
     public class WebApiItem : WebApiClient
     {
@@ -48,6 +53,12 @@ namespace Shared.WebApi
             if (lookupTimeoutOverride > 0)
                 client.Timeout = TimeSpan.FromMilliseconds(lookupTimeoutOverride);
 
+            if (Settings.Instance.IsOffline)
+            {
+                var items = offlineItems("Item/Detail", user, order, new ClientOfflineProperty("@value", item.Number));
+                return items == null ? null : new ItemDetailResponseRev { Status = Status.Success, ItemDetails = items };
+            }
+
             var result = await Post<ItemDetailResponseRev>(url + "/Item/Detail", new ItemDetailRequest
             {
                 User = user,
@@ -62,6 +73,13 @@ namespace Shared.WebApi
 
         public async Task<ItemSearchResponseRev> Search(User user, Order order, Filter filter, string value = "")
         {
+            if (Settings.Instance.IsOffline)
+            {
+                string categories = filter?.Categories.Count > 0 ? "," + string.Join(",", filter.Categories.Select(x => x.ID)) + "," : "";
+                var items = offlineItems("Item/Search", user, order, new ClientOfflineProperty("@categories", categories), new ClientOfflineProperty("@value", value));
+                return items == null ? null : new ItemSearchResponseRev { Status = Status.Success, ItemDetails = items };
+            }
+
             var result = await Post<ItemSearchResponseRev>(url + "/Item/Search", new ItemSearchRequest
             {
                 User = user,
@@ -72,6 +90,19 @@ namespace Shared.WebApi
                 Value = value
             });
             return result.Value;
+        }
+
+        /// <summary>
+        /// The items the call's procedure selects for the order's customer and type.
+        /// </summary>
+        private static List<ItemDetail> offlineItems(string call, User user, Order order, params ClientOfflineProperty[] values)
+        {
+            var results = OfflineCall.Run(call, user, values.Concat(new[]
+            {
+                new ClientOfflineProperty("@customer", order.Customers.FirstOrDefault()?.Number),
+                new ClientOfflineProperty("@ordertype", order.Types.FirstOrDefault()?.Value)
+            }).ToArray());
+            return results?.Rows<ItemDetail>("items");
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using IxvoNix.Model.Atlis.Support;
-using IxvoNix.Model.Atlis.Objects.Response;
 using Shared.Setup;
 using Shared.WebApi.Objects;
 using Xamarin.Forms;

@@ -1,3 +1,5 @@
+using IxvoNix.DTO.Responses;
+using IxvoNix.DTO.Responses.Base;
 using Shared.Commands;
 using Shared.Controls.Panels;
 using Shared.Customization;
@@ -15,6 +17,7 @@ using Shared.ServiceInterfaces;
 using Shared.Setup;
 using Shared.ViewCellModels.Headers;
 using Shared.Views.Sending;
+using Shared.WebApi;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -184,9 +187,15 @@ namespace Shared.ViewModels.Headers
     }
     public override async Task SlideoutAction(object obj)
     {
-      // Only "new" is handled here; every other slideout action goes to the base class.
+      // Only "new" is handled here, and going offline with no or old data first offers offline
+      // data; every other slideout action goes to the base class.
       if (obj.ToString().ToLower().ToLower() == "new")
         NewCommand.Execute(null);
+      else if (obj.ToString() == OfflineOptionHelper.GoOffline && offlinePromptFrequencyHasElapsed())
+      {
+        await offerOfflineData();
+        await base.SlideoutAction(obj);
+      }
       else
         base.SlideoutAction(obj);
     }
@@ -263,6 +272,24 @@ namespace Shared.ViewModels.Headers
         return true;
 
       return false;
+    }
+    /// <summary>
+    /// Offers the newer data the service has built, else a new build for the user's customers.
+    /// Nothing is offered when the service cannot be reached.
+    /// </summary>
+    private async Task offerOfflineData()
+    {
+      OfflineHelper helper = new OfflineHelper(navigation, settings);
+      if (await helper.IsDataNew())
+      {
+        if (await DisplayAlert("Offline Data", "Newer offline data is ready. Download it now?", "DOWNLOAD", "LATER"))
+          await helper.Refresh();
+        return;
+      }
+
+      CustomerResponseRev response = await new WebApiOrder(settings).Customers(settings.User);
+      if (response?.Status == Status.Success && await DisplayAlert("Offline Data", "Request offline data for your " + response.Customers.Count + " customers?", "REQUEST", "LATER"))
+        await helper.Request(response.Customers.Select(x => x.Number).ToList());
     }
     /// <summary>
     /// Send is enabled only while at least one listed header is unsent.

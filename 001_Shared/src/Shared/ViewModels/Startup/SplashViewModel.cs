@@ -3,6 +3,7 @@ using Shared.Background.Factories;
 using Shared.Background.Tasks;
 using Shared.Connectivity;
 using Shared.Data.Repositories;
+using Shared.Helpers.Assets;
 using Shared.Mapping;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Headers;
@@ -251,6 +252,11 @@ namespace Shared.ViewModels.Startup
                     // When Assess reports updated settings, no screen is set here.
                     if (!ConnectionV2.SettingsUpdated)
                     {
+                        // The files the configuration lists are renewed when changed, also right after
+                        // activation, which starts here too.
+                        startupTrace.Add("retrieving assets");
+                        await new AssetHelper(settings).Download();
+
                         if (reader.HomeScreen == "dashboard")
                         {
                             // With link actions disabled, any pending start properties are dropped

@@ -1,0 +1,224 @@
+// Stand-in for the supplier's offline data service: POST /Offline/Request builds, for the device's
+// user and the customers asked for, a SQLite database from the sample data and the SQL procedures
+// the app runs on it while offline, and time-stamps them; POST /Offline/DateTime tells that time,
+// POST /Offline/Assets lists the sets to download (the database, and a procedure set per service
+// call, named by its route) and GET /Offline/File/{user}/{name} serves their files; POST
+// /Offline/Log keeps the app's procedure logs. GET /Assets/{name} serves the configured asset files
+// of data/assets (HEAD tells their time and size), GET /Device/LatestVersion the newest app version.
+using System.Collections.Concurrent;
+using SQLite;
+
+namespace Server.Routes;
+
+public static class OfflineRoutes
+{
+    /// <summary>The procedure of each service call the app answers offline, as SQL lines.</summary>
+    static readonly Dictionary<string, string[]> procedures = new Dictionary<string, string[]>
+    {
+        ["Item/Detail"] = new[]
+        {
+            "-- the items whose number, UPC or search key is @value, sold on @ordertype",
+            "param @customer, @ordertype, @value;",
+            "select * from items where (number = @value or @value in (upc1, upc2, upc3, upc4) or instr(keys, ' ' || lower(@value) || ' ') > 0)",
+            "  and (@ordertype = '' or ordertypes = '' or instr(ordertypes, ',' || @ordertype || ',') > 0);",
+        },
+        ["Item/Search"] = new[]
+        {
+            "-- the items of the categories @categories (',A,B,', '' for all) and their subcategories, narrowed by @value",
+            "param @customer, @ordertype, @categories, @value;",
+            "select * from items where (@categories = '' or instr(@categories, ',' || categoryid || ',') > 0 or instr(@categories, ',' || categoryparent || ',') > 0)",
+            "  and (instr(number, @value) > 0 or instr(lower(description), lower(@value)) > 0)",
+            "  and (@ordertype = '' or ordertypes = '' or instr(ordertypes, ',' || @ordertype || ',') > 0);",
+        },
+        ["AR/Detail"] = new[]
+        {
+            "-- the customer's details, then its open invoices",
+            "param @customer;",
+            "select 'Customer' as field, name || ' (' || number || ')' as value from customers where number = @customer",
+            "  union all select 'Open invoices', count(*) from invoices where customernumber = @customer",
+            "  union all select 'Balance', printf('%.2f', total(openamount)) from invoices where customernumber = @customer;",
+            "select invoicenumber as number, invoicenumber as numberdisplay, invoicedate as date, openamount as amount, 'Due ' || duedate as description from invoices where customernumber = @customer;",
+        },
+        ["Order/Customers"] = new[]
+        {
+            "select number, name from customers;",
+            "select id, value from listparameters;",
+            "select * from filters;",
+            "select * from sorts;",
+        },
+        ["Order/Types"] = new[]
+        {
+            "select key, value, description, onlyone from ordertypes;",
+        },
+        ["Order/Parameters"] = new[]
+        {
+            "-- the supplier's order parameters, those of @ordertype replacing them",
+            "param @ordertype;",
+            "select key, value from orderparameters where ordertype = @ordertype or (ordertype = '' and key not in (select key from orderparameters where ordertype = @ordertype));",
+            "select label, value from shortcuts;",
+        },
+    };
+
+    static readonly string root = Path.Combine(Path.GetTempPath(), "elranex4-offline", Guid.NewGuid().ToString("N"));
+    static readonly ConcurrentDictionary<string, DateTime> built = new ConcurrentDictionary<string, DateTime>();
+
+    public static void Map(WebApplication app, SampleData data, Activations activations, string dataFolder)
+    {
+        app.MapPost("/Offline/Request", async (HttpRequest http) =>
+            ServerApp.Reply(Request(await ServerApp.ReadAsync<OfflineRequest>(http), data, activations, $"{http.Scheme}://{http.Host}")));
+        app.MapPost("/Offline/DateTime", async (HttpRequest http) =>
+            ServerApp.Reply(DataDateTime(await ServerApp.ReadAsync<OfflineRequest>(http), activations)));
+        app.MapPost("/Offline/Assets", async (HttpRequest http) =>
+            ServerApp.Reply(Assets(await ServerApp.ReadAsync<OfflineRequest>(http), activations, $"{http.Scheme}://{http.Host}")));
+        app.MapGet("/Offline/File/{user}/{name}", (string user, string name) =>
+        {
+            var file = Path.Combine(root, Path.GetFileName(user), Path.GetFileName(name));
+            return File.Exists(file) ? Results.File(file, "application/octet-stream") : Results.NotFound();
+        });
+        app.MapPost("/Offline/Log", async (HttpRequest http) =>
+            ServerApp.Reply(Log(await ServerApp.ReadAsync<OfflineRequest>(http), activations)));
+        app.MapMethods("/Assets/{name}", new[] { "GET", "HEAD" }, (string name) =>
+        {
+            var file = Path.Combine(dataFolder, "assets", Path.GetFileName(name));
+            return File.Exists(file) ? Results.File(file, "application/octet-stream", lastModified: File.GetLastWriteTimeUtc(file)) : Results.NotFound();
+        });
+        app.MapGet("/Device/LatestVersion", (string platform) =>
+            ServerApp.Reply(new { Version = data.Versions.FirstOrDefault(v => string.Equals(v.Platform, platform, StringComparison.OrdinalIgnoreCase))?.Version }));
+    }
+
+    /// <summary>The folder name of the device's user, e.g. "ELTETIA17-rep1"; null when the device is not activated.</summary>
+    static string Key(OfflineRequest request, Activations activations)
+    {
+        var activation = activations.Find(request?.User?.DeviceId);
+        return activation == null ? null : activation.SupplierCode + "-" + activation.UserId;
+    }
+
+    public static Response Request(OfflineRequest request, SampleData data, Activations activations, string service)
+    {
+        var key = Key(request, activations);
+        var activation = activations.Find(request?.User?.DeviceId);
+        var supplier = data.FindSupplier(activation?.SupplierCode);
+        var user = supplier?.FindUser(activation.UserId);
+        if (key == null || user == null)
+            return Response.Refuse("Device not activated.");
+        var customers = (request.Customers ?? new List<string>()).Where(user.Customers.Contains).ToList();
+
+        var folder = Path.Combine(root, key);
+        Directory.CreateDirectory(folder);
+        var database = Path.Combine(folder, "offline.sql");
+        File.Delete(database);
+        using (var db = new SQLiteConnection(database))
+        {
+            void table(string name, string columns, IEnumerable<object[]> rows)
+            {
+                db.Execute($"create table {name} ({columns})");
+                var marks = string.Join(",", columns.Split(',').Select(_ => "?"));
+                foreach (var row in rows)
+                    db.Execute($"insert into {name} values ({marks})", row);
+            }
+
+            db.BeginTransaction();
+            table("customers", "number, name", data.Customers.Where(c => customers.Contains(c.Number)).Select(c => new object[] { c.Number, c.Name }));
+            table("invoices", "customernumber, invoicenumber, openamount, invoicedate, duedate", data.Invoices.Where(i => customers.Contains(i.CustomerNumber))
+                .Select(i => new object[] { i.CustomerNumber, i.InvoiceNumber, (double)i.OpenAmount, i.InvoiceDate, i.DueDate }));
+            table("ordertypes", "key, value, description, onlyone", data.OrderTypes.Select(t => new object[] { t.Key, t.Value, t.Description, t.OnlyOne ? 1 : 0 }));
+            table("orderparameters", "ordertype, key, value", supplier.OrderParameters.Select(p => new object[] { "", p.Key, p.Value.Replace("{service}", service) })
+                .Concat(data.OrderTypes.SelectMany(t => t.Parameters.Select(p => new object[] { t.Value, p.Key, p.Value.Replace("{service}", service) }))));
+            table("shortcuts", "label, value", supplier.OrderShortcuts.Select(s => new object[] { s.Label, s.Value }));
+            table("listparameters", "id, value", supplier.CustomerList.Parameters.Select(p => new object[] { p.Key, p.Value }));
+            table("filters", "parentid, id, description, field, hotaction, comparetype", supplier.CustomerList.Filters.Select(f => new object[] { f.ParentId, f.Id, f.Description, f.Field, f.HotAction, f.CompareType }));
+            table("sorts", "id, description, direction", supplier.CustomerList.Sorts.Select(s => new object[] { s.Id, s.Description, s.Direction }));
+
+            // An item's row holds the service's item detail (lists as JSON), and the columns its search reads.
+            var items = data.Items.Select(i => (Item: i, Detail: ItemRoutes.ToDetail(i, data))).ToList();
+            var columns = items.FirstOrDefault().Detail?.Keys.Select(k => k.ToLower()).ToList() ?? new List<string>();
+            table("items", string.Join(", ", columns.Concat(new[] { "keys", "categoryid", "categoryparent", "ordertypes" })), items.Select(i =>
+                i.Detail.Values.Select(Cell)
+                    .Concat(new object[] { " " + string.Join(" ", ItemRoutes.Keys(i.Item)).ToLower() + " ", i.Item.CategoryId,
+                        data.Categories.FirstOrDefault(c => c.ID == i.Item.CategoryId)?.ParentId ?? "",
+                        i.Item.OrderTypes.Count == 0 ? "" : "," + string.Join(",", i.Item.OrderTypes) + "," }).ToArray()));
+            db.Commit();
+        }
+
+        foreach (var procedure in procedures)
+            File.WriteAllLines(Path.Combine(folder, FileName(procedure.Key)), procedure.Value);
+
+        built[key] = DateTime.Now;
+        return new Response { Status = Status.Success };
+    }
+
+    static object Cell(object value) => value switch
+    {
+        null or string => value,
+        decimal number => (double)number,
+        _ => System.Text.Json.JsonSerializer.Serialize(value, ServerApp.Json),
+    };
+
+    static string FileName(string call) => call.Replace("/", "_").ToLower() + ".sql";
+
+    public static Response DataDateTime(OfflineRequest request, Activations activations)
+    {
+        var key = Key(request, activations);
+        if (key == null)
+            return Response.Refuse("Device not activated.");
+        return new OfflineDateTimeResponse { Status = Status.Success, DataDateTime = built.TryGetValue(key, out var time) ? time : null };
+    }
+
+    public static Response Assets(OfflineRequest request, Activations activations, string service)
+    {
+        var key = Key(request, activations);
+        if (key == null || !built.ContainsKey(key))
+            return Response.Refuse("No offline data was built for this device.");
+
+        OfflineAssetSet set(string description, string type, string file) => new OfflineAssetSet
+        {
+            Description = description,
+            Type = type,
+            Size = new FileInfo(Path.Combine(root, key, file)).Length,
+            Assets = { new OfflineAsset { Url = $"{service}/Offline/File/{key}/{file}" } },
+        };
+        var sets = new List<OfflineAssetSet> { set("Offline database", "Database", "offline.sql") };
+        sets.AddRange(procedures.Keys.Select(call => set(call + " procedure", call, FileName(call))));
+        return new OfflineAssetResponse { Status = Status.Success, Sets = sets };
+    }
+
+    public static Response Log(OfflineRequest request, Activations activations)
+    {
+        var key = Key(request, activations);
+        if (key == null)
+            return Response.Refuse("Device not activated.");
+        Directory.CreateDirectory(Path.Combine(root, key));
+        File.AppendAllLines(Path.Combine(root, key, "log.txt"), request.Lines ?? new List<string>());
+        return new Response { Status = Status.Success };
+    }
+}
+
+public class OfflineRequest
+{
+    public User User { get; set; }
+    public List<string> Customers { get; set; }
+    public List<string> Lines { get; set; }
+}
+
+public class OfflineDateTimeResponse : Response
+{
+    public DateTime? DataDateTime { get; set; }
+}
+
+public class OfflineAsset
+{
+    public string Url { get; set; }
+}
+
+public class OfflineAssetSet
+{
+    public string Description { get; set; }
+    public string Type { get; set; }
+    public long Size { get; set; }
+    public List<OfflineAsset> Assets { get; set; } = new List<OfflineAsset>();
+}
+
+public class OfflineAssetResponse : Response
+{
+    public List<OfflineAssetSet> Sets { get; set; }
+}
