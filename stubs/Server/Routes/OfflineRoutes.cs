@@ -1,8 +1,8 @@
-// Stand-in for the supplier's offline data service: POST /Offline/Request builds, for the device's
+// Stand-in for the supplier's offline data service: POST /Offline/Request builds, for the device, its
 // user and the customers asked for, a SQLite database from the sample data and the SQL procedures
 // the app runs on it while offline, and time-stamps them; POST /Offline/DateTime tells that time,
 // POST /Offline/Assets lists the sets to download (the database, and a procedure set per service
-// call, named by its route) and GET /Offline/File/{user}/{name} serves their files; POST
+// call, named by its route) and GET /Offline/File/{device}/{name} serves their files; POST
 // /Offline/Log keeps the app's procedure logs. GET /Assets/{name} serves the configured asset files
 // of data/assets (HEAD tells their time and size), GET /Device/LatestVersion the newest app version.
 using System.Collections.Concurrent;
@@ -70,9 +70,9 @@ public static class OfflineRoutes
             ServerApp.Reply(DataDateTime(await ServerApp.ReadAsync<OfflineRequest>(http), activations)));
         app.MapPost("/Offline/Assets", async (HttpRequest http) =>
             ServerApp.Reply(Assets(await ServerApp.ReadAsync<OfflineRequest>(http), activations, $"{http.Scheme}://{http.Host}")));
-        app.MapGet("/Offline/File/{user}/{name}", (string user, string name) =>
+        app.MapGet("/Offline/File/{device}/{name}", (string device, string name) =>
         {
-            var file = Path.Combine(root, Path.GetFileName(user), Path.GetFileName(name));
+            var file = Path.Combine(root, Path.GetFileName(device), Path.GetFileName(name));
             return File.Exists(file) ? Results.File(file, "application/octet-stream") : Results.NotFound();
         });
         app.MapPost("/Offline/Log", async (HttpRequest http) =>
@@ -86,12 +86,8 @@ public static class OfflineRoutes
             ServerApp.Reply(new { Version = data.Versions.FirstOrDefault(v => string.Equals(v.Platform, platform, StringComparison.OrdinalIgnoreCase))?.Version }));
     }
 
-    /// <summary>The folder name of the device's user, e.g. "ELTETIA17-rep1"; null when the device is not activated.</summary>
-    static string Key(OfflineRequest request, Activations activations)
-    {
-        var activation = activations.Find(request?.User?.DeviceId);
-        return activation == null ? null : activation.SupplierCode + "-" + activation.UserId;
-    }
+    /// <summary>The folder name of the device's data: its id; null when the device is not activated.</summary>
+    static string Key(OfflineRequest request, Activations activations) => activations.Find(request?.User?.DeviceId)?.DeviceId;
 
     public static Response Request(OfflineRequest request, SampleData data, Activations activations, string service)
     {

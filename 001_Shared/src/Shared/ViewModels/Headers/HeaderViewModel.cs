@@ -1,5 +1,4 @@
 using IxvoNix.DTO.Responses;
-using IxvoNix.DTO.Responses.Base;
 using Shared.Commands;
 using Shared.Controls.Panels;
 using Shared.Customization;
@@ -288,7 +287,7 @@ namespace Shared.ViewModels.Headers
       }
 
       CustomerResponseRev response = await new WebApiOrder(settings).Customers(settings.User);
-      if (response?.Status == Status.Success && await DisplayAlert("Offline Data", "Request offline data for your " + response.Customers.Count + " customers?", "REQUEST", "LATER"))
+      if (response?.Status == IxvoNix.DTO.Responses.Base.Status.Success && await DisplayAlert("Offline Data", "Request offline data for your " + response.Customers.Count + " customers?", "REQUEST", "LATER"))
         await helper.Request(response.Customers.Select(x => x.Number).ToList());
     }
     /// <summary>
