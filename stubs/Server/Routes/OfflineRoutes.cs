@@ -50,6 +50,12 @@ public static class OfflineRoutes
         {
             "select key, value, description, onlyone from ordertypes;",
         },
+        ["Order/Meta"] = new[]
+        {
+            "-- the instructions of every order type and those of @ordertype",
+            "param @ordertype;",
+            "select key, type, description, options, url, required, alert from instructions where ordertypes = '' or instr(ordertypes, ',' || @ordertype || ',') > 0;",
+        },
         ["Order/Parameters"] = new[]
         {
             "-- the supplier's order parameters, those of @ordertype replacing them",
@@ -117,9 +123,11 @@ public static class OfflineRoutes
             table("customers", "number, name", data.Customers.Where(c => customers.Contains(c.Number)).Select(c => new object[] { c.Number, c.Name }));
             table("invoices", "customernumber, invoicenumber, openamount, invoicedate, duedate", data.Invoices.Where(i => customers.Contains(i.CustomerNumber))
                 .Select(i => new object[] { i.CustomerNumber, i.InvoiceNumber, (double)i.OpenAmount, i.InvoiceDate, i.DueDate }));
-            table("ordertypes", "key, value, description, onlyone", data.OrderTypes.Select(t => new object[] { t.Key, t.Value, t.Description, t.OnlyOne ? 1 : 0 }));
+            table("ordertypes", "key, value, description, onlyone", data.OrderTypes.Select(t => new object[] { t.Key, t.Value, t.Description, t.OnlyOne }));
             table("orderparameters", "ordertype, key, value", supplier.OrderParameters.Select(p => new object[] { "", p.Key, p.Value.Replace("{service}", service) })
                 .Concat(data.OrderTypes.SelectMany(t => t.Parameters.Select(p => new object[] { t.Value, p.Key, p.Value.Replace("{service}", service) }))));
+            table("instructions", "key, type, description, options, url, required, alert, ordertypes", data.Instructions.Select(i =>
+                new object[] { i.Key, i.Type, i.Description, Cell(i.Options), i.Url, i.Required, i.Alert, Listed(i.OrderTypes) }));
             table("shortcuts", "label, value", supplier.OrderShortcuts.Select(s => new object[] { s.Label, s.Value }));
             table("listparameters", "id, value", supplier.CustomerList.Parameters.Select(p => new object[] { p.Key, p.Value }));
             table("filters", "parentid, id, description, field, hotaction, comparetype", supplier.CustomerList.Filters.Select(f => new object[] { f.ParentId, f.Id, f.Description, f.Field, f.HotAction, f.CompareType }));
@@ -132,7 +140,7 @@ public static class OfflineRoutes
                 i.Detail.Values.Select(Cell)
                     .Concat(new object[] { " " + string.Join(" ", ItemRoutes.Keys(i.Item)).ToLower() + " ", i.Item.CategoryId,
                         data.Categories.FirstOrDefault(c => c.ID == i.Item.CategoryId)?.ParentId ?? "",
-                        i.Item.OrderTypes.Count == 0 ? "" : "," + string.Join(",", i.Item.OrderTypes) + "," }).ToArray()));
+                        Listed(i.Item.OrderTypes) }).ToArray()));
             db.Commit();
         }
 
@@ -149,6 +157,9 @@ public static class OfflineRoutes
         decimal number => (double)number,
         _ => System.Text.Json.JsonSerializer.Serialize(value, ServerApp.Json),
     };
+
+    /// <summary>",A,B," for a search by instr; "" for none.</summary>
+    static string Listed(List<string> values) => values.Count == 0 ? "" : "," + string.Join(",", values) + ",";
 
     static string FileName(string call) => call.Replace("/", "_").ToLower() + ".sql";
 

@@ -15,8 +15,8 @@ using Type = Shared.Ordering.Auxiliary.Type;
 namespace Shared.WebApi
 {
     /// <summary>
-    /// Order data from the service (customers, types and parameters from the downloaded procedures
-    /// while offline); null when the service cannot be reached.
+    /// Order data from the service (customers, types, parameters and instructions from the
+    /// downloaded procedures while offline); null when the service cannot be reached.
     /// </summary>
     public class WebApiOrder : WebApiClient
     {
@@ -74,6 +74,12 @@ namespace Shared.WebApi
 
         public async Task<OrderMetaResponse> Meta(User user, List<Customer> customers, List<Type> types)
         {
+            if (Settings.Instance.IsOffline)
+            {
+                var results = OfflineCall.Run("Order/Meta", user, new ClientOfflineProperty("@ordertype", types.FirstOrDefault()?.Value));
+                return results == null ? null : new OrderMetaResponse { Status = Status.Success, Instructions = results.Rows<Instruction>("instructions") };
+            }
+
             var result = await Post<OrderMetaResponse>(url + "/Order/Meta", new OrderMetaRequest { User = user, Customers = customers, OrderTypes = types });
             return result.Value;
         }
