@@ -70,11 +70,11 @@ public static class ItemRoutes
         return data.Categories.FirstOrDefault(c => c.ID == category?.ParentId) ?? category;
     }
 
-    static string[] Keys(ItemData item) => (item.SearchKeys ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    public static string[] Keys(ItemData item) => (item.SearchKeys ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 
     /// <summary>The app's ItemDetail; its tile action lists the other items of its category, its
     /// totals group is its top category.</summary>
-    internal static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
+    public static Dictionary<string, object> ToDetail(ItemData item, SampleData data) => new Dictionary<string, object>
     {
         ["Number"] = item.Number,
         ["Description"] = item.Description,
