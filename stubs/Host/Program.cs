@@ -1,5 +1,5 @@
 // The phone's stand-in: the console that starts the app and is its screen and finger. Usage:
-//   Host <dataFolder>   then lines on stdin: tap TEXT | swipe TEXT | enter NAME TEXT | scan CODE | back | show | quit
+//   Host <dataFolder>   then lines on stdin: tap TEXT | swipe TEXT | enter NAME TEXT | scan CODE | link URI | back | show | quit
 // (NAME may be quoted: enter "Search customers" abc; while a prompt is open, enter answer TEXT
 // types the answer). The page is printed whenever it changes.
 using System;
@@ -95,6 +95,9 @@ namespace Host
                 case "scan":
                     if (!screen.Scan(rest))
                         HostPlatform.Log("no camera shown");
+                    break;
+                case "link":
+                    screen.Link(rest);
                     break;
                 case "back":
                     screen.Back();

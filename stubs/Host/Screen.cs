@@ -43,7 +43,7 @@ namespace Host
         }
 
         /// <summary>The running app.</summary>
-        public Application App { get; }
+        public Application App { get; private set; }
 
         /// <summary>The page on top (modal, else the NavigationPage's current page, else MainPage).</summary>
         public Page CurrentPage => ui.Invoke(() => Chain().LastOrDefault(), true);
@@ -118,6 +118,22 @@ namespace Host
             ui.Post(() => camera.ReportScanResults(new CameraScan.ScanResult { Value = code, Format = "UPC", Timestamp = DateTime.Now }));
             WaitIdle();
             return true;
+        }
+
+        /// <summary>
+        /// An app link, as the Android head gets it: the activity starts anew, loads a new app, hands
+        /// it the link (Application.SendOnAppLinkRequestReceived), then starts it.
+        /// </summary>
+        public void Link(string uri)
+        {
+            ui.Post(() =>
+            {
+                App = new ELRANEX4.ApplicationFactory().Create();
+                Application.Current = App;
+                App.SendOnAppLinkRequestReceived(new Uri(uri));
+                App.SendStart();
+            });
+            WaitIdle();
         }
 
         /// <summary>The hardware back button.</summary>

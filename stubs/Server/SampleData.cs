@@ -83,6 +83,8 @@ public class UserData
     public Prompt Prompt { get; set; }
     /// <summary>The numbers of the customers this user orders for.</summary>
     public List<string> Customers { get; set; } = new List<string>();
+    // Overrides of the supplier's configuration for this user (e.g. HomeScreen).
+    public Dictionary<string, string> Configuration { get; set; } = new Dictionary<string, string>();
 }
 
 public class CustomerData
@@ -98,6 +100,8 @@ public class OrderTypeData
     public string Description { get; set; }
     public bool OnlyOne { get; set; }
     public Dictionary<string, string> Parameters { get; set; } = new Dictionary<string, string>();
+    // The type's dashboard tiles (section carousel, grid, bottom or slideout; Parameters is JSON).
+    public List<Routes.DashboardItemData> DashboardItems { get; set; } = new List<Routes.DashboardItemData>();
 }
 
 public class CustomerListData

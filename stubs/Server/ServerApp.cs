@@ -40,6 +40,7 @@ public static class ServerApp
         ARRoutes.Map(app, data);
         ItemRoutes.Map(app, data);
         SendRoutes.Map(app, data);
+        DashboardRoutes.Map(app, dataFolder);
         return app;
     }
 

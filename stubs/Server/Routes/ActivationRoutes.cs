@@ -46,7 +46,7 @@ public static class ActivationRoutes
             },
             Configuration = new UserConfiguration
             {
-                Properties = supplier.Configuration.Select(p => new Property { Key = p.Key, Value = p.Value }).ToList(),
+                Properties = supplier.Configuration.Concat(user.Configuration).GroupBy(p => p.Key).Select(g => new Property { Key = g.Key, Value = g.Last().Value }).ToList(),
             },
             Prompt = user.Prompt,
             Description = supplier.Name,

@@ -60,7 +60,11 @@ public static class OrderRoutes
         }
 
         return new ParameterResponse { Status = Status.Success, OrderParameters = parameters.Select(p => new Property { Key = p.Key, Value = p.Value.Replace("{service}", service) }).ToList(),
-            OrderShortcuts = supplier.OrderShortcuts };
+            OrderShortcuts = supplier.OrderShortcuts,
+            DashboardItems = (request.OrderTypes ?? new List<OrderTypeData>())
+                .SelectMany(r => data.OrderTypes.First(t => t.Key == r.Key && t.Value == r.Value).DashboardItems)
+                .Select(d => new DashboardItemData { Text = d.Text, Action = d.Action, Backcolor = d.Backcolor, Forecolor = d.Forecolor, Section = d.Section, Row = d.Row,
+                    RowSpan = d.RowSpan, Column = d.Column, ColumnSpan = d.ColumnSpan, Height = d.Height, Parameters = d.Parameters?.Replace("{service}", service) }).ToList() };
     }
 }
 
@@ -98,4 +102,5 @@ public class ParameterResponse : Response
 {
     public List<Property> OrderParameters { get; set; }
     public List<ShortcutData> OrderShortcuts { get; set; }
+    public List<DashboardItemData> DashboardItems { get; set; }
 }

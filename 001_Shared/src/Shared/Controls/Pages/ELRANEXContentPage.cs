@@ -29,6 +29,11 @@ namespace Shared.Controls.Pages
         }
         private bool setWhiteDefaultColor;
 
+        /// <summary>
+        /// Whether the busy screen shows while the page loads; pages that load nothing turn it off.
+        /// </summary>
+        public bool ShowWaitScreenOnLoad { get; set; } = true;
+
         public ELRANEXContentPage()
         {
             SetWhiteDefaultColor = true;

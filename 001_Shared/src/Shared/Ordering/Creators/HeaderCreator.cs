@@ -11,6 +11,7 @@ using Shared.Ordering.Helpers;
 using Shared.Ordering.Starters;
 using Shared.Setup;
 using Shared.ViewModels.Creation;
+using Shared.Views.Dashboards;
 using Shared.Views.Creation;
 using Shared.WebApi;
 using Xamarin.Forms;
@@ -43,7 +44,12 @@ namespace Shared.Ordering.Creators
         /// </summary>
         public async void Next()
         {
-            if (architect.Customers.Count == 0)
+            // On the dashboard home the open orders come first; their NEW comes back here.
+            if (architect.Customers.Count == 0 && navigation.NavigationStack.LastOrDefault() is DashboardView)
+            {
+                await navigation.PushAsync(new ActiveDashboardViewV2(architect, onHeaderSelected), false);
+            }
+            else if (architect.Customers.Count == 0)
             {
                 var response = await new WebApiOrder(settings).Customers(settings.User);
                 if (!await succeeded(response))
@@ -137,7 +143,15 @@ namespace Shared.Ordering.Creators
             navigation = home;
         }
 
-        private void start(Header header)
+        private void onHeaderSelected(HeaderArchitect architect, Header selected, bool startNew)
+        {
+            if (startNew)
+                Next();
+            else
+                start(selected, false);
+        }
+
+        private void start(Header header, bool onCreation = true)
         {
             if (header is AR ar)
             {
@@ -150,7 +164,7 @@ namespace Shared.Ordering.Creators
             var starter = type == TypeOfHeader.CheckIn ? new CheckInStarter(navigation, settings, order)
                 : type == TypeOfHeader.Survey ? new SurveyStarter(navigation, settings, order)
                 : new OrderStarter(navigation, settings, order);
-            starter.Start(true);
+            starter.Start(onCreation);
         }
 
         /// <summary>

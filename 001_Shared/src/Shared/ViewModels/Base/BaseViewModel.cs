@@ -72,6 +72,18 @@ namespace Shared.ViewModels.Base
             }
         }
 
+        /// <summary>
+        /// What the screen's print actions print; none by default.
+        /// </summary>
+        public virtual object PrintableObject => null;
+
+        /// <summary>
+        /// Runs before the screen goes home; nothing by default.
+        /// </summary>
+        public virtual async Task BeforeHomeAction()
+        {
+        }
+
         public virtual void BackMethod()
         {
             navigation.PopAsync();

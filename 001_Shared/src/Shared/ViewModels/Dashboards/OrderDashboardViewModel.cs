@@ -8,7 +8,6 @@ using Shared.AppLinking;
 using Shared.Commands;
 using Shared.Connectivity;
 using Shared.Controls.Buttons;
-using Shared.Controls.Layouts;
 using Shared.Controls.Panels;
 using Shared.Controls.Pages;
 using Shared.Dashboard;

@@ -104,7 +104,6 @@ namespace Shared.Views.Dashboards
 
 			orderList.BackgroundColor = Color.Transparent;
 			Grid.SetRow(orderList, 3);
-			orderList.SetValue(Grid.RowSpacingProperty, 0d);
 			orderList.SetValue(SfListView.AutoFitModeProperty, AutoFitMode.Height);
 			orderList.SetValue(SfListView.ItemSizeProperty, 101d);
 			orderList.SetBinding(SfListView.TapCommandProperty, new Binding("OrderTappedCommand"));

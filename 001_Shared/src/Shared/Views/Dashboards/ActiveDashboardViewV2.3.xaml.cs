@@ -10,8 +10,11 @@ namespace Shared.Views.Dashboards
 {
     public partial class ActiveDashboardViewV2 : ELRANEXContentPage
     {
-        private sealed partial class OrderRowTemplate
+        private sealed partial class OrderTemplateLoader
         {
+            internal object[] parentValues;
+            internal object root;
+
             /// <summary>
             /// Builds the visual tree of one order row by hand and returns its root frame. The
             /// caller uses the return value as the row content, and each element binds by path name
@@ -186,8 +189,7 @@ namespace Shared.Views.Dashboards
                 // column to its left stays empty.
                 gridSelection.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(32) });
 
-                // All three icons are bound to the same IsSelected path with no converter, so they
-                // are always shown or hidden together.
+                // The background and the tick show when selected, the empty circle when not.
                 imageBackground.SetBinding(VisualElement.IsVisibleProperty, "IsSelected");
                 Grid.SetColumn(imageBackground, 1);
                 imageBackground.SetDynamicResource(ColorizedImage.ColorProperty, "colorBackgroundDark");
@@ -199,7 +201,7 @@ namespace Shared.Views.Dashboards
                 imageBackground.InputTransparent = true;
                 gridSelection.Children.Add(imageBackground);
 
-                imageUnchecked.SetBinding(VisualElement.IsVisibleProperty, "IsSelected");
+                imageUnchecked.SetBinding(VisualElement.IsVisibleProperty, "IsNotSelected");
                 Grid.SetColumn(imageUnchecked, 1);
                 imageUnchecked.SetDynamicResource(ColorizedImage.ColorProperty, "colorBackgroundLight");
                 imageUnchecked.Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = "Shared.Resources.Images.circle_empty.png" }).ProvideValue(null);

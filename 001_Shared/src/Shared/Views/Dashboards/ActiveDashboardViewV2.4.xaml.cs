@@ -1,16 +1,10 @@
 using Shared.Helpers;
-using Shared.Helpers.Permissions;
 using Xamarin.Forms;
 using Shared.ViewModels;
 using Shared.Ordering.Headers;
-using Shared.Ordering.Amount;
-using Shared.Hardware;
 using Shared.Controls;
 using Shared.Controls.Pages;
-using Shared.ViewModels.Dashboard;
-using Shared.ViewModels.QuickSearch;
 using Shared.Ordering.Headers.Architects;
-using Shared.Controls.Headers;
 using Shared.Ordering.Headers.Base;
 
 namespace Shared.Views.Dashboards

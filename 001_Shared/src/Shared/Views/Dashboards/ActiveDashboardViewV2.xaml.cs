@@ -1,4 +1,8 @@
+using Shared.Controls.Buttons;
+using Shared.Controls.Panels;
+using Shared.ViewCells.Dashboards;
 using Shared.ViewModels.Dashboards;
+using Syncfusion.ListView.XForms;
 using System;
 using Xamarin.Forms;
 
@@ -6,6 +10,11 @@ namespace Shared.Views.Dashboards
 {
     public partial class ActiveDashboardViewV2 : Shared.Controls.Pages.ELRANEXContentPage
     {
+        private ActiveDashboardViewV2 @this;
+        private HeaderPanel ctlHeader;
+        private SfListView lstExisting;
+        private BackButton btnBack;
+
         public ActiveDashboardViewV2(OnHeaderSelectedHandler onHeaderSelected)
         {
             InitializeComponent();
@@ -13,13 +22,35 @@ namespace Shared.Views.Dashboards
             NavigationPage.SetHasNavigationBar(this, false);
             // Null architect: the view model starts without a chosen order header setup.
             BindingContext = new ActiveDashboardViewModelV2(Navigation, null, onHeaderSelected);
+            addTypeCarousel();
         }
 
-        public ActiveDashboardViewV2(Ordering.Headers.Architects.HeaderArchitect architect, OnHeaderSelectedHandler onHeaderSelected)
+        public ActiveDashboardViewV2(Shared.Ordering.Headers.Architects.HeaderArchitect architect, OnHeaderSelectedHandler onHeaderSelected)
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             BindingContext = new ActiveDashboardViewModelV2(Navigation, architect, onHeaderSelected);
+            addTypeCarousel();
+        }
+
+        /// <summary>
+        /// The open orders' types as cards at the end of the divider row; a card's tap goes to
+        /// TapGestureRecognizer_Tapped.
+        /// </summary>
+        private void addTypeCarousel()
+        {
+            var carousel = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.End };
+            BindableLayout.SetItemTemplate(carousel, new DataTemplate(() =>
+            {
+                var cell = new DashboardCarouselViewCell();
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += TapGestureRecognizer_Tapped;
+                cell.GestureRecognizers.Add(tap);
+                return cell;
+            }));
+            carousel.SetBinding(BindableLayout.ItemsSourceProperty, "Types");
+            Grid.SetRow(carousel, 2);
+            ((Grid)Content).Children.Add(carousel);
         }
 
         void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
