@@ -16,6 +16,7 @@ namespace Shared.ViewPopups.Filtering
     public partial class ViewFilterPopup : PopupPage
     {
         private ViewFilterPopup @this;
+        private Shared.Classes.VariableStack main;
         private Entry searchEntry;
 
         /// <summary>
@@ -196,6 +197,12 @@ namespace Shared.ViewPopups.Filtering
             buttonGrid.Children.Add(applyButton);
 
             mainGrid.Children.Add(buttonGrid);
+
+            // The grid constructor's filter inputs (empty otherwise).
+            main = new Shared.Classes.VariableStack();
+            Grid.SetRow(main, 3);
+            Grid.SetColumnSpan(main, 2);
+            mainGrid.Children.Add(main);
 
             frame.Content = mainGrid;
             Content = frame;

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Shared.ViewPopups.Filtering
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ViewFilterPopup : PopupPage
     {
         DataGrid<Actions> mainView;
@@ -86,7 +85,7 @@ namespace Shared.ViewPopups.Filtering
                 switch (filter.OperationOption)
                 {
                     case OperationOption.In:
-                        var view = GetViewForFilter(main, filter);
+                        var view = GetViewForFilter(main, new List<FilterObject> { filter });
                         break;
                 }
             }
