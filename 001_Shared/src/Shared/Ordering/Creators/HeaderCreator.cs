@@ -44,10 +44,13 @@ namespace Shared.Ordering.Creators
         /// </summary>
         public async void Next()
         {
-            // On the dashboard home the open orders come first; their NEW comes back here.
-            if (architect.Customers.Count == 0 && navigation.NavigationStack.LastOrDefault() is DashboardView)
+            // On the dashboard home the open orders come first (not while an order is open above
+            // it); their NEW comes back here.
+            var top = navigation.NavigationStack.LastOrDefault();
+            if (architect.Customers.Count == 0 && new SettingsReader(settings).HomeScreen == "dashboard" && !(top is ActiveDashboardViewV2))
             {
-                await navigation.PushAsync(new ActiveDashboardViewV2(architect, onHeaderSelected), false);
+                if (top is DashboardView)
+                    await navigation.PushAsync(new ActiveDashboardViewV2(architect, onHeaderSelected), false);
             }
             else if (architect.Customers.Count == 0)
             {

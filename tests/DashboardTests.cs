@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using Shared.Classes;
+using Shared.Dashboard;
+using Shared.Data;
+using Shared.Data.Repositories;
+using Shared.Ordering.Headers;
+using Shared.ViewPopups.Filtering;
+using Xunit;
+
+namespace Tests
+{
+    public class DashboardTests : IClassFixture<ServiceFixture>
+    {
+        private readonly ServiceFixture service;
+
+        public DashboardTests(ServiceFixture service)
+        {
+            this.service = service;
+        }
+
+        private static DashboardItem tile(string text, string action, int row, string parameters = null)
+        {
+            return new DashboardItem { Text = text, Action = action, Section = "grid", Row = row, RowSpan = 1, ColumnSpan = 1, Height = 60, Parameters = parameters };
+        }
+
+        [Fact]
+        public void DashboardHomeCreatesAnOrderWhoseDashboardShowsTheServiceTilesAndCartOpensTheOrder()
+        {
+            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
+            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
+            screen.Enter("entryUserId", "rep3");
+            screen.Tap("ACTIVATE");
+            Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
+            screen.Tap("TAP TO CREATE NEW");
+            Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
+            screen.Tap("Harbor");
+            Assert.True(screen.WaitFor("Regular order"), screen.Text);
+            screen.Tap("Regular order");
+
+            Assert.True(screen.WaitFor("[PRINTING]"), screen.Text);
+            Assert.Contains("[CART]", screen.Text);
+            Assert.Contains("QUICK PICKS", screen.Text);
+            Assert.DoesNotContain("[TAGS]", screen.Text);
+            screen.Tap("CART");
+            Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
+        }
+
+        [Fact]
+        public void TilesFollowTheirParentTheMessageGateAndBackMethod()
+        {
+            var folder = AppHost.NewDataFolder();
+            AppHost.Init(folder, service.Url);
+            AppHost.Activate("dashboard");
+            var order = AppHost.NewOrder("C1001", "Harbor Street Market");
+            order.DashboardItems.AddRange(new[]
+            {
+                tile("MORE", "sub-dash", 0, "{\"Id\":\"MORE\"}"),
+                tile("ASK", "sub-dash", 1, "{\"Id\":\"MORE\",\"MessageTitle\":\"Sure?\",\"MessageBody\":\"Open more?\",\"MessageOkay\":\"Yes\",\"MessageCancel\":\"No\"}"),
+                tile("NOTE", "nothing-known", 2, "{\"MessageTitle\":\"Note\",\"MessageBody\":\"Read me\",\"MessageOkay\":\"Okay\",\"MessageDismiss\":true}"),
+                tile("LEAVE", "back", 3),
+                tile("INNER", "help", 0, "{\"ParentId\":\"MORE\"}"),
+                tile("UP", "back", 1, "{\"ParentId\":\"MORE\"}"),
+            });
+            order.Save(true);
+
+            var screen = HostPlatform.Start();
+            Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
+            screen.Tap(order.HumanRedableId);
+            Assert.True(screen.WaitFor("[MORE]"), screen.Text);
+            Assert.DoesNotContain("[INNER]", screen.Text);
+
+            // A sub-dashboard shows only the tiles whose ParentId is its Id; its back pops one page.
+            screen.Tap("MORE");
+            Assert.True(screen.WaitFor("[INNER]"), screen.Text);
+            Assert.DoesNotContain("[MORE]", screen.Text);
+            screen.Tap("UP");
+            Assert.True(screen.WaitFor("[MORE]"), screen.Text);
+
+            // A cancel text gates the action.
+            screen.Tap("ASK");
+            Assert.True(screen.WaitFor("Open more?"), screen.Text);
+            screen.Tap("No");
+            Assert.Contains("[MORE]", screen.Text);
+
+            // "Don't show again" sets the tile's flag, so the note shows once; the unknown action does nothing.
+            screen.Tap("NOTE");
+            Assert.True(screen.WaitFor("Read me"), screen.Text);
+            screen.Tap("Don't show again");
+            Assert.True(Flags.Has("dash_NOTE"));
+            screen.Tap("NOTE");
+            Assert.DoesNotContain("Read me", screen.Text);
+            Assert.Contains("[MORE]", screen.Text);
+
+            // Over the active-orders dashboard, back pops to it.
+            screen.Tap("LEAVE");
+            Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
+        }
+
+        [Fact]
+        public void AnAppLinkReusesTheOpenOrderOfItsTypeElseCreatesOneAndAddsItsItem()
+        {
+            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
+            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
+            screen.Enter("entryUserId", "rep3");
+            screen.Tap("ACTIVATE");
+            Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
+
+            screen.Link("https://link.elranex4.app/open/additem?ordertype1=REG&value=10010");
+            Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
+            Assert.True(screen.WaitFor("Cola"), screen.Text);
+            var created = new Repository<Order>().Get().Single();
+
+            screen.Link("https://link.elranex4.app/open/additem?ordertype1=REG&value=10020");
+            Assert.True(screen.WaitFor("<QTY 10020"), screen.Text);
+            Assert.Equal(created.ID, new Repository<Order>().Get().Single().ID);
+
+            screen.Link("https://link.elranex4.app/open/additem?ordertype1=RUSH&value=10010");
+            Assert.True(screen.WaitFor("<QTY 10010"), screen.Text);
+            Assert.Equal(2, new Repository<Order>().Get().Count());
+        }
+
+        [Fact]
+        public void TheGridConstructorsPopupFillsItsFiltersAndItsValuesFilterTheGrid()
+        {
+            var screen = AppHost.Start(AppHost.NewDataFolder());
+            var grid = new DataGrid<Actions> { ViewType = ViewType.SingleEditPage };
+            grid.Rows.AddRange(new[] { new Actions { Name = "a", ActivityType = "Call" }, new Actions { Name = "b", ActivityType = "Visit" } });
+            grid.AddFilterField("ActivityType", "String");
+            grid.AddFilterField("Name", "String");
+            grid.GetViewForFilterField("ActivityType").Command.Execute("Call");
+            Assert.Equal(new[] { "a" }, grid.VisibleRows.Select(x => x.Name));
+
+            var popup = screen.OnUi(() => new ViewFilterPopup(grid, new List<FilterObject> { new FilterObject { PropertyName = "Name", Value = "a", OperationOption = OperationOption.In } }));
+
+            // The popup reads the grid's filled inputs; a value's command applies it to the grid.
+            var type = popup.GetValues().Single();
+            Assert.Equal("ActivityType", type.FilterField);
+            Assert.Equal("Call", type.Value);
+            type.Command.Execute("visit");
+            Assert.Equal(new[] { "b" }, grid.VisibleRows.Select(x => x.Name));
+        }
+    }
+}
