@@ -91,6 +91,8 @@ public class UserData
     public List<string> Customers { get; set; } = new List<string>();
     /// <summary>The urls of the files the user's configuration lists.</summary>
     public List<string> Assets { get; set; } = new List<string>();
+    // Overrides of the supplier's configuration for this user (e.g. HomeScreen).
+    public Dictionary<string, string> Configuration { get; set; } = new Dictionary<string, string>();
 }
 
 public class CustomerData
@@ -106,6 +108,8 @@ public class OrderTypeData
     public string Description { get; set; }
     public bool OnlyOne { get; set; }
     public Dictionary<string, string> Parameters { get; set; } = new Dictionary<string, string>();
+    // The type's dashboard tiles (section carousel, grid, bottom or slideout; Parameters is JSON).
+    public List<Routes.DashboardItemData> DashboardItems { get; set; } = new List<Routes.DashboardItemData>();
 }
 
 public class CustomerListData

@@ -42,6 +42,7 @@ public static class ServerApp
         SendRoutes.Map(app, data);
         CategoryRoutes.Map(app, data, dataFolder);
         OfflineRoutes.Map(app, data, activations, dataFolder);
+        DashboardRoutes.Map(app, dataFolder);
         return app;
     }
 

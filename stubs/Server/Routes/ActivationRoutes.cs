@@ -47,7 +47,7 @@ public static class ActivationRoutes
             },
             Configuration = new UserConfiguration
             {
-                Properties = supplier.Configuration.Select(p => new Property { Key = p.Key, Value = p.Value.Replace("{service}", service) }).ToList(),
+                Properties = supplier.Configuration.Concat(user.Configuration).GroupBy(p => p.Key).Select(g => new Property { Key = g.Key, Value = g.Last().Value.Replace("{service}", service) }).ToList(),
                 Assets = user.Assets.Select(a => new Asset { Value = a.Replace("{service}", service) }).ToList(),
             },
             Prompt = user.Prompt,
