@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using ServerApp = Server.ServerApp;
 using Shared.Data;
 using Shared.Data.Repositories;
@@ -93,6 +94,30 @@ namespace Tests
                 Assert.NotEmpty(online);
                 Assert.Equal(online.Select(x => x.Number + x.Description + x.TileActions.Single().Text), offline.Select(x => x.Number + x.Description + x.TileActions.Single().Text));
             }
+
+            // So do the categories, browsing (all of its categories, its text) and the order's totals and tiles.
+            var user = Settings.Instance.User;
+            string answers()
+            {
+                var categories = new WebApiCategory(Settings.Instance);
+                var top = categories.Get(user, order, new List<Category>()).Result;
+                var parameters = new WebApiOrder(Settings.Instance).Parameters(user, order.Customers, order.Types).Result;
+                return JsonConvert.SerializeObject(new
+                {
+                    top.CategorySet,
+                    top.Categories,
+                    beverages = categories.Get(user, order, new List<Category> { new Category("BEV") }).Result.Categories,
+                    browsed = new[] { new BrowseRequestParameters { Keywords = { "BEV" } }, new BrowseRequestParameters { Keywords = { "BEV", "BEV-SODA" }, Text = "COLA" } }
+                        .Select(x => api.Browse(user, order, x).Result.BrowsableItems).Select(x => new { items = x.Items.Select(i => i.Number + i.GroupLink), x.Parameters, x.Filters, x.Sorts }),
+                    parameters.Totals,
+                    tiles = parameters.DashboardItems.Select(x => x.Text + x.Action + x.Parameters),
+                });
+            }
+            Settings.Instance.IsOffline = true;
+            var offlineAnswers = answers();
+            Settings.Instance.IsOffline = false;
+            Assert.Equal(answers(), offlineAnswers);
+            Assert.Contains("soft-drinks.pdf", offlineAnswers);
         }
 
         [Fact]

@@ -95,7 +95,7 @@ public static class CategoryRoutes
     }
 
     /// <summary>The category's id and the ids above it.</summary>
-    static List<string> Ancestry(string id, SampleData data)
+    internal static List<string> Ancestry(string id, SampleData data)
     {
         var path = new List<string>();
         for (var c = data.Categories.FirstOrDefault(x => x.ID == id); c != null; c = data.Categories.FirstOrDefault(x => x.ID == c.ParentId))

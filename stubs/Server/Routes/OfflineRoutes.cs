@@ -62,6 +62,28 @@ public static class OfflineRoutes
             "param @ordertype;",
             "select key, value from orderparameters where ordertype = @ordertype or (ordertype = '' and key not in (select key from orderparameters where ordertype = @ordertype));",
             "select label, value from shortcuts;",
+            "select section, label, value, hideifnosrp from totals;",
+            "select * from dashboarditems where ordertype = @ordertype;",
+        },
+        ["Category"] = new[]
+        {
+            "-- the categories under @parent ('' for the top ones)",
+            "param @parent;",
+            "select max(value) as searchtype from browseparameters where id = 'CategorySearchType';",
+            "select id, description, hassubcategories, browseresults, isselectable, isdeletable from categories where parentid = @parent;",
+        },
+        ["Item/Browse"] = new[]
+        {
+            "-- the items under every category of @keywords ('A,B'), holding @text, with their group's document; the browse parameters, filters and sorts",
+            "param @customer, @ordertype, @keywords, @text;",
+            "set @count = split_into_table(@keywords,keywords,',');",
+            "select items.*, categories.document as grouplink from items left join categories on categories.id = items.categoryid",
+            "  where not exists (select 1 from keywords where instr(categories.ancestry, ',' || keywords.value || ',') = 0)",
+            "  and (instr(number, @text) > 0 or instr(lower(items.description), lower(@text)) > 0)",
+            "  and (@ordertype = '' or ordertypes = '' or instr(ordertypes, ',' || @ordertype || ',') > 0);",
+            "select id, value from browseparameters;",
+            "select * from browsefilters;",
+            "select * from browsesorts;",
         },
     };
 
@@ -132,6 +154,14 @@ public static class OfflineRoutes
             table("listparameters", "id, value", supplier.CustomerList.Parameters.Select(p => new object[] { p.Key, p.Value }));
             table("filters", "parentid, id, description, field, hotaction, comparetype", supplier.CustomerList.Filters.Select(f => new object[] { f.ParentId, f.Id, f.Description, f.Field, f.HotAction, f.CompareType }));
             table("sorts", "id, description, direction", supplier.CustomerList.Sorts.Select(s => new object[] { s.Id, s.Description, s.Direction }));
+            table("totals", "section, label, value, hideifnosrp", supplier.OrderTotals.Select(t => new object[] { t.Section, t.Label, t.Value, t.HideIfNoSRP }));
+            table("dashboarditems", "ordertype, text, action, backcolor, forecolor, section, row, rowspan, column, columnspan, parameters, height", data.OrderTypes.SelectMany(t => t.DashboardItems.Select(d =>
+                new object[] { t.Value, d.Text, d.Action, d.Backcolor, d.Forecolor, d.Section, d.Row, d.RowSpan, d.Column, d.ColumnSpan, d.Parameters?.Replace("{service}", service), d.Height })));
+            table("categories", "id, description, hassubcategories, browseresults, isselectable, isdeletable, parentid, ancestry, document", data.Categories.Select(c => new object[] { c.ID, c.Description,
+                c.HasSubcategories, c.BrowseResults, c.IsSelectable, c.IsDeletable, c.ParentId ?? "", Listed(CategoryRoutes.Ancestry(c.ID, data)), CategoryRoutes.Display(c.ID, data, service)?.DocumentPath }));
+            table("browseparameters", "id, value", supplier.ItemBrowse.Parameters.Select(p => new object[] { p.Key, p.Value }));
+            table("browsefilters", "parentid, id, description, field, hotaction, comparetype", supplier.ItemBrowse.Filters.Select(f => new object[] { f.ParentId, f.Id, f.Description, f.Field, f.HotAction, f.CompareType }));
+            table("browsesorts", "id, description, direction", supplier.ItemBrowse.Sorts.Select(s => new object[] { s.Id, s.Description, s.Direction }));
 
             // An item's row holds the service's item detail (lists as JSON), and the columns its search reads.
             var items = data.Items.Select(i => (Item: i, Detail: ItemRoutes.ToDetail(i, data))).ToList();

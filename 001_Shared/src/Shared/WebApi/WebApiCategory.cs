@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using IxvoNix.DTO.Requests;
 using IxvoNix.DTO.Responses;
@@ -8,11 +9,14 @@ using Shared.Ordering.Headers;
 using Shared.Setup;
 using Shared.Setup.Config;
 using Shared.WebApi.Base;
+using Shared.WebApi.Objects;
+using Shared.WebApi.Offline.DB;
 
 namespace Shared.WebApi
 {
     /// <summary>
-    /// The supplier's item categories for an order; null when the service cannot be reached.
+    /// The supplier's item categories for an order (from the downloaded procedure while offline);
+    /// null when the service cannot be reached.
     /// </summary>
     public class WebApiCategory : WebApiClient
     {
@@ -25,6 +29,17 @@ namespace Shared.WebApi
         /// </summary>
         public async Task<CategoryResponseRev> Get(User user, Order order, List<Category> path)
         {
+            if (Settings.Instance.IsOffline)
+            {
+                var results = OfflineCall.Run("Category", user, new ClientOfflineProperty("@parent", path.LastOrDefault()?.ID ?? ""));
+                return results == null ? null : new CategoryResponseRev
+                {
+                    Status = Status.Success,
+                    CategorySet = results.Rows<CategorySet>("browseparameters").Single(),
+                    Categories = results.Rows<Category>("categories")
+                };
+            }
+
             var result = await Post<CategoryResponseRev>(url + "/Category", request(user, order, path));
             return result.Value;
         }

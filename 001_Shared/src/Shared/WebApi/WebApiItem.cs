@@ -33,6 +33,22 @@ namespace Shared.WebApi
 
         public async Task<ItemBrowseResponse> Browse(User user, Order order, BrowseRequestParameters parameters)
         {
+            if (Settings.Instance.IsOffline)
+            {
+                var results = offline("Item/Browse", user, order, new ClientOfflineProperty("@keywords", string.Join(",", parameters.Keywords)), new ClientOfflineProperty("@text", parameters.Text?.Trim() ?? ""));
+                return results == null ? null : new ItemBrowseResponse
+                {
+                    Status = Status.Success,
+                    BrowsableItems = new BrowsableItems
+                    {
+                        Items = results.Rows<ItemDetail>("items"),
+                        Parameters = new ItemBrowseParameters { Collection = results.Rows("browseparameters").Select(x => new ItemBrowseParameter(x)).ToList() },
+                        Filters = new ItemBrowseFilters { Collection = results.Rows("browsefilters").Select(x => new ItemBrowseFilter(x)).ToList() },
+                        Sorts = new ItemBrowseSorts { Collection = results.Rows<ItemBrowseSort>("browsesorts") }
+                    }
+                };
+            }
+
             var result = await Post<ItemBrowseResponse>(url + "/Item/Browse", new ItemBrowseRequest
             {
                 User = user,
@@ -97,12 +113,16 @@ namespace Shared.WebApi
         /// </summary>
         private static List<ItemDetail> offlineItems(string call, User user, Order order, params ClientOfflineProperty[] values)
         {
-            var results = OfflineCall.Run(call, user, values.Concat(new[]
+            return offline(call, user, order, values)?.Rows<ItemDetail>("items");
+        }
+
+        private static List<SQLiteResult> offline(string call, User user, Order order, params ClientOfflineProperty[] values)
+        {
+            return OfflineCall.Run(call, user, values.Concat(new[]
             {
                 new ClientOfflineProperty("@customer", order.Customers.FirstOrDefault()?.Number),
                 new ClientOfflineProperty("@ordertype", order.Types.FirstOrDefault()?.Value)
             }).ToArray());
-            return results?.Rows<ItemDetail>("items");
         }
     }
 }

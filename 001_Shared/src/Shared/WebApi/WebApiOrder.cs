@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using IxvoNix.DTO.Requests;
 using IxvoNix.DTO.Responses;
 using IxvoNix.DTO.Responses.Base;
+using Shared.Dashboard;
 using Shared.Ordering.Auxiliary;
 using Shared.Setup;
 using Shared.Setup.Config;
@@ -33,7 +34,9 @@ namespace Shared.WebApi
                 {
                     Status = Status.Success,
                     Parameters = results.Rows<Parameter>("orderparameters"),
-                    Shortcuts = results.Rows<Shortcut>("shortcuts")
+                    Shortcuts = results.Rows<Shortcut>("shortcuts"),
+                    Totals = results.Rows<Total>("totals"),
+                    DashboardItems = results.Rows("dashboarditems").Select(x => new DashboardItem(x)).ToList()
                 };
             }
 

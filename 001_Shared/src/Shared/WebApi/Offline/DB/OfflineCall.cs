@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using Shared.Setup;
 using Shared.Setup.Config;
 using Shared.WebApi.Offline.Assets;
@@ -38,17 +40,19 @@ namespace Shared.WebApi.Offline.DB
 
         /// <summary>
         /// The rows read from table as T, columns matched to members by name; a column holding JSON
-        /// fills a list or an object.
+        /// fills a list or an object (a text member keeps the text).
         /// </summary>
         public static List<T> Rows<T>(this List<SQLiteResult> results, string table)
         {
-            return results.Rows(table).Select(row => new JObject(row.Select(x => new JProperty(x.Key, json(x.Value)))).ToObject<T>()).ToList();
+            var members = ((JsonObjectContract)JsonSerializer.CreateDefault().ContractResolver.ResolveContract(typeof(T))).Properties;
+            return results.Rows(table).Select(row => new JObject(row.Select(x =>
+                new JProperty(x.Key, json(x.Value, members.GetClosestMatchProperty(x.Key)?.PropertyType)))).ToObject<T>()).ToList();
         }
 
-        private static JToken json(object value)
+        private static JToken json(object value, Type member)
         {
             string text = value as string;
-            if (text != null && (text.StartsWith("[") || text.StartsWith("{")))
+            if (text != null && member != typeof(string) && (text.StartsWith("[") || text.StartsWith("{")))
                 return JToken.Parse(text);
             return new JValue(value);
         }
