@@ -61,20 +61,7 @@ namespace Shared.ViewModels.Items
         /// </summary>
         public string GroupField => items.Parameters?.GetParameterValue("GroupBy") ?? "";
 
-        public string FilterSortText
-        {
-            get
-            {
-                var parts = new List<string>();
-                if (filters.Count > 0)
-                    parts.Add("FILTER: " + string.Join(", ", filters.Select(x => x.Description)));
-                if (sort != null)
-                    parts.Add("SORT: " + sort.Description + (sort.Direction < 0 ? " (DESC)" : ""));
-                if (!string.IsNullOrEmpty(filterText))
-                    parts.Add("TEXT: " + filterText);
-                return string.Join("  ", parts);
-            }
-        }
+        public string FilterSortText => OrderViewModel.filterSortText(filters, sort, filterText);
         public bool HasFilterText => FilterSortText != "";
         public double FilterTextHeight => HasFilterText ? 20 : 0;
 

@@ -95,19 +95,18 @@ namespace Shared.ViewModels.Orders
         /// <summary>
         /// What the filter popup applied: the filters, the sort and the text.
         /// </summary>
-        public string FilterSortText
+        public string FilterSortText => filterSortText(filters, sort, filterText);
+
+        internal static string filterSortText(List<ItemBrowseFilter> filters, ItemBrowseSort sort, string filterText)
         {
-            get
-            {
-                var parts = new List<string>();
-                if (filters.Count > 0)
-                    parts.Add("FILTER: " + string.Join(", ", filters.Select(x => x.Description)));
-                if (sort != null)
-                    parts.Add("SORT: " + sort.Description + (sort.Direction < 0 ? " (DESC)" : ""));
-                if (!string.IsNullOrEmpty(filterText))
-                    parts.Add("TEXT: " + filterText);
-                return string.Join("  ", parts);
-            }
+            var parts = new List<string>();
+            if (filters.Count > 0)
+                parts.Add("FILTER: " + string.Join(", ", filters.Select(x => x.Description)));
+            if (sort != null)
+                parts.Add("SORT: " + sort.Description + (sort.Direction < 0 ? " (DESC)" : ""));
+            if (!string.IsNullOrEmpty(filterText))
+                parts.Add("TEXT: " + filterText);
+            return string.Join("  ", parts);
         }
         public bool HasFilterText => !string.IsNullOrEmpty(FilterSortText);
         public double FilterTextHeight => HasFilterText ? 20 : 0;
