@@ -76,11 +76,9 @@ namespace Tests
             Assert.True(screen.Text.IndexOf("BEV-SODA") < screen.Text.IndexOf("Cola 12 oz") && screen.Text.IndexOf("HW") > screen.Text.IndexOf("Trail mix"), screen.Text);
             Assert.Contains("VIEW PDF", screen.Text);
 
-            screen.Tap("FILTER/SORT");
-            screen.Tap("Group");
-            screen.Tap("Snacks");
-            screen.Tap("DESCRIPTION");
-            screen.Tap("APPLY");
+            Assert.True(screen.Tap("FILTER/SORT") && screen.WaitFor("APPLY"), screen.Text);
+            foreach (var tap in new[] { "Group", "Snacks", "DESCRIPTION", "APPLY" })
+                Assert.True(screen.Tap(tap), tap + "\n" + screen.Text);
             Assert.True(screen.WaitFor("FILTER: Snacks  SORT: DESCRIPTION"), screen.Text);
             Assert.DoesNotContain("Cola", screen.Text);
             Assert.True(screen.Text.IndexOf("Sea salt") < screen.Text.IndexOf("Trail mix 10") && screen.Text.IndexOf("Trail mix 10") < screen.Text.IndexOf("Trail mix 12"), screen.Text);
