@@ -1,10 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Windows.Input;
-using Shared.Commands;
-using Shared.Controls.Buttons;
 using Shared.Controls.Pages;
-using Shared.Controls.Panels;
 using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Headers.Base;
 using Shared.Views.Instructions.Interfaces;
@@ -13,37 +7,21 @@ using Xamarin.Forms;
 namespace Shared.Views.Instructions
 {
     /// <summary>
-    /// What the instruction editors share: the instruction's prompt above the editor, BACK and
-    /// DONE below it. Done stores the value on the instruction and saves the header; the page then
-    /// closes unless keepViewAliveOnDone.
+    /// An instruction's editor: the instruction's prompt above it. Done stores the value on the
+    /// instruction and saves the header.
     /// </summary>
-    public abstract class InstructionBaseView : ELRANEXContentPage, IInstructionView
+    public abstract class InstructionBaseView : EditorPage, IInstructionView
     {
         protected Header header;
         protected Instruction instruction;
-        private bool keepViewAliveOnDone;
 
-        protected InstructionBaseView(Header header, Instruction instruction, bool keepViewAliveOnDone)
+        protected InstructionBaseView(Header header, Instruction instruction, bool keepViewAliveOnDone) : base(keepViewAliveOnDone)
         {
             this.header = header;
             this.instruction = instruction;
-            this.keepViewAliveOnDone = keepViewAliveOnDone;
-            NavigationPage.SetHasNavigationBar(this, false);
-            BackCommand = new TapCommand(() => Navigation.PopAsync(false), tapThresholdMillis: 1000);
         }
 
-        public Page Page
-        {
-            get
-            {
-                return this;
-            }
-        }
-
-        /// <summary>
-        /// The value DONE stores.
-        /// </summary>
-        protected virtual string Value
+        protected override string Value
         {
             get
             {
@@ -53,51 +31,13 @@ namespace Shared.Views.Instructions
 
         protected void Build(View editor, string doneText = "DONE")
         {
-            Grid grid = new Grid
-            {
-                RowSpacing = 0,
-                ColumnSpacing = 0,
-                RowDefinitions = { new RowDefinition { Height = 50 }, new RowDefinition(), new RowDefinition { Height = 60 } },
-                ColumnDefinitions = { new ColumnDefinition(), new ColumnDefinition() },
-            };
-            grid.Children.Add(new HeaderPanel { TopLine = instruction.Description ?? instruction.Key, BottomLine = instruction.Required ? "REQUIRED" : "" }, 0, 2, 0, 1);
-            grid.Children.Add(new ScrollView { Content = editor, Padding = 6 }, 0, 2, 1, 2);
-            grid.Children.Add(button("BACK", BackCommand), 0, 2);
-            if (doneText != null)
-                grid.Children.Add(button(doneText, new TapCommand(() => Done(Value), tapThresholdMillis: 1000)), 1, 2);
-            Content = grid;
+            Build(instruction.Description ?? instruction.Key, instruction.Required, editor, doneText);
         }
 
-        /// <summary>
-        /// One tappable row per text; a tap gives the row's index.
-        /// </summary>
-        protected StackLayout Rows(IList<string> texts, Action<int, Label> tapped, TextType textType = TextType.Text)
-        {
-            StackLayout rows = new StackLayout();
-            for (int i = 0; i < texts.Count; i++)
-            {
-                int index = i;
-                Label row = new Label { Text = texts[i], TextType = textType, FontSize = 18, Padding = new Thickness(0, 6) };
-                row.GestureRecognizers.Add(new TapGestureRecognizer { Command = new TapCommand(() => tapped(index, row), tapThresholdMillis: 300) });
-                rows.Children.Add(row);
-            }
-            return rows;
-        }
-
-        protected async void Done(string value)
+        protected override void Store(string value)
         {
             instruction.Value = value;
             header.Save();
-
-            if (!keepViewAliveOnDone)
-                await Navigation.PopAsync(false);
-        }
-
-        private static NavigationButton button(string text, ICommand command)
-        {
-            NavigationButton button = new NavigationButton { Text = text, Command = command };
-            button.SetDynamicResource(NavigationButton.BackColorProperty, "colorBackgroundDark");
-            return button;
         }
     }
 }

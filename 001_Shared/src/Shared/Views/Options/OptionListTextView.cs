@@ -14,7 +14,7 @@ namespace Shared.Views.Options
         public OptionListTextView(Item item, Option option, bool keepViewAliveOnDone, bool isTileVisible) : base(item, option, keepViewAliveOnDone, isTileVisible)
         {
             entry = new Entry { StyleId = "entryValue", Text = option.Value };
-            Build(new StackLayout { Children = { entry, Rows(option.Options, index => entry.Text = option.Options[index]) } });
+            Build(new StackLayout { Children = { entry, Rows(option.Options, (index, row) => entry.Text = option.Options[index]) } });
         }
 
         protected override string Value => entry.Text;

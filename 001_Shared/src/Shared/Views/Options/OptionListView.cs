@@ -10,7 +10,7 @@ namespace Shared.Views.Options
     {
         public OptionListView(Item item, Option option, bool keepViewAliveOnDone, bool isTileVisible) : base(item, option, keepViewAliveOnDone, isTileVisible)
         {
-            Build(Rows(option.Options, index => Done(option.Options[index])), null);
+            Build(Rows(option.Options, (index, row) => Done(option.Options[index])), null);
         }
     }
 }
