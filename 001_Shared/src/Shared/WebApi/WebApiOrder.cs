@@ -16,8 +16,9 @@ using Type = Shared.Ordering.Auxiliary.Type;
 namespace Shared.WebApi
 {
     /// <summary>
-    /// Order data from the service (customers, types, parameters and instructions from the
-    /// downloaded procedures while offline); null when the service cannot be reached.
+    /// Order data from the service (customers, types, parameters, instructions and an AR record's
+    /// details from the downloaded procedures while offline); null when the service cannot be
+    /// reached.
     /// </summary>
     public class WebApiOrder : WebApiClient
     {
@@ -84,6 +85,23 @@ namespace Shared.WebApi
             }
 
             var result = await Post<OrderMetaResponse>(url + "/Order/Meta", new OrderMetaRequest { User = user, Customers = customers, OrderTypes = types });
+            return result.Value;
+        }
+
+        public async Task<ARDetailResponse> Detail(User user, List<Customer> customers, List<Type> types)
+        {
+            if (Settings.Instance.IsOffline)
+            {
+                var results = OfflineCall.Run("AR/Detail", user, new ClientOfflineProperty("@customer", customers.FirstOrDefault()?.Number));
+                return results == null ? null : new ARDetailResponse
+                {
+                    Status = Status.Success,
+                    Headers = results.Rows("customers").Select(x => new ARHeader(x)).ToList(),
+                    Invoices = results.Rows("invoices").Select(x => new ARInvoice(x)).ToList()
+                };
+            }
+
+            var result = await Post<ARDetailResponse>(url + "/AR/Detail", new ARDetailRequest { User = user, Customers = customers, OrderTypes = types });
             return result.Value;
         }
     }

@@ -49,7 +49,7 @@ namespace Shared.ViewModels.Headers
         {
             await ShowWaitScreen("loading AR details...");
 
-            var response = await new WebApiAR(settings).Detail(settings.User, ar.Customers, ar.Types);
+            var response = await new WebApiOrder(settings).Detail(settings.User, ar.Customers, ar.Types);
             if (response != null && response.Status == IxvoNix.DTO.Responses.Base.Status.Success)
             {
                 Details = response.Headers;
