@@ -1,23 +1,15 @@
-using System.Collections.Generic;
+using Shared.Ordering.Auxiliary;
 
 namespace Shared.Ordering.Elements.Auxiliary
 {
     /// <summary>
-    /// An option of an item and the value the rep gave it. Type picks its editor; Description is
-    /// its prompt (or a message's text), Options the choices of the list types and Url the
-    /// document of a viewpdf. An option with an OptionParameter may override one of the item's
-    /// prices.
+    /// An option of an item and the value the rep gave it, with an instruction's fields: Type
+    /// picks its editor, Description is its prompt (or a message's text), Options the choices of
+    /// the list types and Url the document of a viewpdf. An option with an OptionParameter may
+    /// override one of the item's prices.
     /// </summary>
-    public class Option
+    public class Option : Instruction
     {
-        public string Key { get; set; }
-        public string Type { get; set; }
-        public string Value { get; set; }
-        public string Description { get; set; }
-        public List<string> Options { get; set; } = new List<string>();
-        public string Url { get; set; }
-        public bool Required { get; set; }
-        public bool Alert { get; set; }
         public OptionParameter OptionParameter { get; set; }
     }
 
