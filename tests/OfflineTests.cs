@@ -85,14 +85,15 @@ namespace Tests
 
             var order = new Repository<Order>().Get().Single();
             var api = new WebApiItem(Settings.Instance);
-            foreach (var (filter, value) in new[] { (new Filter(), "soda"), (new Filter(new List<Category> { new Category("BEV") }), ""), (new Filter(), "") })
+            foreach (var (filter, value) in new[] { (new Filter(), "soda"), (new Filter(new List<Category> { new Category("BEV") }), ""), (new Filter(new List<Category> { new Category("BEV-SODA") }), ""), (new Filter(), "") })
             {
                 Settings.Instance.IsOffline = true;
-                var offline = api.Search(Settings.Instance.User, order, filter, value).Result.ItemDetails;
+                var offline = api.Search(Settings.Instance.User, order, filter, value).Result;
                 Settings.Instance.IsOffline = false;
-                var online = api.Search(Settings.Instance.User, order, filter, value).Result.ItemDetails;
-                Assert.NotEmpty(online);
-                Assert.Equal(online.Select(x => x.Number + x.Description + x.TileActions.Single().Text), offline.Select(x => x.Number + x.Description + x.TileActions.Single().Text));
+                var online = api.Search(Settings.Instance.User, order, filter, value).Result;
+                Assert.NotEmpty(online.ItemDetails);
+                Assert.Equal(online.ItemDetails.Select(x => x.Number + x.Description + x.TileActions.Single().Text), offline.ItemDetails.Select(x => x.Number + x.Description + x.TileActions.Single().Text));
+                Assert.Equal(online.ItemSetDisplay?.Type, offline.ItemSetDisplay?.Type);
             }
 
             // So do the categories, browsing (all of its categories, its text) and the order's totals and tiles.

@@ -29,6 +29,8 @@ public static class OfflineRoutes
             "select * from items where (@categories = '' or instr(@categories, ',' || categoryid || ',') > 0 or instr(@categories, ',' || categoryparent || ',') > 0)",
             "  and (instr(number, @value) > 0 or instr(lower(description), lower(@value)) > 0)",
             "  and (@ordertype = '' or ordertypes = '' or instr(ordertypes, ',' || @ordertype || ',') > 0);",
+            "-- a single category with a document shows its items as that item set",
+            "select 'pdf' as type, '' as parameters from categories where ',' || id || ',' = @categories and document <> '';",
         },
         ["AR/Detail"] = new[]
         {

@@ -92,8 +92,13 @@ namespace Shared.WebApi
             if (Settings.Instance.IsOffline)
             {
                 string categories = filter?.Categories.Count > 0 ? "," + string.Join(",", filter.Categories.Select(x => x.ID)) + "," : "";
-                var items = offlineItems("Item/Search", user, order, new ClientOfflineProperty("@categories", categories), new ClientOfflineProperty("@value", value));
-                return items == null ? null : new ItemSearchResponseRev { Status = Status.Success, ItemDetails = items };
+                var results = offline("Item/Search", user, order, new ClientOfflineProperty("@categories", categories), new ClientOfflineProperty("@value", value));
+                return results == null ? null : new ItemSearchResponseRev
+                {
+                    Status = Status.Success,
+                    ItemDetails = results.Rows<ItemDetail>("items"),
+                    ItemSetDisplay = results.Rows("categories").Select(x => new ItemSetDisplay(x)).FirstOrDefault()
+                };
             }
 
             var result = await Post<ItemSearchResponseRev>(url + "/Item/Search", new ItemSearchRequest
