@@ -17,13 +17,7 @@ namespace Tests
         public void GoodCodeAndUserActivateAndOpenHomeAgainOnRestart()
         {
             var folder = AppHost.NewDataFolder();
-            var screen = AppHost.Start(folder, service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-
-            screen.Enter("entryUserId", "rep1");
-            screen.Tap("ACTIVATE");
-
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            var screen = AppHost.Activated(folder, service.Url);
             Assert.True(Settings.Instance.Activated);
             Assert.Equal("ELTETIA17", Settings.Instance.User.SupplierCode);
             Assert.Equal("rep1", Settings.Instance.User.Properties.Single(x => x.Key == "UserId").Value);
@@ -35,12 +29,7 @@ namespace Tests
         [Fact]
         public void PromptIsAnsweredBeforeActivationCompletes()
         {
-            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-
-            screen.Enter("entryUserId", "rep2");
-            screen.Tap("ACTIVATE");
-            Assert.True(screen.WaitFor("Which route do you drive?"), screen.Text);
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep2", "Which route do you drive?");
             screen.Enter("answer", "North 7");
             screen.Tap("OK");
 

@@ -64,5 +64,31 @@ namespace Tests
             Init(dataFolder, serviceUrl);
             return HostPlatform.Start();
         }
+
+        /// <summary>
+        /// Starts the app over dataFolder and activates it as user on ActivateSupplierView; home is
+        /// the page then shown.
+        /// </summary>
+        public static Screen Activated(string dataFolder, string serviceUrl, string user = "rep1", string home = "Shared.Views.Headers.HeaderView")
+        {
+            var screen = Start(dataFolder, serviceUrl);
+            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
+            screen.Enter("entryUserId", user);
+            screen.Tap("ACTIVATE");
+            Assert.True(screen.WaitFor(home), screen.Text);
+            return screen;
+        }
+
+        /// <summary>
+        /// Creates an order as the rep does: start (NEW), the customer, then the type.
+        /// </summary>
+        public static void Create(Screen screen, string customer, string type, string start = "NEW")
+        {
+            screen.Tap(start);
+            Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
+            screen.Tap(customer);
+            Assert.True(screen.WaitFor(type), screen.Text);
+            screen.Tap(type);
+        }
     }
 }

@@ -61,16 +61,8 @@ namespace Tests
         [Fact]
         public void ABrowseOrderShowsTheServicesItemsGroupedFilteredAndSortedAndKeepsAnEnteredQuantity()
         {
-            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-            screen.Enter("entryUserId", "rep1");
-            screen.Tap("ACTIVATE");
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
-            screen.Tap("NEW");
-            Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
-            screen.Tap("Harbor");
-            Assert.True(screen.WaitFor("Browse the catalog"), screen.Text);
-            screen.Tap("Browse the catalog");
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url);
+            AppHost.Create(screen, "Harbor", "Browse the catalog");
 
             Assert.True(screen.WaitFor("Shared.Views.Items.ItemBrowseView"), screen.Text);
             Assert.True(screen.Text.IndexOf("BEV-SODA") < screen.Text.IndexOf("Cola 12 oz") && screen.Text.IndexOf("HW") > screen.Text.IndexOf("Trail mix"), screen.Text);

@@ -28,16 +28,8 @@ namespace Tests
         [Fact]
         public void DashboardHomeCreatesAnOrderWhoseDashboardShowsTheServiceTilesAndCartOpensTheOrder()
         {
-            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-            screen.Enter("entryUserId", "rep3");
-            screen.Tap("ACTIVATE");
-            Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
-            screen.Tap("TAP TO CREATE NEW");
-            Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
-            screen.Tap("Harbor");
-            Assert.True(screen.WaitFor("Regular order"), screen.Text);
-            screen.Tap("Regular order");
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
+            AppHost.Create(screen, "Harbor", "Regular order", "TAP TO CREATE NEW");
 
             Assert.True(screen.WaitFor("[PRINTING]"), screen.Text);
             Assert.Contains("[CART]", screen.Text);
@@ -101,11 +93,7 @@ namespace Tests
         [Fact]
         public void AnAppLinkReusesTheOpenOrderOfItsTypeElseCreatesOneAndAddsItsItem()
         {
-            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-            screen.Enter("entryUserId", "rep3");
-            screen.Tap("ACTIVATE");
-            Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
 
             screen.Link("https://link.elranex4.app/open/additem?ordertype1=REG&value=10010");
             Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);

@@ -40,13 +40,7 @@ namespace Tests
         [Fact]
         public void DeviceTheSupplierDisabledIsStoredAsDisabledAndShownTheDisabledPage()
         {
-            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-
-            screen.Enter("entryUserId", "rep1");
-            screen.Tap("ACTIVATE");
-
-            Assert.True(screen.WaitFor("Shared.Views.Status.StatusDisabledView"), screen.Text);
+            AppHost.Activated(AppHost.NewDataFolder(), service.Url, home: "Shared.Views.Status.StatusDisabledView");
             Assert.True(Settings.Instance.IsDisabled);
         }
     }

@@ -16,30 +16,11 @@ namespace Tests
             this.service = service;
         }
 
-        private Screen activated()
-        {
-            var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-            screen.Enter("entryUserId", "rep1");
-            screen.Tap("ACTIVATE");
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
-            return screen;
-        }
-
-        private static void create(Screen screen, string customer, string type)
-        {
-            screen.Tap("NEW");
-            Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
-            screen.Tap(customer);
-            Assert.True(screen.WaitFor(type), screen.Text);
-            screen.Tap(type);
-        }
-
         [Fact]
         public void NewPicksACustomerAndTypeThenStoresAndOpensTheOrder()
         {
-            var screen = activated();
-            create(screen, "Maple Grove", "Regular order");
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url);
+            AppHost.Create(screen, "Maple Grove", "Regular order");
 
             Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
             var order = new Repository<Order>().Get().Single();
@@ -50,15 +31,15 @@ namespace Tests
         [Fact]
         public void AnOnlyOneTypeReopensTheUnsentOrderWhileOtherTypesAddOrders()
         {
-            var screen = activated();
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url);
             foreach (var type in new[] { "Rush delivery", "Regular order", "Regular order" })
             {
-                create(screen, "Harbor", type);
+                AppHost.Create(screen, "Harbor", type);
                 Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
                 screen.Back();
             }
 
-            create(screen, "Harbor", "Rush delivery");
+            AppHost.Create(screen, "Harbor", "Rush delivery");
             Assert.True(screen.WaitFor("Single Type Allowed"), screen.Text);
             screen.Tap("Okay");
             Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
@@ -68,7 +49,7 @@ namespace Tests
         [Fact]
         public void CustomerListSearchesFiltersUpToTheMaximumAndCyclesTheSort()
         {
-            var screen = activated();
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url);
             screen.Tap("NEW");
             Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
             string[] numbers() => screen.OnUi(() => ((CustomerBrowseViewModel)screen.CurrentPage.BindingContext).Customers.Select(x => x.Number).ToArray());

@@ -53,20 +53,11 @@ namespace Tests
             this.service = service;
         }
 
-        private Host.Screen activated(string folder)
-        {
-            var screen = AppHost.Start(folder, service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-            screen.Enter("entryUserId", "rep1");
-            screen.Tap("ACTIVATE");
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
-            return screen;
-        }
 
         [Fact]
         public void RequestedDataIsDownloadedAndAnswersOfflineAsTheServiceDoes()
         {
-            var screen = activated(AppHost.NewDataFolder());
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url);
             screen.Tap("MENU");
             screen.Tap("GO OFFLINE");
             Assert.True(screen.WaitFor("Request offline data for your 4 customers?"), screen.Text);
@@ -124,7 +115,7 @@ namespace Tests
         [Fact]
         public void DataIsNewOnlyWhenTheServiceDataIsOlderThanTheThreshold()
         {
-            activated(AppHost.NewDataFolder());
+            AppHost.Activated(AppHost.NewDataFolder(), service.Url);
             var settings = Settings.Instance;
             var api = new WebApiOfflineV2();
             api.RequestOfflineData(settings.User, new List<string> { "C1001" }).Wait();
@@ -211,11 +202,7 @@ namespace Tests
             File.WriteAllText(suppliers, enabled.Replace(mark + "false", mark + "true"));
             try
             {
-                var screen = AppHost.Start(AppHost.NewDataFolder(), service.Url);
-                Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-                screen.Enter("entryUserId", "rep1");
-                screen.Tap("ACTIVATE");
-                Assert.True(screen.WaitFor("Shared.Views.Status.StatusDisabledView"), screen.Text);
+                var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, home: "Shared.Views.Status.StatusDisabledView");
 
                 File.WriteAllText(suppliers, enabled);
                 Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);

@@ -28,16 +28,8 @@ namespace Tests
         /// </summary>
         private Screen newOrder(string folder)
         {
-            var screen = AppHost.Start(folder, service.Url);
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-            screen.Enter("entryUserId", "rep1");
-            screen.Tap("ACTIVATE");
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
-            screen.Tap("NEW");
-            Assert.True(screen.WaitFor("CustomerBrowseView"), screen.Text);
-            screen.Tap("Harbor");
-            Assert.True(screen.WaitFor("Regular order"), screen.Text);
-            screen.Tap("Regular order");
+            var screen = AppHost.Activated(folder, service.Url);
+            AppHost.Create(screen, "Harbor", "Regular order");
             Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
             return screen;
         }
