@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -177,9 +179,20 @@ namespace Tests
         public void AFailedSyncLeavesTheRecordQueuedUntilTheServiceTakesIt()
         {
             var order = storeOrder("C1001", "Harbor Street Market");
-            var screen = AppHost.Start(folder);
+            // The service is down: it closes each connection unanswered, and notes the order's sync attempt.
+            var down = new TcpListener(IPAddress.Loopback, 0);
+            var tried = new ManualResetEventSlim();
+            down.Start();
+            new Thread(() =>
+            {
+                while (true)
+                    using (var client = down.AcceptTcpClient())
+                        if (new StreamReader(client.GetStream()).ReadLine().Contains("/Sync/Order"))
+                            tried.Set();
+            }) { IsBackground = true }.Start();
+            var screen = AppHost.Start(folder, "http://127.0.0.1:" + ((IPEndPoint)down.LocalEndpoint).Port);
             Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
-            Thread.Sleep(3000);
+            Assert.True(tried.Wait(30000));
             Assert.True(stored(order).RequiresSync);
             Assert.True(Shared.Background.Tasks.BackgroundTaskHandler.TasksInQueue);
 

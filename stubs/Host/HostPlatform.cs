@@ -56,16 +56,15 @@ namespace Host
             if (Ui == null)
                 throw new InvalidOperationException("Call HostPlatform.Init first");
             screen?.Detach();
-            screen = Ui.Invoke(() =>
+            var started = screen = Ui.Invoke(() => new Screen(Ui) { OnChange = onChange });
+            screen.Act(() =>
             {
                 var app = new ELRANEX4.ApplicationFactory().Create();
                 if (Application.Current != app)
                     Application.Current = app;
-                var started = new Screen(Ui, app) { OnChange = onChange };
+                started.App = app;
                 app.SendStart();
-                return started;
-            });
-            screen.WaitIdle();
+            }, true);
             return screen;
         }
 

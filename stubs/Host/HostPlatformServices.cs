@@ -63,31 +63,32 @@ namespace Host
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() =>
-            new HostIsolatedStorage(Path.Combine(HostPlatform.DataFolder, "isolated-storage"));
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 
         public void OpenUriAction(Uri uri) => HostPlatform.Log("[open] " + uri);
 
-        // A timer due within 2 s counts as pending work until it first fires, so that Screen.WaitIdle
-        // waits for it.
+        // A timer due within 2 s, started by an action's work, counts as that action's work until it
+        // first fires, so that Screen.WaitIdle waits for it.
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
-            bool pending = interval <= TimeSpan.FromSeconds(2);
+            var flow = ui.IsCurrent ? SynchronizationContext.Current as UiThread.Flow : null;
+            bool pending = flow != null && interval <= TimeSpan.FromSeconds(2);
             if (pending)
-                ui.OperationStarted();
+                flow.OperationStarted();
+            SynchronizationContext context = flow ?? (SynchronizationContext)ui;
             Timer timer = null;
-            timer = new Timer(_ => ui.Post(() =>
+            timer = new Timer(_ => context.Post(__ =>
             {
                 if (pending)
                 {
                     pending = false;
-                    ui.OperationCompleted();
+                    flow.OperationCompleted();
                 }
                 if (callback())
                     timer.Change(interval, Timeout.InfiniteTimeSpan);
                 else
                     timer.Dispose();
-            }), null, Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
+            }, null), null, Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
             timer.Change(interval, Timeout.InfiniteTimeSpan);
         }
 
@@ -136,34 +137,5 @@ namespace Host
                 dictionary[key] = new Style(typeof(Label));
             return dictionary;
         }
-    }
-
-    /// <summary>Isolated storage as a folder of the data folder.</summary>
-    sealed class HostIsolatedStorage : IIsolatedStorageFile
-    {
-        readonly string root;
-
-        public HostIsolatedStorage(string root)
-        {
-            this.root = root;
-            Directory.CreateDirectory(root);
-        }
-
-        string Full(string path) => Path.Combine(root, path);
-
-        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
-
-        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
-
-        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
-
-        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) =>
-            Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
-            OpenFileAsync(path, mode, access, FileShare.Read);
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
-            Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 }

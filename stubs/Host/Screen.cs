@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
+using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -25,14 +26,14 @@ namespace Host
         readonly List<PromptArguments> prompts = new List<PromptArguments>();
         string answer = "";
         readonly ConditionalWeakTable<ScrollView, object> hooked = new ConditionalWeakTable<ScrollView, object>();
+        readonly List<UiThread.Flow> awaited = new List<UiThread.Flow>();
         List<Page> shown = new List<Page>();
         string lastText;
         long lastWork = -1;
 
-        internal Screen(UiThread ui, Application app)
+        internal Screen(UiThread ui)
         {
             this.ui = ui;
-            App = app;
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => alerts.Add(alert));
             MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, prompt) =>
             {
@@ -43,7 +44,7 @@ namespace Host
         }
 
         /// <summary>The running app.</summary>
-        public Application App { get; private set; }
+        public Application App { get; internal set; }
 
         /// <summary>The page on top (modal, else the NavigationPage's current page, else MainPage).</summary>
         public Page CurrentPage => ui.Invoke(() => Chain().LastOrDefault(), true);
@@ -62,8 +63,7 @@ namespace Host
             var action = ui.Invoke(() => FindTap(text), true);
             if (action == null)
                 return false;
-            ui.Post(action);
-            WaitIdle();
+            Act(action);
             return true;
         }
 
@@ -82,8 +82,7 @@ namespace Host
             }, true);
             if (action == null)
                 return false;
-            ui.Post(action);
-            WaitIdle();
+            Act(action);
             return true;
         }
 
@@ -100,12 +99,11 @@ namespace Host
             if (input == null)
                 return false;
             // Typing ends with the return key, which runs an Entry's ReturnCommand.
-            ui.Post(() =>
+            Act(() =>
             {
                 input.Text = text;
                 (input as Entry)?.SendCompleted();
             });
-            WaitIdle();
             return true;
         }
 
@@ -115,8 +113,7 @@ namespace Host
             var camera = ui.Invoke(() => Visible().OfType<CameraScan.CameraScanView>().FirstOrDefault(), true);
             if (camera == null)
                 return false;
-            ui.Post(() => camera.ReportScanResults(new CameraScan.ScanResult { Value = code, Format = "UPC", Timestamp = DateTime.Now }));
-            WaitIdle();
+            Act(() => camera.ReportScanResults(new CameraScan.ScanResult { Value = code, Format = "UPC", Timestamp = DateTime.Now }));
             return true;
         }
 
@@ -126,20 +123,19 @@ namespace Host
         /// </summary>
         public void Link(string uri)
         {
-            ui.Post(() =>
+            Act(() =>
             {
                 App = new ELRANEX4.ApplicationFactory().Create();
                 Application.Current = App;
                 App.SendOnAppLinkRequestReceived(new Uri(uri));
                 App.SendStart();
             });
-            WaitIdle();
         }
 
         /// <summary>The hardware back button.</summary>
         public void Back()
         {
-            ui.Post(() =>
+            Act(() =>
             {
                 var main = App.MainPage;
                 var modals = main?.Navigation.ModalStack;
@@ -155,7 +151,6 @@ namespace Host
                 else if (main != null && !main.SendBackButtonPressed())
                     HostPlatform.Log("(back not handled: the app would close)");
             });
-            WaitIdle();
         }
 
         /// <summary>The page text, marked as printed.</summary>
@@ -181,9 +176,25 @@ namespace Host
         public Action<string> OnChange { get; set; }
 
         /// <summary>
-        /// Waits until the app has settled: no UI work for 300 ms and no async void method still
-        /// running (so Task.Delay flows finish), or an alert waits for the user, or 2.5 s without UI
-        /// work, or 3 s without a change of the page text, or at most 60 s.
+        /// Runs action on the UI thread as a user action (with wait, synchronously, rethrowing its
+        /// exception), then waits until the app has settled.
+        /// </summary>
+        internal void Act(Action action, bool wait = false)
+        {
+            // A finger is slower than the app's tap threshold, within which a TapCommand ignores a
+            // second tap: while one of the shown page's commands ran that recently, the action waits.
+            for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 2000 && ui.Invoke(TappedRecently, true);)
+                Thread.Sleep(50);
+            awaited.Add(ui.Begin(action, wait));
+            WaitIdle();
+        }
+
+        /// <summary>
+        /// Waits until the app has settled: no UI work for 300 ms and nothing left of the work that
+        /// the actions since the last settling began (their async void methods, near timers and the
+        /// continuations these post), or an alert waits for the user. Work that goes on longer (a
+        /// loop that runs for good) counts as background work after 2.5 s without UI work or 3 s
+        /// without a change of the page text; at most 60 s.
         /// </summary>
         public void WaitIdle()
         {
@@ -198,8 +209,11 @@ namespace Host
                 if (ui.IsQuiet(300))
                 {
                     Report();
-                    if (ui.AsyncOps <= 0 || ui.IsQuiet(2500) || ui.Invoke(() => alerts.Count + prompts.Count > 0, true))
+                    awaited.RemoveAll(flow => flow.Done);
+                    if (awaited.Count == 0 || ui.Invoke(() => alerts.Count + prompts.Count > 0, true))
                         return;
+                    if (ui.IsQuiet(2500))
+                        break;
                 }
                 if (clock.ElapsedMilliseconds >= nextRender)
                 {
@@ -214,8 +228,17 @@ namespace Host
                     nextRender = clock.ElapsedMilliseconds + 250;
                 }
             }
+            awaited.Clear();
             Report();
         }
+
+        // The TapCommands of the shown page's visible elements, their gestures and binding contexts.
+        bool TappedRecently() =>
+            Visible().SelectMany(e => new object[] { e, e.BindingContext }.Concat((e as View)?.GestureRecognizers ?? Enumerable.Empty<object>()))
+                .Where(o => o != null).Distinct()
+                .SelectMany(o => o.GetType().GetProperties().Where(p => typeof(ICommand).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0)
+                    .Select(p => p.GetValue(o)).Concat(o.GetType().GetFields().Where(f => typeof(ICommand).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(o))))
+                .OfType<Shared.Commands.TapCommand>().Any(c => c.HappenedRecently);
 
         void Report()
         {
@@ -250,7 +273,7 @@ namespace Host
         List<Page> Chain()
         {
             var chain = new List<Page>();
-            var main = App.MainPage;
+            var main = App?.MainPage;
             if (main == null)
                 return chain;
             var modals = main.Navigation.ModalStack;

@@ -1,6 +1,7 @@
 // The phone's stand-in: the UI thread (Android's main looper). One thread runs every UI work item in
 // order; it is the SynchronizationContext of that thread, so async continuations, async void
-// exceptions, Device.BeginInvokeOnMainThread and timers all come back to it.
+// exceptions, Device.BeginInvokeOnMainThread and timers all come back to it. Work begun by one user
+// action runs in that action's Flow, so the renderer can wait for just that action's work.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -12,14 +13,14 @@ namespace Host
     public sealed class UiThread : SynchronizationContext
     {
         readonly object gate = new object();
-        readonly Queue<(SendOrPostCallback Callback, object State, bool Quiet)> queue =
-            new Queue<(SendOrPostCallback, object, bool)>();
+        readonly Queue<(SendOrPostCallback Callback, object State, bool Quiet, Flow Flow)> queue =
+            new Queue<(SendOrPostCallback, object, bool, Flow)>();
         readonly Thread thread;
         readonly Stopwatch clock = Stopwatch.StartNew();
         long lastWorkMs;
         long workCount;
         bool running;
-        int asyncOps;
+        Flow current;
 
         /// <summary>Runs on the UI thread after each work item (the renderer's bookkeeping).</summary>
         public Action AfterEach;
@@ -35,10 +36,6 @@ namespace Host
 
         public bool IsCurrent => Thread.CurrentThread == thread;
 
-        /// <summary>Pending work: async void methods started on this thread and not yet finished, and
-        /// timers not yet fired.</summary>
-        public int AsyncOps => Volatile.Read(ref asyncOps);
-
         /// <summary>Number of work items run so far (items marked quiet excluded).</summary>
         public long WorkCount { get { lock (gate) return workCount; } }
 
@@ -49,22 +46,33 @@ namespace Host
                 return queue.Count == 0 && !running && clock.ElapsedMilliseconds - lastWorkMs >= quietMs;
         }
 
-        public override void Post(SendOrPostCallback d, object state) => Enqueue(d, state, false);
+        public override void Post(SendOrPostCallback d, object state) => Enqueue(d, state, false, null);
 
         public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
 
         public override SynchronizationContext CreateCopy() => this;
 
-        public override void OperationStarted() => Interlocked.Increment(ref asyncOps);
+        /// <summary>Queues the action; posted from a flow's work, it joins that flow.</summary>
+        public void Post(Action action, bool quiet = false) => Enqueue(_ => action(), null, quiet, IsCurrent ? current : null);
 
-        public override void OperationCompleted() => Interlocked.Decrement(ref asyncOps);
-
-        public void Post(Action action, bool quiet = false) => Enqueue(_ => action(), null, quiet);
+        /// <summary>Runs the action on the UI thread as the first work of a new flow and returns the
+        /// flow; with wait, waits for the action and rethrows its exception here.</summary>
+        public Flow Begin(Action action, bool wait = false)
+        {
+            var flow = new Flow(this);
+            if (wait)
+                Invoke(action, false, flow);
+            else
+                Enqueue(_ => action(), null, false, flow);
+            return flow;
+        }
 
         /// <summary>Runs the action on the UI thread and waits for it; its exception is rethrown here.</summary>
-        public void Invoke(Action action, bool quiet = false)
+        public void Invoke(Action action, bool quiet = false) => Invoke(action, quiet, null);
+
+        void Invoke(Action action, bool quiet, Flow flow)
         {
-            if (IsCurrent)
+            if (IsCurrent && flow == null)
             {
                 action();
                 return;
@@ -77,7 +85,7 @@ namespace Host
                     try { action(); }
                     catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
                     finally { done.Set(); }
-                }, null, quiet);
+                }, null, quiet, flow);
                 done.Wait();
             }
             error?.Throw();
@@ -90,21 +98,22 @@ namespace Host
             return result;
         }
 
-        void Enqueue(SendOrPostCallback d, object state, bool quiet)
+        void Enqueue(SendOrPostCallback d, object state, bool quiet, Flow flow)
         {
+            if (flow != null)
+                Interlocked.Increment(ref flow.Pending);
             lock (gate)
             {
-                queue.Enqueue((d, state, quiet));
+                queue.Enqueue((d, state, quiet, flow));
                 Monitor.Pulse(gate);
             }
         }
 
         void Loop()
         {
-            SetSynchronizationContext(this);
             while (true)
             {
-                (SendOrPostCallback Callback, object State, bool Quiet) item;
+                (SendOrPostCallback Callback, object State, bool Quiet, Flow Flow) item;
                 lock (gate)
                 {
                     while (queue.Count == 0)
@@ -112,8 +121,13 @@ namespace Host
                     item = queue.Dequeue();
                     running = true;
                 }
+                current = item.Flow;
+                SetSynchronizationContext(current ?? (SynchronizationContext)this);
                 Run(() => item.Callback(item.State));
                 Run(AfterEach);
+                current = null;
+                if (item.Flow != null)
+                    Interlocked.Decrement(ref item.Flow.Pending);
                 lock (gate)
                 {
                     running = false;
@@ -124,6 +138,30 @@ namespace Host
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The work one action began: its first work item, the async void methods and timers started
+        /// in its work, and the continuations these post back. Done once none of it is left.
+        /// </summary>
+        public sealed class Flow : SynchronizationContext
+        {
+            readonly UiThread ui;
+            internal int Pending;
+
+            internal Flow(UiThread ui) => this.ui = ui;
+
+            public bool Done => Volatile.Read(ref Pending) <= 0;
+
+            public override void Post(SendOrPostCallback d, object state) => ui.Enqueue(d, state, false, this);
+
+            public override void Send(SendOrPostCallback d, object state) => ui.Send(d, state);
+
+            public override SynchronizationContext CreateCopy() => this;
+
+            public override void OperationStarted() => Interlocked.Increment(ref Pending);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref Pending);
         }
 
         void Run(Action action)
