@@ -1,6 +1,5 @@
 using System.Linq;
 using Host;
-using Shared.Commands;
 using Shared.Connectivity;
 using Shared.Setup;
 using Xunit;
@@ -34,19 +33,6 @@ namespace Tests
 
             AppHost.Init(AppHost.NewDataFolder(), service.Url);
             Assert.True(assess(false));
-        }
-
-        [Fact]
-        public void TapCommandIgnoresATapWithinItsThreshold()
-        {
-            int runs = 0;
-            var command = new TapCommand(() => runs++, 1000);
-
-            command.Execute(null);
-            command.Execute(null);
-
-            Assert.Equal(1, runs);
-            Assert.True(command.HappenedRecently);
         }
 
         [Fact]

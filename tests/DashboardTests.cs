@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using Host;
+using Rg.Plugins.Popup.Services;
 using Shared.Classes;
 using Shared.Dashboard;
 using Shared.Data;
 using Shared.Data.Repositories;
 using Shared.Ordering.Headers;
 using Shared.ViewPopups.Filtering;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Tests
@@ -110,24 +112,31 @@ namespace Tests
         }
 
         [Fact]
-        public void TheGridConstructorsPopupFillsItsFiltersAndItsValuesFilterTheGrid()
+        public void TheFilterPopupsGridConstructorMovesAnOptionFilterUpGivesAnEditPageItsTypeAndReadsTheGridsChoices()
         {
             var screen = AppHost.Start(AppHost.NewDataFolder());
-            var grid = new DataGrid<Actions> { ViewType = ViewType.SingleEditPage };
-            grid.Rows.AddRange(new[] { new Actions { Name = "a", ActivityType = "Call" }, new Actions { Name = "b", ActivityType = "Visit" } });
-            grid.AddFilterField("ActivityType", "String");
-            grid.AddFilterField("Name", "String");
-            grid.GetViewForFilterField("ActivityType").Command.Execute("Call");
-            Assert.Equal(new[] { "a" }, grid.VisibleRows.Select(x => x.Name));
+            var label = new Label { Text = "Activity" };
+            var type = new Entry { Text = "Visit" };
+            var choose = new StackLayout { Children = { label, type } };
+            var done = new Switch { IsToggled = true, BindingContext = new ObservableUpdateObject() };
+            choose.Tag = "Choose";
+            label.Tag = "TypeLabel";
+            done.Tag = "Done§Bool§Yes§1|Done§Bool§No§0";
+            var grid = new DataGrid<Actions> { ViewType = ViewType.SingleEditPage, Children = { choose, done } };
+            grid.viewsWithBindings.Add(new ViewBind { FilterField = "ActivityType", FilterDataType = "String", View = type });
+            grid.viewsWithBindings.Add(new ViewBind { View = done });
+            var filters = new List<FilterObject>
+            {
+                new FilterOption { PropertyName = "Region", FilterChildren = { new FilterOption { Name = "North" } } },
+                new FilterOption { PropertyName = "Zone", FilterChildren = { new FilterOption { Name = "North" } } },
+            };
 
-            var popup = screen.OnUi(() => new ViewFilterPopup(grid, new List<FilterObject> { new FilterObject { PropertyName = "Name", Value = "a", OperationOption = OperationOption.In } }));
+            var popup = screen.OnUi(() => new ViewFilterPopup(grid, filters));
+            screen.OnUi(() => PopupNavigation.Instance.PushAsync(popup));
 
-            // The popup reads the grid's filled inputs; a value's command applies it to the grid.
-            var type = popup.GetValues().Single();
-            Assert.Equal("ActivityType", type.FilterField);
-            Assert.Equal("Call", type.Value);
-            type.Command.Execute("visit");
-            Assert.Equal(new[] { "b" }, grid.VisibleRows.Select(x => x.Name));
+            // An option filter sharing a choice with the one before it moves up; an edit page's type is the default Type filter.
+            Assert.Contains("<Zone: >\n<Region: >\n<Activity: Visit>\n", screen.Text);
+            Assert.Equal(new[] { "Done=1", "Done=0" }, popup.GetValues().Select(x => x.FilterField + "=" + x.Value));
         }
     }
 }

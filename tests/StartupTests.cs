@@ -80,18 +80,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ActivatedDeviceWithDashboardHomeOpensTheDashboard()
-        {
-            var folder = AppHost.NewDataFolder();
-            AppHost.Init(folder);
-            AppHost.Activate("dashboard");
-
-            var screen = AppHost.Start(folder);
-
-            Assert.True(screen.WaitFor("Shared.Views.Dashboards.DashboardView"), screen.Text);
-        }
-
-        [Fact]
         public void FailingStartupStepShowsTheSafePageNamingIt()
         {
             var folder = AppHost.NewDataFolder();

@@ -1,7 +1,7 @@
 // Stand-in for the outside grid framework (Shared.Classes) that ViewFilterPopup.5 calls: DataGrid<T>
-// shows rows filtered by the values of its filter inputs; VariableStack is a stack of filter
-// inputs filled from FilterObjects; ViewBind ties an input to its field and to a command that sets
-// the grid's filter value; the View helpers read inputs, their tags and their parents.
+// holds the page's filter inputs; VariableStack is a stack of filter inputs filled from
+// FilterObjects; ViewBind ties an input to its field, its value and a command; the View helpers
+// read inputs, their tags and their parents.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,11 +16,9 @@ namespace Shared.Classes
 
     public enum OperationOption { Equal, In }
 
-    /// <summary>A row kind of the grid: an activity with its type.</summary>
+    /// <summary>A row kind of the grid: an activity.</summary>
     public class Actions
     {
-        public string Name { get; set; }
-        public string ActivityType { get; set; }
     }
 
     public class FilterObject
@@ -46,11 +44,14 @@ namespace Shared.Classes
 
     public class ViewBind
     {
+        private object value;
+
         public ICommand Command { get; set; }
         public string FilterField { get; set; }
         public string FilterDataType { get; set; }
         public object Id { get; set; }
-        public object Value { get; set; }
+        /// <summary>The value given, else the bound view's value.</summary>
+        public object Value { get => value ?? View?.ValueOfView(); set => this.value = value; }
         public View View { get; set; }
     }
 
@@ -76,12 +77,6 @@ namespace Shared.Classes
 
     public class ActionButtonView : Button { }
 
-    /// <summary>A text input of a filter field; ID is its value.</summary>
-    public class FilterEntry : Entry
-    {
-        public object ID => Text;
-    }
-
     public static class PluginService
     {
         public static T DeepCopy<T>(T value)
@@ -91,35 +86,11 @@ namespace Shared.Classes
         }
     }
 
-    /// <summary>
-    /// A grid of rows of T with one input per filter field (AddFilterField). An input's value,
-    /// set through its ViewBind's command, narrows VisibleRows to rows whose property of that name
-    /// equals it (any letter case); an empty value filters nothing.
-    /// </summary>
+    /// <summary>A grid of rows of T, with the page's filter inputs bound to their fields.</summary>
     public class DataGrid<T> : StackLayout
     {
-        public ObservableUpdateObject Filter { get; } = new ObservableUpdateObject();
-        public List<T> Rows { get; set; } = new List<T>();
         public ViewType ViewType { get; set; }
         public List<ViewBind> viewsWithBindings { get; } = new List<ViewBind>();
-
-        public IEnumerable<T> VisibleRows => Rows.Where(row => viewsWithBindings.All(bind =>
-        {
-            var wanted = Filter[bind.FilterField]?.ToString();
-            var value = typeof(T).GetProperty(bind.FilterField)?.GetValue(row)?.ToString();
-            return string.IsNullOrEmpty(wanted) || string.Equals(wanted, value, StringComparison.OrdinalIgnoreCase);
-        }));
-
-        public void AddFilterField(string field, string dataType)
-        {
-            var entry = new FilterEntry { BindingContext = Filter };
-            entry.Tag = field;
-            entry.FilterField = field;
-            entry.FilterDataType = dataType;
-            entry.TextChanged += (s, e) => Filter.SetValue(field, e.NewTextValue);
-            Children.Add(entry);
-            viewsWithBindings.Add(new ViewBind { FilterField = field, FilterDataType = dataType, View = entry, Command = new Command(x => entry.Text = x?.ToString()) });
-        }
 
         public ViewBind GetViewForFilterField(string field) => viewsWithBindings.FirstOrDefault(x => x.FilterField == field);
 
@@ -155,7 +126,7 @@ namespace Shared.Classes
                 var entry = ChildrenFromPath(field)?[0] as Entry;
                 if (entry == null)
                 {
-                    entry = new FilterEntry { Placeholder = filter.LabelName ?? field };
+                    entry = new Entry { Placeholder = filter.LabelName ?? field };
                     entry.Tag = field;
                     entry.FilterField = field;
                     entry.FilterDataType = filter.DataType;

@@ -28,7 +28,7 @@ namespace Shared.ViewPopups.Filtering
             var childs = GetFilterRows(main).ToList();
 
             bool updated = false;
-            foreach (var filter in uiFilters)
+            foreach (var filter in uiFilters.ToList())
             {
                 var isFilterOption = filter is FilterOption;
                 if (isFilterOption)
@@ -54,7 +54,7 @@ namespace Shared.ViewPopups.Filtering
                                         // list length the same, so indexof stays valid for the
                                         // next step.
                                         uiFilters.RemoveAt(indexof);
-                                        uiFilters.Insert(indexof - 1, movetoFirst);
+                                        uiFilters.Insert(indexof - 1, filter);
                                         indexof = indexof - 1;
                                         updated = true;
                                     }
