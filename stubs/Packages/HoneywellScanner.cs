@@ -1,3 +1,4 @@
+// Stand-in for the Honeywell hardware scanner that the app starts (App.xaml.cs): none is attached.
 namespace Shared.Scanners
 {
     /// <summary>

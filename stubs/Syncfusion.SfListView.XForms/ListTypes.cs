@@ -25,8 +25,7 @@ namespace Syncfusion.ListView.XForms
 
     public enum Orientation
     {
-        Vertical,
-        Horizontal
+        Vertical
     }
 
     // Base of the layout managers; SfListView rebuilds its rows when a layout property changes.
@@ -34,7 +33,7 @@ namespace Syncfusion.ListView.XForms
     {
     }
 
-    // Rows placed in SpanCount columns (rows, when the list is horizontal).
+    // Rows placed in SpanCount columns.
     public class GridLayout : LayoutBase
     {
         public static readonly BindableProperty SpanCountProperty =

@@ -1,4 +1,4 @@
-// Stand-in for Syncfusion's SfListView (Syncfusion.SfListView.XForms): a plain list view. It shows
+// Stand-in for Syncfusion's SfListView (Syncfusion.SfListView.XForms): a plain vertical list view. It shows
 // ItemTemplate (or a DataTemplateSelector's choice; a ViewCell gives its View) once per item of
 // ItemsSource with the item as BindingContext, grouped under GroupHeaderTemplate when DataSource
 // has group descriptors. A tap on a row (a TapGestureRecognizer on the row view) runs TapCommand
@@ -6,7 +6,6 @@
 // this view's Content.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -35,18 +34,17 @@ namespace Syncfusion.ListView.XForms
             BindableProperty.Create(nameof(AutoFitMode), typeof(AutoFitMode), typeof(SfListView), AutoFitMode.None, propertyChanged: OnLayoutChanged);
 
         public static readonly BindableProperty OrientationProperty =
-            BindableProperty.Create(nameof(Orientation), typeof(Orientation), typeof(SfListView), Orientation.Vertical, propertyChanged: OnLayoutChanged);
+            BindableProperty.Create(nameof(Orientation), typeof(Orientation), typeof(SfListView), Orientation.Vertical);
 
         public static readonly BindableProperty LayoutManagerProperty =
             BindableProperty.Create(nameof(LayoutManager), typeof(LayoutBase), typeof(SfListView), null, propertyChanged: OnLayoutManagerChanged);
 
         public static readonly BindableProperty AllowGroupExpandCollapseProperty =
-            BindableProperty.Create(nameof(AllowGroupExpandCollapse), typeof(bool), typeof(SfListView), false, propertyChanged: OnLayoutChanged);
+            BindableProperty.Create(nameof(AllowGroupExpandCollapse), typeof(bool), typeof(SfListView), false);
 
         public static readonly BindableProperty TapCommandProperty =
             BindableProperty.Create(nameof(TapCommand), typeof(ICommand), typeof(SfListView), null);
 
-        private readonly ScrollView scroller;
         private readonly Grid rows;
         private int ungroupedCount;
 
@@ -56,8 +54,7 @@ namespace Syncfusion.ListView.XForms
             DataSource.GroupDescriptors.CollectionChanged += (sender, e) => Refresh();
 
             rows = new Grid { RowSpacing = 0, ColumnSpacing = 0 };
-            scroller = new ScrollView { Content = rows };
-            Content = scroller;
+            Content = new ScrollView { Content = rows };
         }
 
         public IEnumerable ItemsSource
@@ -97,6 +94,7 @@ namespace Syncfusion.ListView.XForms
             set { SetValue(AutoFitModeProperty, value); }
         }
 
+        // Vertical, the only orientation the app uses.
         public Orientation Orientation
         {
             get { return (Orientation)GetValue(OrientationProperty); }
@@ -109,7 +107,7 @@ namespace Syncfusion.ListView.XForms
             set { SetValue(LayoutManagerProperty, value); }
         }
 
-        // When true, a tap on a group header hides or shows that group's rows.
+        // Bound by the app, which never allows it: groups stay expanded.
         public bool AllowGroupExpandCollapse
         {
             get { return (bool)GetValue(AllowGroupExpandCollapseProperty); }
@@ -180,16 +178,8 @@ namespace Syncfusion.ListView.XForms
             rows.RowDefinitions.Clear();
             rows.ColumnDefinitions.Clear();
             ungroupedCount = 0;
-
-            var vertical = Orientation == Orientation.Vertical;
-            scroller.Orientation = vertical ? ScrollOrientation.Vertical : ScrollOrientation.Horizontal;
             for (var i = 0; i < SpanCount; i++)
-            {
-                if (vertical)
-                    rows.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-                else
-                    rows.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
-            }
+                rows.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
             var items = ItemsSource;
             if (items == null)
@@ -207,31 +197,16 @@ namespace Syncfusion.ListView.XForms
                 var header = CreateView(GroupHeaderTemplate, group);
                 SetSize(header, GroupHeaderSize);
                 Place(header, AddLine(), 0);
-                if (vertical)
-                    Grid.SetColumnSpan(header, SpanCount);
-                else
-                    Grid.SetRowSpan(header, SpanCount);
+                Grid.SetColumnSpan(header, SpanCount);
 
-                var groupRows = new List<View>();
                 var firstLine = LineCount;
                 for (var i = 0; i < group.Items.Count; i++)
-                    groupRows.Add(AddItemRow(group.Items[i], i, firstLine));
-
-                if (AllowGroupExpandCollapse)
-                {
-                    var toggle = new TapGestureRecognizer();
-                    toggle.Command = new Command(() =>
-                    {
-                        foreach (var row in groupRows)
-                            row.IsVisible = !row.IsVisible;
-                    });
-                    header.GestureRecognizers.Add(toggle);
-                }
+                    AddItemRow(group.Items[i], i, firstLine);
             }
         }
 
         // Adds the row of the index-th item, counting lines from firstLine.
-        private View AddItemRow(object item, int index, int firstLine = 0)
+        private void AddItemRow(object item, int index, int firstLine = 0)
         {
             var line = firstLine + index / SpanCount;
             while (LineCount <= line)
@@ -244,7 +219,6 @@ namespace Syncfusion.ListView.XForms
             tap.Command = new Command(() => OnRowTapped(item));
             view.GestureRecognizers.Add(tap);
             Place(view, line, index % SpanCount);
-            return view;
         }
 
         private void OnRowTapped(object item)
@@ -284,39 +258,24 @@ namespace Syncfusion.ListView.XForms
             return view;
         }
 
-        private int LineCount => Orientation == Orientation.Vertical ? rows.RowDefinitions.Count : rows.ColumnDefinitions.Count;
+        private int LineCount => rows.RowDefinitions.Count;
 
         private int AddLine()
         {
-            if (Orientation == Orientation.Vertical)
-                rows.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-            else
-                rows.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            rows.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             return LineCount - 1;
         }
 
-        private void SetSize(View view, double size)
+        private static void SetSize(View view, double size)
         {
-            if (size <= 0)
-                return;
-            if (Orientation == Orientation.Vertical)
+            if (size > 0)
                 view.HeightRequest = size;
-            else
-                view.WidthRequest = size;
         }
 
         private void Place(View view, int line, int position)
         {
-            if (Orientation == Orientation.Vertical)
-            {
-                Grid.SetRow(view, line);
-                Grid.SetColumn(view, position);
-            }
-            else
-            {
-                Grid.SetColumn(view, line);
-                Grid.SetRow(view, position);
-            }
+            Grid.SetRow(view, line);
+            Grid.SetColumn(view, position);
             rows.Children.Add(view);
         }
     }

@@ -2,7 +2,7 @@
 // records. /Send/Batch takes an order ahead of its finish, /Send/Check computes the order's alerts
 // from the send rules (a customer on hold, an item over its limit, a note for a customer),
 // /Send/Finish refuses an order with an alert that needs attention, else numbers its confirmation
-// and stores it, /Send/Status tells what is stored for an order key, /Stats keeps an order's
+// and stores it, /Send/Status tells what is stored for an order key, /Stats takes an order's
 // counts, /Sync/{kind} stores an order, item, AR record, payment or favorite. It also serves the
 // order's instructions (/Order/Meta) and the print formats (/Print/Formats) of the order's types.
 using System.Text.Json;
@@ -17,11 +17,11 @@ namespace Server.Routes
         {
             var store = new SendStore();
 
-            app.MapPost("/Send/Batch", async (HttpRequest http) => ServerApp.Reply(Batch(await ServerApp.ReadAsync<SendRequest>(http), data, store)));
+            app.MapPost("/Send/Batch", async (HttpRequest http) => ServerApp.Reply(Batch(await ServerApp.ReadAsync<SendRequest>(http), data)));
             app.MapPost("/Send/Check", async (HttpRequest http) => ServerApp.Reply(Check(await ServerApp.ReadAsync<SendRequest>(http), data)));
             app.MapPost("/Send/Finish", async (HttpRequest http) => ServerApp.Reply(Finish(await ServerApp.ReadAsync<SendRequest>(http), data, store)));
             app.MapPost("/Send/Status", async (HttpRequest http) => ServerApp.Reply(OrderStatus(await ServerApp.ReadAsync<OrderStatusRequest>(http), data, store)));
-            app.MapPost("/Stats", async (HttpRequest http) => ServerApp.Reply(Stats(await ServerApp.ReadAsync<StatsRequest>(http), data, store)));
+            app.MapPost("/Stats", async (HttpRequest http) => ServerApp.Reply(Stats(await ServerApp.ReadAsync<StatsRequest>(http), data)));
             app.MapPost("/Sync/{kind}", async (string kind, HttpRequest http) => ServerApp.Reply(Sync(kind, await ServerApp.ReadAsync<SyncRequest>(http), data, store)));
             app.MapPost("/Order/Meta", async (HttpRequest http) => ServerApp.Reply(Meta(await ServerApp.ReadAsync<OrderRequest>(http), data)));
             app.MapPost("/Print/Formats", async (HttpRequest http) => ServerApp.Reply(Formats(await ServerApp.ReadAsync<OrderRequest>(http), data)));
@@ -30,12 +30,11 @@ namespace Server.Routes
         static Response refusal(User user, SampleData data) =>
             data.FindSupplier(user?.SupplierCode) == null ? Response.Refuse($"Unknown supplier \"{user?.SupplierCode}\".") : null;
 
-        public static Response Batch(SendRequest request, SampleData data, SendStore store)
+        public static Response Batch(SendRequest request, SampleData data)
         {
             if (refusal(request?.User, data) is Response refused) return refused;
             if (request.Order?.OrderKey == null) return Response.Refuse("The request has no order.");
 
-            lock (store) store.Batches[request.Order.OrderKey] = request.Order;
             return new SendResponse { Status = Status.Success };
         }
 
@@ -84,7 +83,6 @@ namespace Server.Routes
                 if (!store.Sent.TryGetValue(request.Order.OrderKey, out var sent))
                     sent = store.Sent[request.Order.OrderKey] = new SentOrder { ConfirmationNumber = (100001 + store.Sent.Count).ToString() };
                 sent.Order = request.Order;
-                store.Batches.Remove(request.Order.OrderKey);
                 return new SendResponse { Status = Status.Success, ConfirmationNumber = sent.ConfirmationNumber };
             }
         }
@@ -107,17 +105,15 @@ namespace Server.Routes
                     Order = sent?.Order,
                     Synced = synced != null,
                     SyncedItems = store.Synced.Count(r => r.Kind == "Item" && r.ParentKey == request.OrderKey),
-                    Stats = store.Stats.GetValueOrDefault(request.OrderKey),
                 };
             }
         }
 
-        public static Response Stats(StatsRequest request, SampleData data, SendStore store)
+        public static Response Stats(StatsRequest request, SampleData data)
         {
             if (refusal(request?.User, data) is Response refused) return refused;
             if (request.Stats?.OrderKey == null) return Response.Refuse("The statistics name no order.");
 
-            lock (store) store.Stats[request.Stats.OrderKey] = request.Stats.Entries;
             return new Response { Status = Status.Success };
         }
 
@@ -171,12 +167,10 @@ namespace Server.Routes
 
 namespace Server
 {
-    /// <summary>The orders batched, sent and synced, and the statistics, kept in memory.</summary>
+    /// <summary>The orders sent and synced, kept in memory.</summary>
     public class SendStore
     {
-        public Dictionary<string, OrderPackage> Batches { get; } = new Dictionary<string, OrderPackage>();
         public Dictionary<string, SentOrder> Sent { get; } = new Dictionary<string, SentOrder>();
-        public Dictionary<string, List<StatLog>> Stats { get; } = new Dictionary<string, List<StatLog>>();
         public List<SyncedRecord> Synced { get; } = new List<SyncedRecord>();
     }
 
@@ -263,13 +257,6 @@ namespace Server
         public bool IsMessage { get; set; }
     }
 
-    public class StatLog
-    {
-        public string Id { get; set; }
-        public string Type { get; set; }
-        public int Count { get; set; }
-    }
-
     public class SendRequest
     {
         public User User { get; set; }
@@ -294,7 +281,6 @@ namespace Server
         public OrderPackage Order { get; set; }
         public bool Synced { get; set; }
         public int SyncedItems { get; set; }
-        public List<StatLog> Stats { get; set; }
     }
 
     public class StatsRequest
@@ -306,7 +292,6 @@ namespace Server
     public class StatsData
     {
         public string OrderKey { get; set; }
-        public List<StatLog> Entries { get; set; } = new List<StatLog>();
     }
 
     public class SyncRequest

@@ -58,10 +58,5 @@ namespace Shared.Commands
             lastExecuted = DateTime.Now;
             execute(parameter);
         }
-
-        public void ChangeCanExecute()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-        }
     }
 }
