@@ -1,18 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 using Host;
 using Shared.Data.Repositories;
 using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Headers;
-using Shared.Setup;
 using Shared.ViewModels.Categories;
 using Shared.ViewModels.Items;
-using Shared.Views.Categories;
-using Shared.Views.Items;
-using Shared.WebApi;
 using Xunit;
 
 namespace Tests
@@ -27,35 +21,21 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts the app on the home screen with one stored order and opens page on it, as the
-        /// order dashboard's tile does.
+        /// A new user of the dashboard home makes an order of type for Harbor Street Market and taps
+        /// tile on its dashboard.
         /// </summary>
-        private Screen open(out Order order, System.Func<Order, Xamarin.Forms.Page> page)
+        private Screen fromTile(string tile, string type = "Regular order")
         {
-            var folder = AppHost.NewDataFolder();
-            AppHost.Init(folder, service.Url);
-            AppHost.Activate("headers");
-            order = AppHost.NewOrder("C1001", "Harbor Street Market");
-            var screen = AppHost.Start(folder, service.Url);
-            Assert.True(screen.WaitFor("Harbor Street Market"), screen.Text);
-            var opened = order;
-            screen.OnUi(() => screen.CurrentPage.Navigation.PushAsync(page(opened), false));
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
+            AppHost.Create(screen, "Harbor", type, "TAP TO CREATE NEW");
+            Assert.True(screen.WaitFor("[" + tile + "]"), screen.Text);
+            screen.Tap(tile);
             return screen;
         }
 
-        private Screen openCategories(out Order order, System.Action<Order> setup = null)
+        private static List<Item> stored()
         {
-            return open(out order, o =>
-            {
-                setup?.Invoke(o);
-                var response = Task.Run(() => new WebApiCategory(Settings.Instance).Get(Settings.Instance.User, o, new List<Category>())).Result;
-                return new OrderCategoryView(o, response.CategorySet, response.Categories, new List<Category>());
-            });
-        }
-
-        private static List<Item> stored(Order order)
-        {
-            return new Repository<Item>().Get(x => x.ParentID == order.ID && !x.Deleted).ToList();
+            return new Repository<Item>().Get(x => !x.Deleted).ToList();
         }
 
         [Fact]
@@ -84,7 +64,7 @@ namespace Tests
         [Fact]
         public void ACategoryDrillsBrowsesOrListsItsItemsAndAPdfLinkPicksAnItem()
         {
-            var screen = openCategories(out Order order);
+            var screen = fromTile("CATEGORIES");
             Assert.True(screen.WaitFor("My favorites"), screen.Text);
             screen.Swipe("My favorites");
             screen.Tap("Yes");
@@ -99,14 +79,13 @@ namespace Tests
             screen.Tap("BACK");
 
             Assert.True(screen.WaitFor("Soft drinks"), screen.Text);
-            Thread.Sleep(600);
             screen.Tap("Soft drinks");
             Assert.True(screen.WaitFor("item/10020"), screen.Text);
             Assert.Contains("ItemPDFView", screen.Text);
             screen.Tap("item/10020");
             Assert.True(screen.WaitFor("Added"), screen.Text);
             screen.Tap("Okay");
-            Assert.Equal(new[] { ("10020", 1d) }, stored(order).Select(x => (x.Number, x.Qty)));
+            Assert.Equal(new[] { ("10020", 1d) }, stored().Select(x => (x.Number, x.Qty)));
             screen.Tap("DONE");
 
             Assert.True(screen.WaitFor("Soft drinks"), screen.Text);
@@ -121,26 +100,21 @@ namespace Tests
         [Fact]
         public void AddingSelectedCategoriesAddsEachNewItemOnceUnderItsFirstCategory()
         {
-            var screen = openCategories(out Order order, o =>
-            {
-                var existing = new Item(o, "10020");
-                o.Add(existing);
-                existing.Save(true);
-            });
+            var screen = fromTile("CART");
+            screen.Enter("tap to key item", "10020");
+            Assert.True(screen.WaitFor("Lemon-lime soda"), screen.Text);
+            screen.Tap("BACK");
+            screen.Tap("CATEGORIES");
             Assert.True(screen.WaitFor("All items"), screen.Text);
 
             // "All items" comes last, so it finds only items the other categories found.
-            screen.OnUi(() =>
-            {
-                var model = (CategoryViewModel)screen.CurrentPage.BindingContext;
-                model.SelectAllCommand.Execute(null);
-                model.AddSelectedCommand.Execute(null);
-            });
+            screen.Tap("ALL");
+            screen.Tap("ADD SELECTED");
             Assert.True(screen.WaitFor("Add Selected?"), screen.Text);
             screen.Tap("Yes");
 
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
-            var items = stored(order).OrderBy(x => x.Number).Select(x => x.Number + " " + x.ListId);
+            Assert.True(screen.WaitFor("Shared.Views.Dashboards.OrderDashboardView"), screen.Text);
+            var items = stored().OrderBy(x => x.Number).Select(x => x.Number + " " + x.ListId);
             Assert.Equal(new[] { "10010 BEV", "10020 ", "10110 BEV", "20010 SNK", "20020 SNK", "20030 SNK", "30010 HW", "30020 HW" }, items);
         }
 
@@ -165,7 +139,7 @@ namespace Tests
         [Fact]
         public void SearchingAllItemsListsTheMatchesOrNoneAndBrowseSearchAsksTheService()
         {
-            var screen = open(out Order order, o => new SearchItemListView(o));
+            var screen = fromTile("SEARCH");
             screen.Enter("search all items", "nothing like it");
             Assert.True(screen.WaitFor("Shared.Views.Items.ItemActionListView"), screen.Text);
             Assert.DoesNotContain("(", screen.Text);
@@ -173,9 +147,10 @@ namespace Tests
             screen.Enter("search all items", "trail");
             Assert.True(screen.WaitFor("Trail mix 12 oz bag"), screen.Text);
             screen.Tap("Trail mix 12 oz bag");
-            Assert.Equal(new[] { "20020" }, stored(order).Select(x => x.Number));
+            Assert.Equal(new[] { "20020" }, stored().Select(x => x.Number));
 
-            screen.OnUi(() => screen.CurrentPage.Navigation.PushAsync(new ItemBrowseSearchView(order), false));
+            // An order type whose parameters ask for browse search opens the browse screen, which asks the service.
+            screen = fromTile("SEARCH", "Prebook");
             Assert.True(screen.WaitFor("ItemBrowseSearchView"), screen.Text);
             screen.Enter("search for...", "chips");
             Assert.True(screen.WaitFor("Sea salt potato chips"), screen.Text);

@@ -2,9 +2,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Host;
 using Shared.FTNI;
-using Shared.Ordering.Auxiliary;
-using Shared.Views.Dashboards;
-using Shared.Views.FTNI;
 using Shared.WebApi.FTNI;
 using Xunit;
 
@@ -23,38 +20,25 @@ namespace Tests
         private WebApiFTNI api => new WebApiFTNI(service.Url + "/FTNI", user, pass);
 
         /// <summary>
-        /// Starts the app at home on an order for the customer that carries the FTNI parameters,
-        /// then opens its invoice list over the order's dashboard, as the "ftni-invoices" tile does.
+        /// A new user of the dashboard home makes a Regular order for customer, whose parameters carry
+        /// the FTNI service, and opens its invoices from the order dashboard (PAYMENTS, INVOICES).
         /// </summary>
         private Screen openInvoices(string customer)
         {
-            var folder = AppHost.NewDataFolder();
-            AppHost.Init(folder, service.Url);
-            AppHost.Activate("headers");
-            var order = AppHost.NewOrder(customer, "Customer " + customer);
-            order.Parameters.Add(new Parameter { Key = "FTNIUrl", Value = service.Url + "/FTNI" });
-            order.Parameters.Add(new Parameter { Key = "FTNIUsername", Value = user });
-            order.Parameters.Add(new Parameter { Key = "FTNIPassword", Value = pass });
-            order.Save(false);
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
+            AppHost.Create(screen, customer, "Regular order", "TAP TO CREATE NEW");
+            Assert.True(screen.WaitFor("[PAYMENTS]"), screen.Text);
             FTNISession.Reset();
-
-            var screen = AppHost.Start(folder, service.Url);
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
-            screen.OnUi(() =>
-            {
-                var navigation = screen.CurrentPage.Navigation;
-                navigation.PushAsync(new OrderDashboardView(order, null, null), false);
-                navigation.PushAsync(new FTNIInvoiceListView(order), false);
-            });
+            screen.Tap("PAYMENTS");
+            Assert.True(screen.Tap("INVOICES"), screen.Text);
             Assert.True(screen.WaitFor("FTNIInvoiceListView"), screen.Text);
-            screen.WaitIdle();
             return screen;
         }
 
         [Fact]
         public async Task SelectedInvoicesArePaidFromTheChosenAccountAndTheDashboardFollows()
         {
-            var screen = openInvoices("C1001");
+            var screen = openInvoices("Harbor Street Market");
             Assert.Contains("INV-50042", screen.Text);
             screen.Tap("INV-50011");
             screen.Tap("INV-50042");
@@ -81,7 +65,7 @@ namespace Tests
         [Fact]
         public async Task AnInvoicePaidMeanwhileIsRefusedAndThePageStays()
         {
-            var screen = openInvoices("C1002");
+            var screen = openInvoices("Maple Grove Grocery");
             screen.Tap("INV-50027");
             screen.Tap("APPLY PAYMENT");
             Assert.True(screen.WaitFor("Maple Valley Savings"), screen.Text);
@@ -102,7 +86,7 @@ namespace Tests
         [Fact]
         public void WithNoInvoicesSelectedTheAccountsAreListedButCannotBeChosen()
         {
-            var screen = openInvoices("C1002");
+            var screen = openInvoices("Maple Grove Grocery");
             Assert.DoesNotContain("INVOICES SELECTED", screen.Text);
 
             screen.Tap("APPLY PAYMENT");
@@ -125,7 +109,7 @@ namespace Tests
         [Fact]
         public void ACustomerWithNoFTNIMatchGetsTheNoInvoicesMessage()
         {
-            var screen = openInvoices("C1004");
+            var screen = openInvoices("Sunrise Convenience");
 
             Assert.Contains("Sorry, but we were unable to retrieve invoices for this customer.", screen.Text);
             Assert.Null(FTNISession.Current.EPayCustomer);

@@ -9,7 +9,6 @@ using Shared.Ordering.Filters;
 using Shared.Ordering.Headers;
 using Shared.Ordering.Helpers;
 using Shared.ViewModels.Orders;
-using Shared.Views.Totals;
 using Xunit;
 
 namespace Tests
@@ -42,7 +41,10 @@ namespace Tests
         [Fact]
         public void TheTotalPanelAndTheTotalsScreenShowTheOrderAndEachGroup()
         {
-            var screen = newOrder(AppHost.NewDataFolder());
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
+            AppHost.Create(screen, "Harbor", "Regular order", "TAP TO CREATE NEW");
+            Assert.True(screen.WaitFor("[CART]"), screen.Text);
+            screen.Tap("CART");
             screen.Enter("tap to key item", "012345100101");
             Assert.True(screen.WaitFor("Cola 12 oz can"), screen.Text);
             screen.Enter("tap to key item", "012345200103");
@@ -53,9 +55,8 @@ namespace Tests
             Assert.True(screen.WaitFor("2 (5 units)"), screen.Text);
             Assert.Contains("RETAIL\n$46.55", screen.Text);
 
-            var order = new Repository<Order>().Get().Single();
-            order.Initialize(new Repository<Item>().Get(x => x.ParentID == order.ID));
-            screen.OnUi(() => screen.CurrentPage.Navigation.PushAsync(new OrderTotalView(order, null), false));
+            screen.Back();
+            Assert.True(screen.Tap("TOTALS"), screen.Text);
             Assert.True(screen.WaitFor("Shared.Views.Totals.OrderTotalView"), screen.Text);
             Assert.Contains("ALL ITEMS\nITEMS\n2 (5 units)\nRETAIL\n$46.55\n" +
                 "BEVERAGES\nITEMS\n1 (3 units)\nRETAIL\n$38.97\n" +
