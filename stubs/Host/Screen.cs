@@ -11,6 +11,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Input;
+using Shared.Background.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -27,6 +28,8 @@ namespace Host
         string answer = "";
         readonly ConditionalWeakTable<ScrollView, object> hooked = new ConditionalWeakTable<ScrollView, object>();
         readonly List<UiThread.Flow> awaited = new List<UiThread.Flow>();
+        static bool queueRunning;
+        static UiThread.Flow queueFlow;
         List<Page> shown = new List<Page>();
         string lastText;
         long lastWork = -1;
@@ -192,9 +195,9 @@ namespace Host
         /// <summary>
         /// Waits until the app has settled: no UI work for 300 ms and nothing left of the work that
         /// the actions since the last settling began (their async void methods, near timers and the
-        /// continuations these post), or an alert waits for the user. Work that goes on longer (a
-        /// loop that runs for good) counts as background work after 2.5 s without UI work or 3 s
-        /// without a change of the page text; at most 60 s.
+        /// continuations these post), or an alert waits for the user. Work left longer (an await that
+        /// never ends, a loop that polls the service) counts as background work after 2.5 s without a
+        /// work item of those actions, or 5 s without a change of the page text; at most 60 s.
         /// </summary>
         public void WaitIdle()
         {
@@ -212,9 +215,9 @@ namespace Host
                     awaited.RemoveAll(flow => flow.Done);
                     if (awaited.Count == 0 || ui.Invoke(() => alerts.Count + prompts.Count > 0, true))
                         return;
-                    if (ui.IsQuiet(2500))
-                        break;
                 }
+                if (awaited.Count > 0 && awaited.All(flow => ui.IsIdle(flow, 2500)))
+                    break;
                 if (clock.ElapsedMilliseconds >= nextRender)
                 {
                     var now = Text;
@@ -223,7 +226,7 @@ namespace Host
                         text = now;
                         textSince = clock.ElapsedMilliseconds;
                     }
-                    else if (clock.ElapsedMilliseconds - textSince >= 3000)
+                    else if (clock.ElapsedMilliseconds - textSince >= 5000)
                         break;
                     nextRender = clock.ElapsedMilliseconds + 250;
                 }
@@ -283,9 +286,20 @@ namespace Host
             return chain;
         }
 
-        // After each UI work item: Appearing/Disappearing for pages that came or went, and scroll hooks.
+        // After each UI work item: Appearing/Disappearing for pages that came or went, scroll hooks, and
+        // the app's background queue: its loop runs for as long as the app does, so it is no work of
+        // the flow that started it.
         void Track()
         {
+            if (BackgroundTaskHandler.IsRunning != queueRunning)
+            {
+                queueRunning = !queueRunning;
+                if (queueFlow != null)
+                    queueFlow.Background--;
+                queueFlow = queueRunning ? ui.Current : null;
+                if (queueFlow != null)
+                    queueFlow.Background++;
+            }
             for (int i = 0; i < 10; i++)
             {
                 var chain = Chain();

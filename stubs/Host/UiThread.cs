@@ -36,8 +36,14 @@ namespace Host
 
         public bool IsCurrent => Thread.CurrentThread == thread;
 
+        /// <summary>The flow of the work item running (null outside flows).</summary>
+        public Flow Current => current;
+
         /// <summary>Number of work items run so far (items marked quiet excluded).</summary>
         public long WorkCount { get { lock (gate) return workCount; } }
+
+        /// <summary>True when no work item of the flow ran for the last idleMs.</summary>
+        public bool IsIdle(Flow flow, int idleMs) => clock.ElapsedMilliseconds - Volatile.Read(ref flow.LastWork) >= idleMs;
 
         /// <summary>True when nothing is queued or running and no work ran for the last quietMs.</summary>
         public bool IsQuiet(int quietMs)
@@ -59,7 +65,7 @@ namespace Host
         /// flow; with wait, waits for the action and rethrows its exception here.</summary>
         public Flow Begin(Action action, bool wait = false)
         {
-            var flow = new Flow(this);
+            var flow = new Flow(this) { LastWork = clock.ElapsedMilliseconds };
             if (wait)
                 Invoke(action, false, flow);
             else
@@ -127,7 +133,10 @@ namespace Host
                 Run(AfterEach);
                 current = null;
                 if (item.Flow != null)
+                {
+                    Volatile.Write(ref item.Flow.LastWork, clock.ElapsedMilliseconds);
                     Interlocked.Decrement(ref item.Flow.Pending);
+                }
                 lock (gate)
                 {
                     running = false;
@@ -148,10 +157,13 @@ namespace Host
         {
             readonly UiThread ui;
             internal int Pending;
+            internal int Background;
+            internal long LastWork;
 
             internal Flow(UiThread ui) => this.ui = ui;
 
-            public bool Done => Volatile.Read(ref Pending) <= 0;
+            /// <summary>True once nothing is left but its Background operations (loops that run for good).</summary>
+            public bool Done => Volatile.Read(ref Pending) - Background <= 0;
 
             public override void Post(SendOrPostCallback d, object state) => ui.Enqueue(d, state, false, this);
 
