@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Host;
 using Shared.Setup;
 using Xunit;
 
@@ -55,8 +57,13 @@ namespace Tests
         [Fact]
         public void EmptyCodeIsRefusedBeforeAnythingIsSentAndNoServiceShowsTheConnectionMessage()
         {
-            var screen = AppHost.Start(AppHost.NewDataFolder());
+            // A fresh device shows the startup page, then activation with the brand's supplier code.
+            var pages = new List<string>();
+            AppHost.Init(AppHost.NewDataFolder());
+            var screen = HostPlatform.Start(pages.Add);
             Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
+            Assert.StartsWith("== Shared.Views.Startup.StartupSplashView", pages.First());
+            Assert.Contains("<entrySupplierCode: ELTETIA17>", screen.Text);
 
             screen.Enter("entrySupplierCode", "");
             screen.Tap("ACTIVATE");

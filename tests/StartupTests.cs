@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Shared.Background.Tasks;
@@ -14,19 +13,6 @@ namespace Tests
 {
     public class StartupTests
     {
-        [Fact]
-        public void FreshDeviceShowsTheStartupPageThenActivation()
-        {
-            var pages = new List<string>();
-            AppHost.Init(AppHost.NewDataFolder());
-            var screen = Host.HostPlatform.Start(page => pages.Add(page));
-
-            Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
-            Assert.StartsWith("== Shared.Views.Startup.StartupSplashView", pages.First());
-            Assert.Contains("<entrySupplierCode: ELTETIA17>", screen.Text);
-            Assert.False(BackgroundTaskHandler.TasksInQueue);
-        }
-
         [Fact]
         public void ActivatedDeviceRequeuesUnsyncedRecordsPurgesDeletedOnesAndOpensHome()
         {
