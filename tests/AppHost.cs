@@ -1,9 +1,13 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Host;
 using Shared.Background.Tasks;
 using Shared.Data;
 using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Containers;
 using Shared.Ordering.Headers;
 using Shared.Ordering.Headers.Architects;
 using Shared.Setup.Config.Properties;
@@ -17,7 +21,8 @@ namespace Tests
 {
     /// <summary>
     /// Starts the app on the Host's platform stand-in over a fresh data folder. The app keeps its
-    /// settings, database and queue in static state, so each start clears them first.
+    /// settings, database, queue and headers in static state, so each start clears them first, as a
+    /// new process would.
     /// </summary>
     public static class AppHost
     {
@@ -33,6 +38,25 @@ namespace Tests
             Settings.Instance = null;
             Database.Instance = null;
             BackgroundTaskHandler.Clear();
+            HeaderContainer.All.Clear();
+        }
+
+        /// <summary>
+        /// The address of a service that is down: it closes each connection unanswered, and sets
+        /// tried once a request for path came.
+        /// </summary>
+        public static string Down(string path, ManualResetEventSlim tried)
+        {
+            var down = new TcpListener(IPAddress.Loopback, 0);
+            down.Start();
+            new Thread(() =>
+            {
+                while (true)
+                    using (var client = down.AcceptTcpClient())
+                        if (new StreamReader(client.GetStream()).ReadLine()?.Contains(path) == true)
+                            tried.Set();
+            }) { IsBackground = true }.Start();
+            return "http://127.0.0.1:" + ((IPEndPoint)down.LocalEndpoint).Port;
         }
 
         /// <summary>
@@ -76,6 +100,18 @@ namespace Tests
             screen.Enter("entryUserId", user);
             screen.Tap("ACTIVATE");
             Assert.True(screen.WaitFor(home), screen.Text);
+            return screen;
+        }
+
+        /// <summary>
+        /// A new user of the dashboard home (rep3) makes an order of type for customer, whose
+        /// dashboard is then shown.
+        /// </summary>
+        public static Screen Dashboard(string serviceUrl, string customer, string type = "Regular order", string folder = null)
+        {
+            var screen = Activated(folder ?? NewDataFolder(), serviceUrl, "rep3", "ActiveDashboardViewV2");
+            Create(screen, customer, type, "TAP TO CREATE NEW");
+            Assert.True(screen.WaitFor("Shared.Views.Dashboards.OrderDashboardView"), screen.Text);
             return screen;
         }
 

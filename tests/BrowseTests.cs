@@ -26,9 +26,7 @@ namespace Tests
         /// </summary>
         private Screen fromTile(string tile, string type = "Regular order")
         {
-            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
-            AppHost.Create(screen, "Harbor", type, "TAP TO CREATE NEW");
-            Assert.True(screen.WaitFor("[" + tile + "]"), screen.Text);
+            var screen = AppHost.Dashboard(service.Url, "Harbor", type);
             screen.Tap(tile);
             return screen;
         }
@@ -45,7 +43,7 @@ namespace Tests
             AppHost.Create(screen, "Harbor", "Browse the catalog");
 
             Assert.True(screen.WaitFor("Shared.Views.Items.ItemBrowseView"), screen.Text);
-            Assert.True(screen.Text.IndexOf("BEV-SODA") < screen.Text.IndexOf("Cola 12 oz") && screen.Text.IndexOf("HW") > screen.Text.IndexOf("Trail mix"), screen.Text);
+            Assert.True(screen.Text.IndexOf("BEV-SODA") < screen.Text.IndexOf("Cola 12 oz") && screen.Text.IndexOf("\nHW\n") > screen.Text.IndexOf("Trail mix"), screen.Text);
             Assert.Contains("VIEW PDF", screen.Text);
 
             Assert.True(screen.Tap("FILTER/SORT") && screen.WaitFor("APPLY"), screen.Text);
@@ -59,6 +57,12 @@ namespace Tests
             var order = new Repository<Order>().Get().Single();
             var item = new Repository<Item>().Get(x => x.ParentID == order.ID).Single();
             Assert.Equal(("20020", 3d), (item.Number, item.Qty));
+
+            // A camera read narrows the list to the item of that code.
+            screen.Tap("btnCamera");
+            Assert.True(screen.Scan("012345200103"), screen.Text);
+            Assert.Contains("Sea salt", screen.Text);
+            Assert.DoesNotContain("Trail mix", screen.Text);
         }
 
         [Fact]

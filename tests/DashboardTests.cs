@@ -30,15 +30,38 @@ namespace Tests
         [Fact]
         public void DashboardHomeCreatesAnOrderWhoseDashboardShowsTheServiceTilesAndCartOpensTheOrder()
         {
-            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
-            AppHost.Create(screen, "Harbor", "Regular order", "TAP TO CREATE NEW");
+            var screen = AppHost.Dashboard(service.Url, "Harbor");
 
-            Assert.True(screen.WaitFor("[PRINTING]"), screen.Text);
+            Assert.Contains("[PRINTING]", screen.Text);
             Assert.Contains("[CART]", screen.Text);
             Assert.Contains("QUICK PICKS", screen.Text);
             Assert.DoesNotContain("[TAGS]", screen.Text);
             screen.Tap("CART");
             Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
+
+            // The order's required instructions came with it: they hold its send, and DOCK edits one.
+            screen.Enter("tap to key item", "10010");
+            screen.Tap("BACK");
+            screen.Tap("SEND");
+            Assert.True(screen.WaitFor("Missing Requirements"), screen.Text);
+            screen.Tap("Okay");
+            screen.Tap("DOCK");
+            Assert.True(screen.WaitFor("Back dock"), screen.Text);
+        }
+
+        [Fact]
+        public void SelectToSendShowsTheServicesAlertAndTheHeldOrderStaysOpen()
+        {
+            var screen = AppHost.Dashboard(service.Url, "Sunrise");
+            screen.Tap("BACK");
+            Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
+
+            screen.Tap("SELECT TO SEND");
+            screen.Tap("Sunrise");
+            screen.Tap("SEND (1)");
+            Assert.True(screen.WaitFor("credit hold", 30000), screen.Text);
+            screen.Tap("Okay");
+            Assert.False(new Repository<Order>().Get().Single().Sent);
         }
 
         [Fact]
@@ -95,19 +118,30 @@ namespace Tests
         [Fact]
         public void AnAppLinkReusesTheOpenOrderOfItsTypeElseCreatesOneAndAddsItsItem()
         {
-            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
+            var folder = AppHost.NewDataFolder();
+            var screen = AppHost.Dashboard(service.Url, "Harbor", folder: folder);
+            screen.Tap("CART");
+            screen.Enter("tap to key item", "20010");
+            Assert.True(screen.WaitFor("Sea salt potato chips"), screen.Text);
+            screen.Tap("BACK");
 
+            // The link opens the open Regular order as its screens hold it, and adds its item.
             screen.Link("https://link.elranex4.app/open/additem?ordertype1=REG&value=10010");
-            Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
-            Assert.True(screen.WaitFor("Cola"), screen.Text);
+            Assert.True(screen.WaitFor("Cola 12 oz can"), screen.Text);
+            Assert.Contains("Sea salt potato chips", screen.Text);
             var created = new Repository<Order>().Get().Single();
 
+            // So does a link that starts the app anew, before any screen has read the orders.
+            AppHost.Init(folder, service.Url);
             screen.Link("https://link.elranex4.app/open/additem?ordertype1=REG&value=10020");
-            Assert.True(screen.WaitFor("<QTY 10020"), screen.Text);
+            Assert.True(screen.WaitFor("Lemon-lime soda"), screen.Text);
+            Assert.Contains("Cola 12 oz can", screen.Text);
             Assert.Equal(created.ID, new Repository<Order>().Get().Single().ID);
 
+            // A type with no open order gets a new one, with no customer, whose item is looked up.
             screen.Link("https://link.elranex4.app/open/additem?ordertype1=RUSH&value=10010");
-            Assert.True(screen.WaitFor("<QTY 10010"), screen.Text);
+            Assert.True(screen.WaitFor("Cola 12 oz can"), screen.Text);
+            Assert.DoesNotContain("Sea salt", screen.Text);
             Assert.Equal(2, new Repository<Order>().Get().Count());
         }
 

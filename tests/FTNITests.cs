@@ -20,15 +20,11 @@ namespace Tests
         private WebApiFTNI api => new WebApiFTNI(service.Url + "/FTNI", user, pass);
 
         /// <summary>
-        /// A new user of the dashboard home makes a Regular order for customer, whose parameters carry
-        /// the FTNI service, and opens its invoices from the order dashboard (PAYMENTS, INVOICES).
+        /// Opens the invoices of the order dashboard shown, whose parameters carry the FTNI service
+        /// (PAYMENTS, INVOICES).
         /// </summary>
-        private Screen openInvoices(string customer)
+        private static Screen openInvoices(Screen screen)
         {
-            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
-            AppHost.Create(screen, customer, "Regular order", "TAP TO CREATE NEW");
-            Assert.True(screen.WaitFor("[PAYMENTS]"), screen.Text);
-            FTNISession.Reset();
             screen.Tap("PAYMENTS");
             Assert.True(screen.Tap("INVOICES"), screen.Text);
             Assert.True(screen.WaitFor("FTNIInvoiceListView"), screen.Text);
@@ -38,7 +34,7 @@ namespace Tests
         [Fact]
         public async Task SelectedInvoicesArePaidFromTheChosenAccountAndTheDashboardFollows()
         {
-            var screen = openInvoices("Harbor Street Market");
+            var screen = openInvoices(AppHost.Dashboard(service.Url, "Harbor Street Market"));
             Assert.Contains("INV-50042", screen.Text);
             screen.Tap("INV-50011");
             screen.Tap("INV-50042");
@@ -65,7 +61,7 @@ namespace Tests
         [Fact]
         public async Task AnInvoicePaidMeanwhileIsRefusedAndThePageStays()
         {
-            var screen = openInvoices("Maple Grove Grocery");
+            var screen = openInvoices(AppHost.Dashboard(service.Url, "Maple Grove Grocery"));
             screen.Tap("INV-50027");
             screen.Tap("APPLY PAYMENT");
             Assert.True(screen.WaitFor("Maple Valley Savings"), screen.Text);
@@ -86,7 +82,7 @@ namespace Tests
         [Fact]
         public void WithNoInvoicesSelectedTheAccountsAreListedButCannotBeChosen()
         {
-            var screen = openInvoices("Maple Grove Grocery");
+            var screen = openInvoices(AppHost.Dashboard(service.Url, "Maple Grove Grocery"));
             Assert.DoesNotContain("INVOICES SELECTED", screen.Text);
 
             screen.Tap("APPLY PAYMENT");
@@ -109,7 +105,14 @@ namespace Tests
         [Fact]
         public void ACustomerWithNoFTNIMatchGetsTheNoInvoicesMessage()
         {
-            var screen = openInvoices("Sunrise Convenience");
+            // Each order looks up its own customer, though another's invoices were shown first.
+            var screen = openInvoices(AppHost.Dashboard(service.Url, "Harbor Street Market"));
+            Assert.Contains("INV-50042", screen.Text);
+            while (!screen.Text.Contains("ActiveDashboardViewV2"))
+                screen.Back();
+            AppHost.Create(screen, "Sunrise Convenience", "Regular order");
+            Assert.True(screen.WaitFor("[PAYMENTS]"), screen.Text);
+            openInvoices(screen);
 
             Assert.Contains("Sorry, but we were unable to retrieve invoices for this customer.", screen.Text);
             Assert.Null(FTNISession.Current.EPayCustomer);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json;
 using ServerApp = Server.ServerApp;
 using Shared.Data;
@@ -57,7 +58,8 @@ namespace Tests
         [Fact]
         public void RequestedDataIsDownloadedAndAnswersOfflineAsTheServiceDoes()
         {
-            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url);
+            var folder = AppHost.NewDataFolder();
+            var screen = AppHost.Activated(folder, service.Url);
             screen.Tap("MENU");
             screen.Tap("GO OFFLINE");
             Assert.True(screen.WaitFor("Request offline data for your 4 customers?"), screen.Text);
@@ -110,6 +112,11 @@ namespace Tests
             Settings.Instance.IsOffline = false;
             Assert.Equal(answers(), offlineAnswers);
             Assert.Contains("soft-drinks.pdf", offlineAnswers);
+
+            // The next start uploads the offline log under the user's name, and clears it.
+            Assert.True(AppHost.Start(folder, service.Url).WaitFor("Shared.Views.Headers.HeaderView"));
+            Assert.False(File.Exists(Path.Combine(folder, "offlinelog.txt")));
+            Assert.Single(Directory.GetFiles(Path.Combine(folder, "ftp"), "rep1_*_offlinelog.txt"));
         }
 
         [Fact]
@@ -204,7 +211,12 @@ namespace Tests
             {
                 var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, home: "Shared.Views.Status.StatusDisabledView");
 
+                // A poll that finds the service down waits for the next one.
+                var tried = new ManualResetEventSlim();
+                Environment.SetEnvironmentVariable("ELRANEX4_SERVICE_URL", AppHost.Down("/Ping/Status", tried));
+                Assert.True(tried.Wait(10000));
                 File.WriteAllText(suppliers, enabled);
+                Environment.SetEnvironmentVariable("ELRANEX4_SERVICE_URL", service.Url);
                 Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
                 Assert.False(Settings.Instance.IsDisabled);
             }

@@ -62,6 +62,9 @@ namespace Tests
         {
             var screen = openOrder(out Order order);
 
+            // A code of no item is answered as not found, and holds up no other lookup.
+            screen.Enter("tap to key item", "99999");
+            Assert.True(screen.WaitFor("99999 not found"), screen.Text);
             screen.Enter("tap to key item", "012345100200");
 
             Assert.True(screen.WaitFor("Lemon-lime soda 2 L bottle"), screen.Text);

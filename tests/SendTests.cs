@@ -1,14 +1,11 @@
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
 using Host;
 using Shared.Data.Repositories;
-using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Headers;
@@ -30,17 +27,15 @@ namespace Tests
         /// <summary>
         /// An activated device (background send) with one order of an item, stored before the app starts.
         /// </summary>
-        private Order storeOrder(string customerNumber, string customerName, params (string Key, string Value)[] parameters)
+        private Order storeOrder(string customerNumber, string customerName)
         {
             folder ??= AppHost.NewDataFolder();
             AppHost.Init(folder);
             if (!Settings.Instance.Activated)
                 AppHost.Activate("headers", ("SendMethod", "background"));
             var order = AppHost.NewOrder(customerNumber, customerName);
-            order.Parameters.AddRange(parameters.Select(p => new Parameter { Key = p.Key, Value = p.Value }));
-            order.Save(false);
             var item = new Item(order, "10010") { Qty = 2, UOM = 1 };
-            item.Details = new ItemDetail { Number = "10010", Description = "Cola 12 oz can, 24 pack", UPC1 = "012345100101", SRP1 = 12.99f, Cost1 = 8.4f, AllowTagPrint = true, AllowReceiptPrint = true };
+            item.Details = new ItemDetail { Number = "10010", Description = "Cola 12 oz can, 24 pack", UPC1 = "012345100101", SRP1 = 12.99f, Cost1 = 8.4f };
             item.Save();
             return order;
         }
@@ -57,25 +52,31 @@ namespace Tests
         [Fact]
         public void AnOrderSentFromSelectViewIsStoredAsSentWithTheServiceConfirmation()
         {
-            var order = storeOrder("C1001", "Harbor Street Market");
-            var screen = AppHost.Start(folder, service.Url);
-            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url);
+            AppHost.Create(screen, "Riverside", "Regular order");
+            screen.Enter("tap to key item", "012345100200");
+            Assert.True(screen.WaitFor("Lemon-lime soda"), screen.Text);
+            screen.Enter("QTY 10020", "3");
+            var order = new Repository<Order>().Get().Single();
 
+            // The order screen's SEND chooses its order; unchosen, SEND sends nothing.
             screen.Tap("SEND");
-            Assert.True(screen.WaitFor("Shared.Views.Sending.SelectView"), screen.Text);
+            Assert.True(screen.WaitFor("[X] Riverside Hardware"), screen.Text);
+            screen.Tap("Riverside Hardware");
             screen.Tap("SEND");
             Assert.Null(stored(order).ConfirmationNumber);
-            screen.Tap("Harbor Street Market");
+            screen.Tap("Riverside Hardware");
             screen.Tap("SEND");
 
-            Assert.True(screen.WaitFor("SENT - CONFIRM:", 30000), screen.Text);
-            var sent = stored(order);
-            Assert.True(sent.Locked);
-            var held = serverOrder(sent.Key);
-            Assert.Equal(sent.ConfirmationNumber, held.GetProperty("ConfirmationNumber").GetString());
-            Assert.Contains("SENT - CONFIRM:" + sent.ConfirmationNumber, screen.Text);
+            // Once all are sent, SelectView returns to the order screen, whose order was sent with its line.
+            Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView", 30000), screen.Text);
+            var held = serverOrder(stored(order).Key);
+            Assert.Equal(stored(order).ConfirmationNumber, held.GetProperty("ConfirmationNumber").GetString());
             var item = held.GetProperty("Order").GetProperty("Items").EnumerateArray().Single();
-            Assert.Equal(("10010", 2.0), (item.GetProperty("Number").GetString(), item.GetProperty("Qty").GetDouble()));
+            Assert.Equal(("10020", 3.0), (item.GetProperty("Number").GetString(), item.GetProperty("Qty").GetDouble()));
+            screen.Back();
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
+            Assert.True(stored(order).Locked);
         }
 
         [Fact]
@@ -125,9 +126,14 @@ namespace Tests
         [Fact]
         public void LabelsAndReceiptPrintInTheFormatsChosenInThePrintSetup()
         {
-            var order = storeOrder("C1001", "Harbor Street Market", ("EnableLabelPrinting", "true"), ("EnableReceiptPrinting", "true"));
-            var screen = AppHost.Start(folder, service.Url);
-            Assert.True(screen.WaitFor("Harbor Street Market"), screen.Text);
+            var printer = AppHost.NewDataFolder();
+            var screen = AppHost.Activated(printer, service.Url);
+            AppHost.Create(screen, "Harbor", "Regular order");
+            screen.Enter("tap to key item", "10020");
+            Assert.True(screen.WaitFor("Lemon-lime soda"), screen.Text);
+            screen.Enter("QTY 10020", "3");
+            screen.Back();
+            Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
 
             screen.Swipe("Harbor Street Market");
             screen.Tap("PRINT SETUP");
@@ -143,11 +149,12 @@ namespace Tests
             screen.Tap("PRINT RECEIPT");
             screen.WaitIdle();
 
-            var printed = File.ReadAllText(Path.Combine(folder, "printer-Zebra 1.txt"));
-            Assert.StartsWith("SIZE 2,1\nCLS\nTEXT 10,10,\"3\",0,1,1,\"10010\"\nTEXT 10,40,\"2\",0,1,1,\"Cola 12 oz can, 24 pack\"\nTEXT 10,70,\"4\",0,1,1,\"$12.99\"\n", printed);
-            Assert.Contains("10010 Cola 12 oz can, 24 pack\n  2 x 12.99 = 25.98\n", printed);
-            Assert.Contains("1 ITEMS  TOTAL 25.98", printed);
-            var item = new Repository<Item>().Get(x => x.ParentID == order.ID).Single();
+            // The service's items allow tag and receipt printing.
+            var printed = File.ReadAllText(Path.Combine(printer, "printer-Zebra 1.txt"));
+            Assert.StartsWith("SIZE 2,1\nCLS\nTEXT 10,10,\"3\",0,1,1,\"10020\"\nTEXT 10,40,\"2\",0,1,1,\"Lemon-lime soda 2 L bottle\"\nTEXT 10,70,\"4\",0,1,1,\"$2.49\"\n", printed);
+            Assert.Contains("10020 Lemon-lime soda 2 L bottle\n  3 x 2.49 = 7.47\n", printed);
+            Assert.Contains("1 ITEMS  TOTAL 7.47", printed);
+            var item = new Repository<Item>().Get(x => !x.Deleted).Single();
             Assert.Equal((true, "Shelf tag 2x1"), (item.Printed, item.PrintedLabel));
         }
 
@@ -179,18 +186,8 @@ namespace Tests
         public void AFailedSyncLeavesTheRecordQueuedUntilTheServiceTakesIt()
         {
             var order = storeOrder("C1001", "Harbor Street Market");
-            // The service is down: it closes each connection unanswered, and notes the order's sync attempt.
-            var down = new TcpListener(IPAddress.Loopback, 0);
             var tried = new ManualResetEventSlim();
-            down.Start();
-            new Thread(() =>
-            {
-                while (true)
-                    using (var client = down.AcceptTcpClient())
-                        if (new StreamReader(client.GetStream()).ReadLine().Contains("/Sync/Order"))
-                            tried.Set();
-            }) { IsBackground = true }.Start();
-            var screen = AppHost.Start(folder, "http://127.0.0.1:" + ((IPEndPoint)down.LocalEndpoint).Port);
+            var screen = AppHost.Start(folder, AppHost.Down("/Sync/Order", tried));
             Assert.True(screen.WaitFor("Shared.Views.Headers.HeaderView"), screen.Text);
             Assert.True(tried.Wait(30000));
             Assert.True(stored(order).RequiresSync);

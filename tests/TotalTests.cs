@@ -1,14 +1,13 @@
 using System.Linq;
-using Host;
 using Shared.Data.Repositories;
 using Shared.Ordering.Auxiliary;
+using Shared.Ordering.Containers;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Factories;
 using Shared.Ordering.Filters;
 using Shared.Ordering.Headers;
 using Shared.Ordering.Helpers;
-using Shared.ViewModels.Orders;
 using Xunit;
 
 namespace Tests
@@ -22,17 +21,6 @@ namespace Tests
             this.service = service;
         }
 
-        /// <summary>
-        /// A new user's new Regular order for Harbor Street Market, on its order screen.
-        /// </summary>
-        private Screen newOrder(string folder)
-        {
-            var screen = AppHost.Activated(folder, service.Url);
-            AppHost.Create(screen, "Harbor", "Regular order");
-            Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView"), screen.Text);
-            return screen;
-        }
-
         private static Item stored(string number)
         {
             return new Repository<Item>().Get(x => x.Number == number && !x.Deleted).Single();
@@ -41,9 +29,7 @@ namespace Tests
         [Fact]
         public void TheTotalPanelAndTheTotalsScreenShowTheOrderAndEachGroup()
         {
-            var screen = AppHost.Activated(AppHost.NewDataFolder(), service.Url, "rep3", "ActiveDashboardViewV2");
-            AppHost.Create(screen, "Harbor", "Regular order", "TAP TO CREATE NEW");
-            Assert.True(screen.WaitFor("[CART]"), screen.Text);
+            var screen = AppHost.Dashboard(service.Url, "Harbor");
             screen.Tap("CART");
             screen.Enter("tap to key item", "012345100101");
             Assert.True(screen.WaitFor("Cola 12 oz can"), screen.Text);
@@ -67,10 +53,11 @@ namespace Tests
         public void AnItemsOptionsAreEditedStoredAndARequiredOneLeftEmptyIsFlagged()
         {
             var folder = AppHost.NewDataFolder();
-            var screen = newOrder(folder);
+            var screen = AppHost.Activated(folder, service.Url);
+            AppHost.Create(screen, "Harbor", "Regular order");
             screen.Enter("tap to key item", "012345300100");
             Assert.True(screen.WaitFor("Wood screws"), screen.Text);
-            bool flagged() => screen.OnUi(() => ((OrderViewModel)screen.CurrentPage.BindingContext).HasRequirements);
+            bool flagged() => screen.OnUi(() => HeaderContainer.All.OfType<Order>().Single().OptionTracker.Incomplete);
             Assert.True(flagged());
 
             screen.Tap("OPTIONS");

@@ -44,6 +44,7 @@ namespace Host
             DependencyService.RegisterSingleton<IAudio>(new HostAudio());
             DependencyService.RegisterSingleton<IBluetooth>(new HostBluetooth(DataFolder));
             DependencyService.RegisterSingleton<IDownloader>(new HostDownloader());
+            DependencyService.RegisterSingleton<IFtpWebRequest>(new HostFtp(DataFolder));
         }
 
         /// <summary>

@@ -160,4 +160,18 @@ namespace Host
             }
         }
     }
+
+    /// <summary>The FTP upload: the file is kept under ftp/ in the data folder (no network).</summary>
+    sealed class HostFtp : IFtpWebRequest
+    {
+        readonly string folder;
+
+        public HostFtp(string folder) => this.folder = System.IO.Path.Combine(folder, "ftp");
+
+        public void Upload(string url, string filePath, string user, string password, string remoteName)
+        {
+            Directory.CreateDirectory(folder);
+            File.Copy(filePath, System.IO.Path.Combine(folder, string.IsNullOrEmpty(remoteName) ? System.IO.Path.GetFileName(filePath) : remoteName), true);
+        }
+    }
 }

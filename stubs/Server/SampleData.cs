@@ -176,6 +176,8 @@ public class ItemData
     public string UPC2 { get; set; }
     public string UPC3 { get; set; }
     public string UPC4 { get; set; }
+    public bool AllowTagPrint { get; set; }
+    public bool AllowReceiptPrint { get; set; }
     public string SearchKeys { get; set; }
     public decimal SRP1 { get; set; }
     public decimal SRP2 { get; set; }

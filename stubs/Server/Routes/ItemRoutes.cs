@@ -1,7 +1,7 @@
 // Stand-in for the supplier's web service: POST /Item/Detail looks an item up by number, UPC or
-// search key, POST /Item/Search lists the items of categories (and their subcategories; "*" for
+// search key (a code that finds none is answered as not found), POST /Item/Search lists the items of categories (and their subcategories; "*" for
 // all), narrowed by a text, with the item-set display of a single category; both answer for a
-// known customer with the items sold on the order's types.
+// known customer (or an order with none) with the items sold on the order's types.
 namespace Server.Routes;
 
 public static class ItemRoutes
@@ -21,10 +21,13 @@ public static class ItemRoutes
             return refusal;
 
         var value = request.Value?.Trim() ?? "";
-        var items = Sold(request, data).Where(i => i.Number == value
+        var details = Sold(request, data).Where(i => i.Number == value
             || new[] { i.UPC1, i.UPC2, i.UPC3, i.UPC4 }.Contains(value)
-            || Keys(i).Contains(value, StringComparer.OrdinalIgnoreCase));
-        return new ItemResponse { Status = Status.Success, ItemDetails = items.Select(i => ToDetail(i, data)).ToList() };
+            || Keys(i).Contains(value, StringComparer.OrdinalIgnoreCase)).Select(i => ToDetail(i, data)).ToList();
+        // A code that finds no item on the order's types gets one detail of its own, with no price.
+        if (details.Count == 0)
+            details.Add(new Dictionary<string, object> { ["Number"] = value, ["Description"] = value + " not found" });
+        return new ItemResponse { Status = Status.Success, ItemDetails = details };
     }
 
     public static Response Search(SearchRequest request, SampleData data, string service = "")
@@ -53,8 +56,9 @@ public static class ItemRoutes
     {
         if (request == null)
             return Response.Refuse("The item request is empty.");
+        // An order with no customer (one an app link made) is answered on no customer's own terms.
         var customer = request.Customers?.FirstOrDefault()?.Number;
-        if (!data.Customers.Any(c => c.Number == customer))
+        if (customer != null && !data.Customers.Any(c => c.Number == customer))
             return Response.Refuse($"Unknown customer \"{customer}\".");
         return null;
     }
@@ -79,6 +83,7 @@ public static class ItemRoutes
         ["Number"] = item.Number,
         ["Description"] = item.Description,
         ["UPC1"] = item.UPC1, ["UPC2"] = item.UPC2, ["UPC3"] = item.UPC3, ["UPC4"] = item.UPC4,
+        ["AllowTagPrint"] = item.AllowTagPrint, ["AllowReceiptPrint"] = item.AllowReceiptPrint,
         ["SearchKeys"] = string.Join(",", Keys(item)),
         ["SRP1"] = item.SRP1, ["SRP2"] = item.SRP2, ["SRP3"] = item.SRP3,
         ["Cost1"] = item.Cost1, ["Cost2"] = item.Cost2, ["Cost3"] = item.Cost3,

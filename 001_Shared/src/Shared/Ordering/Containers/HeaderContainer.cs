@@ -9,7 +9,8 @@ using Shared.Setup;
 namespace Shared.Ordering.Containers
 {
     /// <summary>
-    /// The headers stored on the device, orders with their items and AR records, newest first.
+    /// The headers stored on the device, orders with their items and AR records, newest first. A
+    /// header held already stays the same object, so the screens that show it see one order.
     /// </summary>
     public static class HeaderContainer
     {
@@ -22,11 +23,13 @@ namespace Shared.Ordering.Containers
 
             foreach (Order order in new Repository<Order>().Get())
             {
-                order.Initialize(itemRepository.Get(x => x.ParentID == order.ID));
-                headers.Add(order);
+                Header held = All.FirstOrDefault(x => x is Order && x.Key == order.Key);
+                if (held == null)
+                    order.Initialize(itemRepository.Get(x => x.ParentID == order.ID));
+                headers.Add(held ?? order);
             }
 
-            headers.AddRange(new Repository<AR>().Get());
+            headers.AddRange(new Repository<AR>().Get().Select(ar => All.FirstOrDefault(x => x is AR && x.Key == ar.Key) ?? ar));
 
             All = headers.OrderByDescending(x => x.Created).ToList();
         }

@@ -101,7 +101,7 @@ namespace Shared.Ordering.Creators
         public async Task<Header> AutomateCreation(Settings settings, string[] orderTypes)
         {
             var response = await new WebApiOrder(settings).Types(settings.User, architect.Customers);
-            if (response == null)
+            if (!await succeeded(response))
                 return null;
 
             foreach (var value in orderTypes.Where(x => !string.IsNullOrEmpty(x)))
@@ -130,6 +130,9 @@ namespace Shared.Ordering.Creators
             architect.Sorts = response.Sorts;
 
             var header = architect.Build(settings.User);
+            // An order's instructions come with it, so that its requirements count before META opens.
+            var meta = header is Order ? await new WebApiOrder(settings).Meta(settings.User, architect.Customers, architect.Types) : null;
+            header.Instructions = meta?.Instructions ?? header.Instructions;
             header.Save(true);
             HeaderContainer.All.Insert(0, header);
             onHeaderCreated?.Invoke(header);

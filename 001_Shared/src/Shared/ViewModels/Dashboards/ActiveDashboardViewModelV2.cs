@@ -144,7 +144,8 @@ namespace Shared.ViewModels.Dashboards
         }
 
         /// <summary>
-        /// Sends the ticked orders one after another, then lists again.
+        /// Sends the ticked orders one after another, each showing the service's alerts, then lists
+        /// again.
         /// </summary>
         private async void send()
         {
@@ -156,6 +157,14 @@ namespace Shared.ViewModels.Dashboards
             {
                 await ShowWaitScreen("sending " + order.HumanRedableId + "...");
                 await new OrderSender(settings, order).Send();
+
+                // The service's alerts show as SelectView shows them.
+                var alerts = order.Alerts.Where(x => !string.IsNullOrEmpty(x.Message)).ToList();
+                if (alerts.Any())
+                {
+                    await HideWaitScreen();
+                    await DisplayAlert(order.HumanRedableId + " ALERTS", string.Join("\n", alerts.Select(x => x.Message)), "Okay");
+                }
             }
             await HideWaitScreen();
 

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using CameraScan;
 using Rg.Plugins.Popup.Services;
 using Shared.Commands;
+using Shared.Helpers.Barcodes;
 using Shared.Helpers.Navigation;
 using Shared.Ordering.Auxiliary;
 using Shared.Ordering.Elements;
@@ -29,7 +31,7 @@ namespace Shared.ViewModels.Items
     /// narrowed by the search text and the FILTER/SORT popup. With no items given, the search text
     /// browses the service for them.
     /// </summary>
-    public class ItemBrowseViewModel : Base.BaseViewModel
+    public class ItemBrowseViewModel : Base.CameraViewModel
     {
         private Order order;
         private BrowsableItems items;
@@ -67,8 +69,6 @@ namespace Shared.ViewModels.Items
 
         public bool IsSearchVisible => true;
         public double SearchRowHeight => 40;
-        public bool AllowCameraScanning => false;
-        public bool CameraScanVisible => false;
         public Keyboard KeyboardType => Keyboard.Text;
         public string SearchText { get; set; }
 
@@ -88,12 +88,29 @@ namespace Shared.ViewModels.Items
         public TapCommand DashCommand { get; set; }
 
         /// <summary>
-        /// Back from another screen, the rows take up the order's lines added there.
+        /// Back from another screen, the rows take up the order's lines added there; on the first
+        /// appearance the "camera popup" parameter opens the camera.
         /// </summary>
         public override void ViewAppearing(bool firstAppearance)
         {
             if (!firstAppearance)
                 load(items);
+            else
+                CameraScanVisible = order.ParameterReader.CameraPopup;
+        }
+
+        /// <summary>
+        /// A camera read (a UPC-E read expanded to its UPC-A) narrows the list to the item of that
+        /// number or UPC.
+        /// </summary>
+        public override void Scanned(ScanResult result)
+        {
+            string code = Barcode.IsUPCE0(result.Value) ? Barcode.ExpandUPCE0(result.Value) : result.Value;
+            var detail = all.Select(x => x.Item.Details).FirstOrDefault(x => x != null && (x.Number == code || new[] { x.UPC1, x.UPC2, x.UPC3, x.UPC4 }.Contains(code)));
+            filterText = detail?.Number ?? code;
+            SearchText = filterText;
+            NotifyPropertyChanged(nameof(SearchText));
+            refresh();
         }
 
         /// <summary>

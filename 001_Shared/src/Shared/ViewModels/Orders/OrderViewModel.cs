@@ -33,7 +33,7 @@ namespace Shared.ViewModels.Orders
     /// that finds an item in the order or adds it for a background lookup; the camera, whose reads
     /// go the same way with a sound; the keypad toggle, the shortcut, and the way to send.
     /// </summary>
-    public class OrderViewModel : Base.BaseViewModel
+    public class OrderViewModel : Base.CameraViewModel
     {
         /// <summary>
         /// The list shows at most this many items; the limit text tells of the rest.
@@ -47,7 +47,6 @@ namespace Shared.ViewModels.Orders
         private AudioPlayer audioPlayer;
         private bool numericKeypad = true;
         private bool orderedOnly;
-        private bool cameraScanVisible;
         private int itemCount;
         private List<ItemBrowseFilter> filters = new List<ItemBrowseFilter>();
         private ItemBrowseSort sort;
@@ -67,15 +66,12 @@ namespace Shared.ViewModels.Orders
             OrderActionCommand = new TapCommand(orderActionMethod);
             ShortcutCommand = new TapCommand(async obj => await search((obj as Shortcut)?.Value, false));
             KeypadToggleCommand = new TapCommand(keypadToggleMethod);
-            CameraCommand = new TapCommand(() => CameraScanVisible = !CameraScanVisible);
             DoneCommand = new TapCommand(doneMethod, tapThresholdMillis: 1000);
 
             order.OnItemModified = item => refresh();
             order.OnItemDeleted = item => refresh();
             refresh();
         }
-
-        public OnCameraVisibilityDelegate OnCameraVisibility { get; set; }
 
         public override string SecondaryHeaderDisplayString
         {
@@ -122,23 +118,6 @@ namespace Shared.ViewModels.Orders
         public double KeypadToggleWidth => ShowKeypadToggle ? 60 : 0;
         public ImageSource KeypadImage => ImageSource.FromResource(numericKeypad ? "Shared.Resources.Images.circle_keyboard.png" : "Shared.Resources.Images.circle_keypad.png", typeof(OrderViewModel).Assembly);
 
-        public bool AllowCameraScanning => true;
-        public bool CameraScanVisible
-        {
-            get
-            {
-                return cameraScanVisible;
-            }
-            set
-            {
-                if (cameraScanVisible == value)
-                    return;
-                cameraScanVisible = value;
-                NotifyPropertyChanged();
-                OnCameraVisibility?.Invoke(value);
-            }
-        }
-
         public double ItemTileHeight => 90;
         public DataTemplate ItemTemplate { get; } = new DataTemplate(typeof(ItemViewCell));
         public ObservableCollection<ItemViewCellModel> VisibleItems { get; private set; } = new ObservableCollection<ItemViewCellModel>();
@@ -166,7 +145,6 @@ namespace Shared.ViewModels.Orders
         public TapCommand SearchCommand { get; set; }
         public TapCommand ShortcutCommand { get; set; }
         public TapCommand KeypadToggleCommand { get; set; }
-        public TapCommand CameraCommand { get; set; }
         public TapCommand DoneCommand { get; set; }
 
         /// <summary>
@@ -189,7 +167,7 @@ namespace Shared.ViewModels.Orders
         /// <summary>
         /// A camera read: a UPC-E read is expanded to its UPC-A before the search.
         /// </summary>
-        public async void Scanned(ScanResult result)
+        public override async void Scanned(ScanResult result)
         {
             string value = result.Value;
             if (Barcode.IsUPCE0(value))

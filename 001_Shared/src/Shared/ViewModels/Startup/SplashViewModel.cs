@@ -5,6 +5,7 @@ using Shared.Connectivity;
 using Shared.Data.Repositories;
 using Shared.Helpers.Assets;
 using Shared.Mapping;
+using Shared.Ordering.Containers;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Headers;
 using Shared.Permissions;
@@ -253,9 +254,10 @@ namespace Shared.ViewModels.Startup
                     if (!ConnectionV2.SettingsUpdated)
                     {
                         // The files the configuration lists are renewed when changed, also right after
-                        // activation, which starts here too.
+                        // activation, which starts here too; then the offline log is uploaded.
                         startupTrace.Add("retrieving assets");
                         await new AssetHelper(settings).Download();
+                        await uploadLogFiles();
 
                         if (reader.HomeScreen == "dashboard")
                         {
@@ -271,6 +273,7 @@ namespace Shared.ViewModels.Startup
                             // then cleared, so a link is acted on once.
                             if (App.StartProperties != null)
                             {
+                                HeaderContainer.Populate(settings);
                                 await App.StartProperties.FindOrCreateAssociatedHeader();
 
                                 if (App.StartProperties.Header == null)

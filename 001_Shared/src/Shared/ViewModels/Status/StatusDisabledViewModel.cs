@@ -19,7 +19,8 @@ namespace Shared.ViewModels.Status
 
         /// <summary>
         /// Polls every two seconds until the server reports the device neither disabled nor locally
-        /// set. While no supplier code is set, no check is made and the loop keeps waiting.
+        /// set. While no supplier code is set, no check is made, and an unanswered check waits for the
+        /// next one; either way the loop keeps waiting.
         /// </summary>
         private async void checkDisabledStatus()
         {
@@ -33,7 +34,7 @@ namespace Shared.ViewModels.Status
 
                     StatusResponse response = await webApiPing.CheckStatus(this.settings.User);
 
-                    if (!response.LocallySet && !response.Disabled) break;
+                    if (response != null && !response.LocallySet && !response.Disabled) break;
                 }
             }
 

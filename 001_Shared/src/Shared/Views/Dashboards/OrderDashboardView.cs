@@ -2,6 +2,7 @@ using Shared.AppLinking;
 using Shared.Controls.Buttons;
 using Shared.Controls.Pages;
 using Shared.Controls.Panels;
+using Shared.FTNI;
 using Shared.Ordering.Headers;
 using Shared.ViewModels.Dashboards;
 using Xamarin.Forms;
@@ -19,6 +20,8 @@ namespace Shared.Views.Dashboards
         {
             NavigationPage.SetHasNavigationBar(this, false);
             SetWhiteDefaultColor = false;
+            // An order opened looks up its own customer on its FTNI screens.
+            if (parentView == null) FTNISession.Reset();
             this.SetBinding(BackgroundColorProperty, "BackgroundColor");
             this.SetBinding(BackCommandProperty, "BackCommand");
 

@@ -49,6 +49,7 @@ namespace Shared.Views.Items
             if (model.GroupField != "")
                 lstItems.DataSource.GroupDescriptors.Add(new GroupDescriptor { KeySelector = x => OrderViewModel.field(((ItemViewCellModel)x).Item, model.GroupField) });
             BindingContext = model;
+            gridCameraArea.Children.Add(model.CameraView(order));
         }
 
         /// <summary>
@@ -155,6 +156,7 @@ namespace Shared.Views.Items
             gridSearch.ColumnDefinitions.Add(new ColumnDefinition { Width = 60 });
 
             var btnCamera = new CircleButton();
+            btnCamera.StyleId = nameof(btnCamera);
             btnCamera.ForeImage = LoadImage("Shared.Resources.Images.circle_barcode.png");
             btnCamera.SetBinding(IsVisibleProperty, "AllowCameraScanning");
             btnCamera.HeightRequest = 40;

@@ -1,7 +1,6 @@
 using Shared.Controls.Buttons;
 using Shared.Controls.Panels;
 using FFImageLoading.Forms;
-using CameraScan;
 using Shared.AppLinking;
 using Shared.Ordering.Headers;
 using Shared.ViewModels.Orders;
@@ -33,7 +32,6 @@ namespace Shared.Views.Ordering
         private NavigationButton btnBack;
         private NavigationButton btnSend;
 
-        private CameraScanView cameraScanView;
 
         public OrderView(Order order, AppLinkProperties linkProperties)
         {
@@ -50,16 +48,7 @@ namespace Shared.Views.Ordering
 
             // The camera shows in the camera area while the view model asks for it; its reads go
             // to the same search as typed ones.
-            cameraScanView = new CameraScanView { Order = order };
-            cameraScanView.OnDecodeResult = viewModel.Scanned;
-            gridCameraArea.Children.Add(cameraScanView);
-            viewModel.OnCameraVisibility = async visible =>
-            {
-                if (visible)
-                    cameraScanView.Start();
-                else
-                    await cameraScanView.Stop();
-            };
+            gridCameraArea.Children.Add(viewModel.CameraView(order));
         }
 
         /// <summary>
