@@ -59,9 +59,17 @@ namespace Tests
         }
 
         [Fact]
-        public async Task AnInvoicePaidMeanwhileIsRefusedAndThePageStays()
+        public async Task AnAccountIsChosenOnlyForSelectedInvoicesAndOnePaidMeanwhileIsRefused()
         {
             var screen = openInvoices(AppHost.Dashboard(service.Url, "Maple Grove Grocery"));
+            Assert.DoesNotContain("INVOICES SELECTED", screen.Text);
+            screen.Tap("APPLY PAYMENT");
+            Assert.True(screen.WaitFor("Maple Valley Savings"), screen.Text);
+            screen.Tap("Maple Valley Savings");
+            Assert.DoesNotContain("PAY SELECTED", screen.Text);
+            screen.Back();
+
+            Assert.True(screen.WaitFor("FTNIInvoiceListView"), screen.Text);
             screen.Tap("INV-50027");
             screen.Tap("APPLY PAYMENT");
             Assert.True(screen.WaitFor("Maple Valley Savings"), screen.Text);
@@ -77,18 +85,6 @@ namespace Tests
             Assert.Contains("Invoice INV-50027 is already paid.", screen.Text);
             screen.Tap("Okay");
             Assert.True(screen.WaitFor("FTNIPaymentListView"), screen.Text);
-        }
-
-        [Fact]
-        public void WithNoInvoicesSelectedTheAccountsAreListedButCannotBeChosen()
-        {
-            var screen = openInvoices(AppHost.Dashboard(service.Url, "Maple Grove Grocery"));
-            Assert.DoesNotContain("INVOICES SELECTED", screen.Text);
-
-            screen.Tap("APPLY PAYMENT");
-            Assert.True(screen.WaitFor("Maple Valley Savings"), screen.Text);
-            screen.Tap("Maple Valley Savings");
-            Assert.DoesNotContain("PAY SELECTED", screen.Text);
         }
 
         [Fact]

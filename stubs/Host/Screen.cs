@@ -193,7 +193,7 @@ namespace Host
         }
 
         /// <summary>
-        /// Waits until the app has settled: no UI work for 150 ms and nothing left of the work that
+        /// Waits until the app has settled: no UI work for 100 ms and nothing left of the work that
         /// the actions since the last settling began (their async void methods, near timers and the
         /// continuations these post), or an alert waits for the user. Work left longer (an await that
         /// never ends, a loop that polls the service) counts as background work after 2.5 s without a
@@ -209,7 +209,7 @@ namespace Host
             while (clock.ElapsedMilliseconds < 60000)
             {
                 Thread.Sleep(20);
-                if (ui.IsQuiet(150))
+                if (ui.IsQuiet(100))
                 {
                     Report();
                     awaited.RemoveAll(flow => flow.Done);
