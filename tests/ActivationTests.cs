@@ -64,6 +64,7 @@ namespace Tests
             Assert.True(screen.WaitFor("ActivateSupplierView"), screen.Text);
             Assert.StartsWith("== Shared.Views.Startup.StartupSplashView", pages.First());
             Assert.Contains("<entrySupplierCode: ELTETIA17>", screen.Text);
+            Assert.False(Shared.Background.Tasks.BackgroundTaskHandler.TasksInQueue);
 
             screen.Enter("entrySupplierCode", "");
             screen.Tap("ACTIVATE");

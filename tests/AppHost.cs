@@ -41,10 +41,7 @@ namespace Tests
             HeaderContainer.All.Clear();
         }
 
-        /// <summary>
-        /// The address of a service that is down: it closes each connection unanswered, and sets
-        /// tried once a request for path came.
-        /// </summary>
+        /// <summary>A service that is down: each connection is closed unanswered; tried is set once path is asked.</summary>
         public static string Down(string path, ManualResetEventSlim tried)
         {
             var down = new TcpListener(IPAddress.Loopback, 0);

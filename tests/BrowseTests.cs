@@ -20,10 +20,7 @@ namespace Tests
             this.service = service;
         }
 
-        /// <summary>
-        /// A new user of the dashboard home makes an order of type for Harbor Street Market and taps
-        /// tile on its dashboard.
-        /// </summary>
+        // A new dashboard-home user's order of type for Harbor Street Market, with tile tapped.
         private Screen fromTile(string tile, string type = "Regular order")
         {
             var screen = AppHost.Dashboard(service.Url, "Harbor", type);

@@ -19,10 +19,7 @@ namespace Tests
 
         private WebApiFTNI api => new WebApiFTNI(service.Url + "/FTNI", user, pass);
 
-        /// <summary>
-        /// Opens the invoices of the order dashboard shown, whose parameters carry the FTNI service
-        /// (PAYMENTS, INVOICES).
-        /// </summary>
+        // The invoices of the order dashboard shown (PAYMENTS, INVOICES).
         private static Screen openInvoices(Screen screen)
         {
             screen.Tap("PAYMENTS");

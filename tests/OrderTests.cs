@@ -27,10 +27,7 @@ namespace Tests
             this.service = service;
         }
 
-        /// <summary>
-        /// Starts the app on the home screen with one stored order, made ready by setup, and
-        /// opens it.
-        /// </summary>
+        // The home screen's one stored order, made ready by setup, opened.
         private Screen openOrder(out Order order, Action<Order> setup = null)
         {
             var folder = AppHost.NewDataFolder();

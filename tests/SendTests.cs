@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -66,10 +67,13 @@ namespace Tests
             screen.Tap("SEND");
             Assert.Null(stored(order).ConfirmationNumber);
             screen.Tap("Riverside Hardware");
+            var pages = new List<string>();
+            screen.OnChange = pages.Add;
             screen.Tap("SEND");
 
             // Once all are sent, SelectView returns to the order screen, whose order was sent with its line.
             Assert.True(screen.WaitFor("Shared.Views.Ordering.OrderView", 30000), screen.Text);
+            Assert.Contains(pages, x => x.Contains("SENT") && x.Contains("CONFIRM:" + stored(order).ConfirmationNumber));
             var held = serverOrder(stored(order).Key);
             Assert.Equal(stored(order).ConfirmationNumber, held.GetProperty("ConfirmationNumber").GetString());
             var item = held.GetProperty("Order").GetProperty("Items").EnumerateArray().Single();

@@ -171,7 +171,7 @@ namespace Host
         public void Upload(string url, string filePath, string user, string password, string remoteName)
         {
             Directory.CreateDirectory(folder);
-            File.Copy(filePath, System.IO.Path.Combine(folder, string.IsNullOrEmpty(remoteName) ? System.IO.Path.GetFileName(filePath) : remoteName), true);
+            File.Copy(filePath, System.IO.Path.Combine(folder, System.IO.Path.GetFileName(filePath)), true);
         }
     }
 }

@@ -2,7 +2,8 @@
 // top ones for an empty path), POST /Category/Delete removes a deletable category, POST
 // /Item/Browse lists the items under every category of a path (all for none) that hold a text,
 // with the supplier's browse parameters, filters and sorts, and GET /Files/{name} serves a file of
-// the data folder's "files" (a category's item-set PDF). All answer for a known customer (or an order with none).
+// the data folder's "files" (a category's item-set PDF). All answer for a known customer (or an
+// order with none).
 namespace Server.Routes;
 
 public static class CategoryRoutes

@@ -1,7 +1,8 @@
 // Stand-in for the supplier's web service: POST /Item/Detail looks an item up by number, UPC or
-// search key (a code that finds none is answered as not found), POST /Item/Search lists the items of categories (and their subcategories; "*" for
-// all), narrowed by a text, with the item-set display of a single category; both answer for a
-// known customer (or an order with none) with the items sold on the order's types.
+// search key (a code that finds none is answered as not found), POST /Item/Search lists the items
+// of categories (and their subcategories; "*" for all), narrowed by a text, with the item-set
+// display of a single category; both answer for a known customer (or an order with none) with the
+// items sold on the order's types.
 namespace Server.Routes;
 
 public static class ItemRoutes
