@@ -73,6 +73,7 @@ namespace Tests
             var order = AppHost.NewOrder("C1001", "Harbor Street Market");
             order.DashboardItems.AddRange(new[]
             {
+                new DashboardItem { Text = "EVERYTHING", Action = "items", Section = "grid", Row = 5, RowSpan = 1, ColumnSpan = 1, Height = 90 },
                 tile("MORE", "sub-dash", 0, "{\"Id\":\"MORE\"}"),
                 tile("ASK", "sub-dash", 1, "{\"Id\":\"MORE\",\"MessageTitle\":\"Sure?\",\"MessageBody\":\"Open more?\",\"MessageOkay\":\"Yes\",\"MessageCancel\":\"No\"}"),
                 tile("NOTE", "nothing-known", 2, "{\"MessageTitle\":\"Note\",\"MessageBody\":\"Read me\",\"MessageOkay\":\"Okay\",\"MessageDismiss\":true}"),
@@ -87,6 +88,13 @@ namespace Tests
             screen.Tap(order.HumanRedableId);
             Assert.True(screen.WaitFor("[MORE]"), screen.Text);
             Assert.DoesNotContain("[INNER]", screen.Text);
+
+            // Each row has its own height, row 4 none, though the tiles come out of row order.
+            Assert.Equal(new[] { 60d, 60, 60, 60, 0, 90 }, screen.OnUi(() =>
+                ((Grid)((ScrollView)((Grid)((ContentPage)screen.CurrentPage).Content).Children[2]).Content).RowDefinitions.Select(x => x.Height.Value)));
+            // An items tile without categories opens nothing.
+            screen.Tap("EVERYTHING");
+            Assert.True(screen.WaitFor("[MORE]"), screen.Text);
 
             // A sub-dashboard shows only the tiles whose ParentId is its Id; its back pops one page.
             screen.Tap("MORE");

@@ -75,6 +75,8 @@ namespace Tests
             var session = FTNISession.Current;
             var invoice = (await api.Invoice(session.Token, session.EPayCustomer.EPayCustomerId)).Results[0].Invoices.ToList();
             await api.PayExisting(session.Token, session.EPayCustomer.EPayCustomerId, new Account { EPayBankId = "70003" }, invoice);
+            // A payment the service refuses with an error status comes back with the reason.
+            Assert.Contains("Unauthorized", (await api.PayExisting("expired0token", session.EPayCustomer.EPayCustomerId, new Account { EPayBankId = "70003" }, invoice)).Message);
 
             screen.Tap("PAY SELECTED");
             screen.Tap("Proceed");

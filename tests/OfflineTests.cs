@@ -174,6 +174,9 @@ namespace Tests
             var failed = run("insert into log values ('first');\nselect * from missing;\ninsert into log values ('second');\nselect entry from log;\n");
             Assert.Contains("missing", (string)failed.Rows("error").Single()["error"]);
             Assert.Empty(failed.Rows("log"));
+
+            // A name ends at an operator as at a space.
+            Assert.Equal(new[] { "@a", "@b" }, new SQLiteLine("set @a=@b+1").Variables);
         }
 
         [Fact]

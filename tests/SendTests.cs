@@ -5,11 +5,13 @@ using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using System.Threading.Tasks;
 using Host;
 using Shared.Data.Repositories;
 using Shared.Ordering.Elements;
 using Shared.Ordering.Elements.Auxiliary;
 using Shared.Ordering.Headers;
+using Shared.Ordering.Senders;
 using Shared.Setup;
 using Xunit;
 
@@ -100,6 +102,13 @@ namespace Tests
             Assert.Contains("ATTENTION NEEDED", screen.Text);
             Assert.False(stored(order).Sent);
             Assert.Equal(JsonValueKind.Null, serverOrder(order.Key).GetProperty("ConfirmationNumber").ValueKind);
+
+            // A cancel asked for as the send stops on the alert ends with it.
+            var sender = new OrderSender(Settings.Instance, stored(order));
+            Task cancel = null;
+            sender.OnStatusTextChanged = text => cancel ??= text == "ATTENTION NEEDED" ? sender.Cancel() : null;
+            Assert.Equal("", sender.Send().Result);
+            Assert.True(cancel.Wait(5000));
         }
 
         [Fact]
@@ -160,6 +169,17 @@ namespace Tests
             Assert.Contains("1 ITEMS  TOTAL 7.47", printed);
             var item = new Repository<Item>().Get(x => !x.Deleted).Single();
             Assert.Equal((true, "Shelf tag 2x1"), (item.Printed, item.PrintedLabel));
+
+            // A printer that can't be reached: the wait screen comes down and the failure shows.
+            File.Delete(Path.Combine(printer, "printer-Zebra 1.txt"));
+            Directory.CreateDirectory(Path.Combine(printer, "printer-Zebra 1.txt"));
+            foreach (var print in new[] { "PRINT LABELS", "PRINT RECEIPT" })
+            {
+                screen.Tap(print);
+                Assert.True(screen.WaitFor("Printing Failed"), screen.Text);
+                screen.Tap("Okay");
+                Assert.True(screen.WaitFor("[" + print + "]"), screen.Text);
+            }
         }
 
         [Fact]

@@ -94,7 +94,7 @@ namespace Tests
             Assert.Equal("1/1/1/1/1 1 of 5, 13", helper.ApplyValuesToString(tokens, helper.Calculations["*"]));
 
             helper.Calculate(new CheckInFilterItem { Abbrev = "B" });
-            Assert.Equal("0/0/1/1/0 0 of 2, 13", helper.ApplyValuesToString(tokens, helper.Calculations["*"]));
+            Assert.Equal("0/0/1/1/0 0 of 2, 1", helper.ApplyValuesToString(tokens, helper.Calculations["*"]));
         }
 
         [Fact]
@@ -104,6 +104,7 @@ namespace Tests
             var order = new Order();
             order.Totals.Add(new Total { Section = "general", Label = "{group:BEV} units", Value = "{quantity}" });
             order.Totals.Add(new Total { Section = "general", Label = "Retail", Value = "{srp}", HideIfNoSRP = true });
+            order.Totals.Add(new Total { Section = "general", Label = "Group lines", Value = "{items}" });
             order.Add(new Item(order, "1") { ID = 1, Orderable = true, Qty = 2, Details = new ItemDetail { TotalGroupId = "BEV", TotalGroupDescription = "Beverages", SRP1 = 1.5f } });
             order.Add(new Item(order, "2") { ID = 2, Orderable = true, Qty = 0, Details = new ItemDetail { SRP1 = 3 } });
             order.Add(new Item(order, "3") { ID = 3, Qty = 5 });
@@ -112,8 +113,8 @@ namespace Tests
             helper.Calculate();
             helper.Apply();
 
-            Assert.Equal(new[] { "Beverages units", "" }, order.Totals.Select(x => x.DisplayLabel));
-            Assert.Equal(new[] { "2", "" }, order.Totals.Select(x => x.DisplayValue));
+            Assert.Equal(new[] { "Beverages units", "", "Group lines" }, order.Totals.Select(x => x.DisplayLabel));
+            Assert.Equal(new[] { "2", "", "2" }, order.Totals.Select(x => x.DisplayValue));
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace Shared.AppLinking
 
             if (!string.IsNullOrEmpty(uri.Query))
             {
-                // For example, "?a=1&b" gives a → "1" and b → "".
+                // For example, "?a=1&b" gives a → "1" and b → ""; a repeated key keeps its last value.
                 var q = uri.Query.Replace("?", "").Split('&');
 
                 foreach (string query in q)
@@ -53,7 +53,7 @@ namespace Shared.AppLinking
                     var kvp = query.Split('=');
                     string key = kvp[0];
                     string value = kvp.Length > 1 ? kvp[1] : string.Empty;
-                    Query.Add(key, value);
+                    Query[key] = value;
                 }
             }
         }

@@ -110,16 +110,19 @@ namespace Shared.Background.Tasks
                         mergeHelper.Merge(itemToMerge);
                     }
                     else if (response.ItemDetails[0].HasSubstitute && response.ItemDetails.Count == 1
-                             && !item.SubstitutionChain.Contains(response.ItemDetails[0].Substitute))
+                             && !("," + item.SubstitutionChain).Contains("," + response.ItemDetails[0].Substitute + ","))
                     {
                         // The chain lists the numbers already replaced, each followed by a comma.
                         // The Contains check above stops a substitute from leading back to one of
                         // them.
                         item.SubstitutionChain += response.ItemDetails[0].Number + ",";
                         // This must run before Number is overwritten below, or the original number
-                        // is lost.
-                        item.OriginalItem = item.Number;
-                        item.OriginalDescription = response.ItemDetails[0].Description;
+                        // is lost; a later substitute in the chain keeps the first original.
+                        if (string.IsNullOrEmpty(item.OriginalItem))
+                        {
+                            item.OriginalItem = item.Number;
+                            item.OriginalDescription = response.ItemDetails[0].Description;
+                        }
                         item.Number = response.ItemDetails[0].Substitute;
                         item.Save(true);
                         // Details were not applied here, so the substitute number still needs its
@@ -147,10 +150,15 @@ namespace Shared.Background.Tasks
                                     catch { }
 
                                     string tsplData = settings.Bluetooth.LabelFormat.Construct(item);
-                                    await DependencyService.Get<IBluetooth>().SendData(settings.Bluetooth.PrinterName, tsplData, delay);
-                                    // The printed flags are set only after SendData returns.
-                                    item.PrintedLabel = settings.Bluetooth.LabelFormat.Name;
-                                    item.Printed = true;
+                                    try
+                                    {
+                                        await DependencyService.Get<IBluetooth>().SendData(settings.Bluetooth.PrinterName, tsplData, delay);
+                                        // The printed flags are set only after SendData returns; a
+                                        // printer that fails leaves the item unprinted and saved.
+                                        item.PrintedLabel = settings.Bluetooth.LabelFormat.Name;
+                                        item.Printed = true;
+                                    }
+                                    catch { }
                                 }
                             }
                         }

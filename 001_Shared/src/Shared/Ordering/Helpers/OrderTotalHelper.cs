@@ -106,7 +106,7 @@ namespace Shared.Ordering.Helpers
                     // The whole first "{...}" token, braces included, becomes the group's
                     // description, e.g. "{group:12} items" gives "Produce items". The group token
                     // must therefore be the first brace pair in the label.
-                    if (label.ToLower().Contains("group"))
+                    if (label.ToLower().Contains("group") && label.IndexOf("{") > -1 && label.IndexOf("}") > label.IndexOf("{"))
                     {
                         int start = label.IndexOf("{");
                         int end = label.IndexOf("}");
@@ -169,8 +169,7 @@ namespace Shared.Ordering.Helpers
                 Calculations.Add(groupId, values);
             }
 
-            // With a filter, only Items and the check-in status counts follow it. Quantity,
-            // touched, QOH, PAR, weight and pricing still add up every item passed in.
+            // With a filter, an item it excludes adds nothing to the bucket.
             if (filter != null)
             {
                 if (item.Details.CheckInFilter == filter.Abbrev || filter.Abbrev == "*")
@@ -202,6 +201,10 @@ namespace Shared.Ordering.Helpers
                             values.Under++;
                             break;
                     }
+                }
+                else
+                {
+                    return;
                 }
             }
             else
@@ -266,13 +269,13 @@ namespace Shared.Ordering.Helpers
 
         /// <summary>
         /// Reads the group ID between the first braces, after the first colon. "{group:12}" gives
-        /// "12", and "{12}" with no colon gives "12".
+        /// "12", and "{12}" with no colon gives "12". A label without braces reads "*".
         /// </summary>
         private Values getTotalValueObject(string label)
         {
             Values values = null;
 
-            if (label.ToLower().Contains("group"))
+            if (label.ToLower().Contains("group") && label.IndexOf("{") > -1 && label.IndexOf("}") > label.IndexOf("{"))
             {
                 int start = label.IndexOf("{");
                 int end = label.IndexOf("}");

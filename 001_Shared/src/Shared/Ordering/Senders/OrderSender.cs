@@ -85,6 +85,7 @@ namespace Shared.Ordering.Senders
         {
             this.cancelled = false;
             this.cancelling = false;
+            this.complete = false;
 
             bool successful = false;
 
@@ -106,6 +107,7 @@ namespace Shared.Ordering.Senders
                     if (batchResponse.Status == 0)
                     {
                         this.reportStatus(Shared.Enums.Status.Failed, "ERROR ENCOUNTERED");
+                        this.complete = true;
                         return false;
                     }
                 }
@@ -151,6 +153,7 @@ namespace Shared.Ordering.Senders
                 if (!(await ConnectionV2.Assess(false, true, false)).HasConnection)
                 {
                     this.reportStatus(Shared.Enums.Status.Failed, "LOST CONNECTION");
+                    this.complete = true;
                     return false;
                 }
 
@@ -209,6 +212,7 @@ namespace Shared.Ordering.Senders
                 {
                     this.reportStatus(Shared.Enums.Status.Failed, "ATTENTION NEEDED");
                     await Task.Delay(500);
+                    this.complete = true;
                     return false;
                 }
 
@@ -218,6 +222,7 @@ namespace Shared.Ordering.Senders
             catch
             {
                 this.reportStatus(Shared.Enums.Status.Failed, "UNKNOWN ERROR OCCURRED");
+                this.complete = true;
             }
 
             return successful;
@@ -377,7 +382,7 @@ namespace Shared.Ordering.Senders
             }
             
             // complete is set after every outcome, including exceptions, except the cancel
-            // returns, which set cancelled instead.
+            // returns, which set cancelled instead. Prepare sets it too when it fails.
             this.complete = true;
 
             return confirmationNumber;
@@ -392,8 +397,8 @@ namespace Shared.Ordering.Senders
 
             BackgroundTaskHandler.StopAwaiting();
 
-            // The loop polls every 100 ms until a cancel checkpoint is reached or Finish
-            // completes.
+            // The loop polls every 100 ms until a cancel checkpoint is reached, Prepare fails or
+            // Finish completes.
             while (!this.cancelled && !this.complete)
             {
                 await Task.Delay(100);

@@ -681,7 +681,16 @@ namespace Shared.ViewModels.Dashboards
 						{
 							string labelText = settings.Bluetooth.LabelFormat.Construct(orderItem);
 
-							await DependencyService.Get<Shared.ServiceInterfaces.IBluetooth>().SendData(printerName, labelText, waitMilli);
+							try
+							{
+								await DependencyService.Get<Shared.ServiceInterfaces.IBluetooth>().SendData(printerName, labelText, waitMilli);
+							}
+							catch (Exception ex)
+							{
+								await HideWaitScreen();
+								await DisplayAlert("Printing Failed", ex.Message, "Okay");
+								return;
+							}
 							orderItem.PrintedLabel = settings.Bluetooth.LabelFormat.Name;
 							orderItem.Printed = true;
 							// Each label is marked printed and saved right after it is sent, so
@@ -713,7 +722,16 @@ namespace Shared.ViewModels.Dashboards
 					}
 					catch { }
 
-					await DependencyService.Get<Shared.ServiceInterfaces.IBluetooth>().SendData(settings.Bluetooth.PrinterName, receipt, waitReceiptMilli);
+					try
+					{
+						await DependencyService.Get<Shared.ServiceInterfaces.IBluetooth>().SendData(settings.Bluetooth.PrinterName, receipt, waitReceiptMilli);
+					}
+					catch (Exception ex)
+					{
+						await HideWaitScreen();
+						await DisplayAlert("Printing Failed", ex.Message, "Okay");
+						return;
+					}
 					await HideWaitScreen();
 
 					break;
@@ -905,12 +923,18 @@ namespace Shared.ViewModels.Dashboards
 				}
 			}
 
+			// The list opens on the last category id, so an item without one opens nothing.
+			if (categories.Count == 0)
+			{
+				await HideWaitScreen();
+				return;
+			}
+
 			Filter filter = new Filter(categories);
 
 			var itemService = new WebApiItem(settings);
 			var itemResponse = await itemService.Search(settings.User, order, filter, "");
 
-			// The list opens on the last category id, so the item needs at least one.
 			var orderListView = ItemListViewFactory.Category(order, categories.Last(), filter, itemResponse.ItemSetDisplay, itemResponse.ItemDetails, null, null, true, true, true);
 			await navigation.PushAsync(orderListView, false);
 
@@ -1118,12 +1142,11 @@ namespace Shared.ViewModels.Dashboards
 				}
 			}
 
-			// Row definitions are added in the dictionary's enumeration order, not sorted by row
-			// number. Rows with no button get no definition, so the order of grid items in the
-			// settings decides which definition gets which height.
-			foreach (int row in rowHeightDictionary.Keys)
+			// Row definitions follow the row numbers, so the definition at index n is row n; a row
+			// with no button gets a height of 0.
+			for (int row = 0; rowHeightDictionary.Count > 0 && row <= rowHeightDictionary.Keys.Max(); row++)
 			{
-				gridButtons.RowDefinitions.Add(new RowDefinition() { Height = rowHeightDictionary[row] });
+				gridButtons.RowDefinitions.Add(new RowDefinition() { Height = rowHeightDictionary.ContainsKey(row) ? rowHeightDictionary[row] : 0 });
 			}
 
 			var bottomItems = dashboardItems.FindAll(x => x.Section.ToLower() == "bottom");

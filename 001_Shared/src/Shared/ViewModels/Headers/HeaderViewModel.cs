@@ -196,7 +196,7 @@ namespace Shared.ViewModels.Headers
         await base.SlideoutAction(obj);
       }
       else
-        base.SlideoutAction(obj);
+        await base.SlideoutAction(obj);
     }
 
     private void OnHeaderDeleted(Header header)

@@ -84,7 +84,16 @@ namespace Shared.ViewModels.Headers
 
       string data = settings.Bluetooth.ReceiptFormat.Construct(this.order);
       // The delay comes from the order's parameters, not from the Bluetooth settings.
-      await DependencyService.Get<IBluetooth>().SendData(this.settings.Bluetooth.PrinterName, data, parameterReader.PrintingReceiptDelayMillis);
+      try
+      {
+        await DependencyService.Get<IBluetooth>().SendData(this.settings.Bluetooth.PrinterName, data, parameterReader.PrintingReceiptDelayMillis);
+      }
+      catch (Exception ex)
+      {
+        await HideWaitScreen();
+        await Application.Current.MainPage.DisplayAlert("Printing Failed", ex.Message, "Okay");
+        return;
+      }
       await HideWaitScreen();
     }
     private async void labelsMethod()
@@ -101,7 +110,16 @@ namespace Shared.ViewModels.Headers
         if (helper.CanPrintTag())
         {
           string data = this.settings.Bluetooth.LabelFormat.Construct(item);
-          await DependencyService.Get<IBluetooth>().SendData(this.settings.Bluetooth.PrinterName, data, parameterReader.PrintingDelayMillis);
+          try
+          {
+            await DependencyService.Get<IBluetooth>().SendData(this.settings.Bluetooth.PrinterName, data, parameterReader.PrintingDelayMillis);
+          }
+          catch (Exception ex)
+          {
+            await HideWaitScreen();
+            await Application.Current.MainPage.DisplayAlert("Printing Failed", ex.Message, "Okay");
+            return;
+          }
 
           //Update printed label
           item.PrintedLabel = this.settings.Bluetooth.LabelFormat.Name;

@@ -148,6 +148,7 @@ namespace Shared.ViewPopups.Filtering
                     else
                     {
                         sortCell.Selected = false;
+                        sortCell.IsDescending = false;
                         currentSort = null;
                     }
                 }
@@ -270,6 +271,8 @@ namespace Shared.ViewPopups.Filtering
             if (currentSort != null)
             {
                 currentSort.Selected = false;
+                currentSort.IsAscending = false;
+                currentSort.IsDescending = false;
                 currentSort.NotifyChanged();
                 currentSort = null;
             }

@@ -45,6 +45,7 @@ namespace Shared.WebApi.Base
         public WebApiClient(double timeoutMillis, double cacheResultsMinutes)
         {
             this.minutesToCacheResults = cacheResultsMinutes;
+            client.Timeout = TimeSpan.FromMilliseconds(timeoutMillis);
         }
 
 
@@ -57,36 +58,33 @@ namespace Shared.WebApi.Base
         {
             string stringContent = contentToJSON(obj);
 
-            var content = new StringContent(stringContent, Encoding.UTF8,
-              "application/json");
-
             int retries = 3;
             int attempt = 0;
 
             bool successful = false;
             string responseJson = "";
             // At most three attempts: attempt goes 0→1, 1→2, 2→3, and the fourth check, 3 < 3,
-            // fails. Only an exception leads to another attempt. A reply with any HTTP status ends
-            // the loop as successful.
+            // fails. Only an exception leads to another attempt, and the third one's reaches the
+            // caller. A reply with any HTTP status ends the loop as successful.
             while (!successful && (attempt++ < retries))
             {
                 try
                 {
-                    // The same content object is sent again on every attempt.
+                    // Each attempt sends new content, since a sent one may have been disposed.
+                    var content = new StringContent(stringContent, Encoding.UTF8,
+                      "application/json");
                     var response = await client.PostAsync(route, content);
 
                     responseJson = await response.Content.ReadAsStringAsync();
                     successful = true;
                     break;
                 }
-                catch (Exception e)
+                catch (Exception e) when (attempt < retries)
                 {
                     var m = e.Message;
                 }
             }
 
-            // If all three attempts throw, responseJson is still the empty string when it is
-            // deserialized.
             return Shared.Serializers.JSON.Deserialize<T>(responseJson);
         }
 
@@ -98,8 +96,8 @@ namespace Shared.WebApi.Base
 
             bool successful = false;
             string responseJson = "";
-            // Same three-attempt rule as PostBackup. When every attempt throws, the empty string
-            // is returned.
+            // Same three-attempt rule as PostBackup: when every attempt throws, the third one's
+            // exception reaches the caller.
             while (!successful && (attempt++ < retries))
             {
                 try
@@ -110,7 +108,7 @@ namespace Shared.WebApi.Base
                     successful = true;
                     break;
                 }
-                catch (Exception e)
+                catch (Exception e) when (attempt < retries)
                 {
                     var m = e.Message;
                 }
@@ -123,8 +121,6 @@ namespace Shared.WebApi.Base
         {
             PostResult<T> postResult = new PostResult<T>();
             string stringContent = contentToJSON(obj);
-            var content = new StringContent(stringContent, Encoding.UTF8,
-            "application/json");
 
             int retries = 3;
             int attempt = 0;
@@ -135,6 +131,8 @@ namespace Shared.WebApi.Base
             {
                 try
                 {
+                    var content = new StringContent(stringContent, Encoding.UTF8,
+                    "application/json");
                     var response = await client.PostAsync(route, content);
 
                     responseJson = await response.Content.ReadAsStringAsync();
@@ -158,20 +156,13 @@ namespace Shared.WebApi.Base
         {
             PostResult<T> postResult = new PostResult<T>();
             string stringContent = contentToJSON(obj);
-            var content = new MultipartFormDataContent();
-
-            content.Add(new StringContent(stringContent, Encoding.UTF8, "application/json"));
-
 
             byte[] bytes = System.IO.File.ReadAllBytes(fileToInclude);
             var ifs = DependencyService.Get<IFileSystem>();
             var stream = ifs.GetStream(fileToInclude);
             long num = stream.Length;
             stream.Read(bytes, 0, (int)num);
-
-            ByteArrayContent byteArrayContent = new ByteArrayContent(bytes);
-            // The file goes in a part named "file" with a fixed file name, next to the JSON part.
-            content.Add(byteArrayContent, "file", "filename.ext");
+            stream.Dispose();
 
             int retries = 3;
             int attempt = 0;
@@ -182,6 +173,13 @@ namespace Shared.WebApi.Base
             {
                 try
                 {
+                    var content = new MultipartFormDataContent();
+
+                    content.Add(new StringContent(stringContent, Encoding.UTF8, "application/json"));
+
+                    ByteArrayContent byteArrayContent = new ByteArrayContent(bytes);
+                    // The file goes in a part named "file" with a fixed file name, next to the JSON part.
+                    content.Add(byteArrayContent, "file", "filename.ext");
                     var response = await client.PostAsync(route, content);
 
                     responseJson = await response.Content.ReadAsStringAsync();

@@ -73,7 +73,7 @@ namespace Shared.WebApi.FTNI
                     {
                         // Caught below like every other failure, so a non-success status ends as
                         // the default return value and never reaches the caller. The same holds in
-                        // each method below.
+                        // each method below except PayExisting, which returns the reason.
                         throw (new Exception(String.Format("Failed to call the service. Status code: {0}", response.StatusCode)));
 
                     }
@@ -336,7 +336,7 @@ namespace Shared.WebApi.FTNI
                     httpClient.DefaultRequestHeaders.Accept.Clear();
                     httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                    // A null invoices list throws here, and the method returns null.
+                    // A null invoices list throws here, and the response tells why.
                     foreach (var invoice in invoices)
                     {
                         // Every selected invoice is set to pay its full open amount, replacing any
@@ -344,7 +344,7 @@ namespace Shared.WebApi.FTNI
                         // in place.
                         invoice.PaymentAmount = invoice.OpenAmount;
                     }
-                    // Convert.ToInt64 throws on a non-numeric EPayBankId, which also ends in null.
+                    // Convert.ToInt64 throws on a non-numeric EPayBankId, which is reported the same way.
                     // PayDate is the device's local time.
                     var request = new PayExistingRequest
                     {
@@ -378,16 +378,18 @@ namespace Shared.WebApi.FTNI
                     }
                 }
             }
-            catch (System.Net.WebException)
+            catch (System.Net.WebException e)
             {
                 // TimeOut
+                paymentResponse = new PayExistingResponse { Message = e.Message };
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                paymentResponse = new PayExistingResponse { Message = e.Message };
             }
 
-            // Null also covers failures after the server has received the request, such as an
-            // unreadable response body, so null does not prove that no payment was made.
+            // A failure, even after the server has received the request, gives a response with no
+            // status flag whose Message tells why, so the caller can say what went wrong.
             return paymentResponse;
         }
     }

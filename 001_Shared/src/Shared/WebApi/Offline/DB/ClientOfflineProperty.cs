@@ -22,7 +22,7 @@ namespace Shared.WebApi.Offline.DB
             {
             this.Parameter = parameter;
             this.Value = value;
-            this.AddedByCommand = true;
+            this.AddedByCommand = addedByCommand;
             }
         public bool AddedByCommand { get; set; } 
         public string Parameter { get; set; }

@@ -63,7 +63,7 @@ namespace Shared.WebApi.Offline.DB
                     parameters = new List<string>();
                     // Example: "param @a, @b;" gives ["@a", "@b"]. Names are lowercased and
                     // trimmed.
-                    string[] array = text.ToLower().Replace("param", "").Replace(";","").Trim().Split(',');
+                    string[] array = text.ToLower().Substring("param".Length).Replace(";","").Trim().Split(',');
                     foreach (string item in array)
                         parameters.Add((item.Trim()));
                     }
@@ -94,9 +94,10 @@ namespace Shared.WebApi.Offline.DB
         string extractVariable(ref string command)
             {
             int index = command.IndexOf('@');
-            // The name ends at the earliest of these delimiters after the "@". Example: "(@x)"
-            // gives "@x".
-            int[] i = { command.IndexOf('\t', index), command.IndexOf('\r', index), command.IndexOf('\n', index), command.IndexOf(' ', index), command.IndexOf(';', index), command.IndexOf(',', index), command.IndexOf(')', index) };
+            // The name ends at the earliest of these delimiters or operators after the "@".
+            // Example: "(@x)" and "@x=1" give "@x".
+            int[] i = { command.IndexOf('\t', index), command.IndexOf('\r', index), command.IndexOf('\n', index), command.IndexOf(' ', index), command.IndexOf(';', index), command.IndexOf(',', index), command.IndexOf(')', index),
+                command.IndexOfAny("=<>!+-*/%|".ToCharArray(), index) };
             int next = -1;
             foreach (int ii in i)
                 if (ii > -1)

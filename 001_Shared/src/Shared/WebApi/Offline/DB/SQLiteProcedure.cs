@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -220,10 +221,10 @@ namespace Shared.WebApi.Offline.DB
                                     }
                                     else if (equals == ">")
                                     {
-                                        if (Convert.ToDouble(actual) > Convert.ToDouble(expected))
+                                        if (Convert.ToDouble(actual, CultureInfo.InvariantCulture) > Convert.ToDouble(expected, CultureInfo.InvariantCulture))
                                             result = true;
                                     }
-                                    else if (equals == "<" && Convert.ToDouble(actual) < Convert.ToDouble(expected))
+                                    else if (equals == "<" && Convert.ToDouble(actual, CultureInfo.InvariantCulture) < Convert.ToDouble(expected, CultureInfo.InvariantCulture))
                                         result = true;
 
                                     if (!result)
@@ -252,7 +253,7 @@ namespace Shared.WebApi.Offline.DB
                                         if (selectResult.Count > 0)
                                         {
                                             KeyValuePair<string, object> pair = selectResult[0].First();
-                                            value = pair.Value?.ToString() ?? "";
+                                            value = Convert.ToString(pair.Value, CultureInfo.InvariantCulture) ?? "";
                                         }
                                     }
                                     else
@@ -450,7 +451,7 @@ namespace Shared.WebApi.Offline.DB
                 mf = temp1 + temp2 + temp3 + temp4 + temp5;
                 pf = "0000" + prodCode;
             }
-            string masterMessage = "0" + mf + pf;
+            string masterMessage = toConvert.Substring(0, 1) + mf + pf;
 
             string check = CalcCheckDigit(masterMessage);
             return masterMessage + check;
@@ -668,12 +669,13 @@ namespace Shared.WebApi.Offline.DB
 
         private string prepareCommandText(string command, List<ClientOfflineProperty> properties)
         {
-            foreach (ClientOfflineProperty property in properties)
+            // Longer names go first, so "@item" does not replace the start of "@itemnumber".
+            foreach (ClientOfflineProperty property in properties.OrderByDescending(x => x.Parameter.Length))
             {
                 command = command.Replace(property.Parameter, "'" + property.Value + "'");
             }
 
-            foreach (string variable in Variables)
+            foreach (string variable in Variables.OrderByDescending(x => x.Length))
             {
                 command = command.Replace(variable, "''");
             }
@@ -683,12 +685,12 @@ namespace Shared.WebApi.Offline.DB
 
         private string prepareSqlText(string command, List<ClientOfflineProperty> properties)
         {
-            foreach (ClientOfflineProperty property in properties)
+            foreach (ClientOfflineProperty property in properties.OrderByDescending(x => x.Parameter.Length))
             {
                 command = command.Replace(property.Parameter, "'" + ("" + property.Value).Replace("'", "''") + "'");
             }
 
-            foreach (string variable in Variables)
+            foreach (string variable in Variables.OrderByDescending(x => x.Length))
             {
                 command = command.Replace(variable, "''");
             }
