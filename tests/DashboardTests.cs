@@ -56,8 +56,14 @@ namespace Tests
             screen.Tap("BACK");
             Assert.True(screen.WaitFor("ActiveDashboardViewV2"), screen.Text);
 
+            // A row in select mode shows the empty circle, and the tick once chosen.
+            static IEnumerable<Element> all(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(all));
+            (bool, bool) icons() => screen.OnUi(() => (all(screen.CurrentPage).OfType<VisualElement>().Single(x => x.StyleId == "imageUnchecked").IsVisible,
+                all(screen.CurrentPage).OfType<VisualElement>().Single(x => x.StyleId == "imageChecked").IsVisible));
             screen.Tap("SELECT TO SEND");
+            Assert.Equal((true, false), icons());
             screen.Tap("Sunrise");
+            Assert.Equal((false, true), icons());
             screen.Tap("SEND (1)");
             Assert.True(screen.WaitFor("credit hold", 30000), screen.Text);
             screen.Tap("Okay");
