@@ -168,8 +168,8 @@ namespace Shared.Ordering.Senders
 
                 // Compare the alerts (already in the header) to the ones received by CheckOrder
                 // Remove the stale ones and add the new ones
-                var proxy2 = new WebApiSend();
-                var response = await proxy2.CheckOrder(this.settings.User, this.order);
+                var sendProxy = new WebApiSend();
+                var response = await sendProxy.CheckOrder(this.settings.User, this.order);
                 foreach (var alert in response.Alerts)
                 {
                     // An alert already held keeps its local state and is moved to the end of the
@@ -261,19 +261,19 @@ namespace Shared.Ordering.Senders
 
                 if(this.order.ParameterReader.EnableStatTracking)
                 {
-                    var proxy1 = new WebApiStats();
+                    var statsProxy = new WebApiStats();
 
                     // The statistics carry the order key and are submitted before the order
                     // itself.
                     order.Statistics.OrderKey = order.Key;
 
-                    await proxy1.Submit(this.settings.User, order.Statistics);
+                    await statsProxy.Submit(this.settings.User, order.Statistics);
 
                 }
 
-                var proxy3 = new WebApiSend();
+                var sendProxy = new WebApiSend();
 
-                var response = await proxy3.Finish(this.settings.User, this.order);
+                var response = await sendProxy.Finish(this.settings.User, this.order);
                 // A nonzero status with a null or empty confirmation number is still treated as a
                 // failure below.
                 if (response.Status != 0)
