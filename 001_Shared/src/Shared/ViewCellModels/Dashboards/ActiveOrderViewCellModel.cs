@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using System.Linq;
 using Rg.Plugins.Popup.Services;
@@ -25,7 +24,7 @@ namespace Shared.ViewCellModels.Dashboards
         public ActiveOrderViewCellModel(Header header)
         {
             Header = header;
-            RightSwipeCommand = new TapCommand(new Action(rightSwipeMethod), tapThresholdMillis: 1000);
+            RightSwipeCommand = new TapCommand(rightSwipeMethod, tapThresholdMillis: 1000);
         }
 
         public Header Header { get; private set; }

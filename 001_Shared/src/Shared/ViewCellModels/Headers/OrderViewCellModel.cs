@@ -1,4 +1,3 @@
-using System;
 using Rg.Plugins.Popup.Services;
 using Shared.Commands;
 using Shared.Ordering.Headers;
@@ -12,7 +11,7 @@ namespace Shared.ViewCellModels.Headers
         public OrderViewCellModel(Order order) : base(order)
         {
             Order = order;
-            SwipeRightCommand = new TapCommand(new Action(swipeRightMethod), tapThresholdMillis: 1000);
+            SwipeRightCommand = new TapCommand(swipeRightMethod, tapThresholdMillis: 1000);
         }
 
         public Order Order { get; private set; }
