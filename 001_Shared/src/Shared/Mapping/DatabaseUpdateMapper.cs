@@ -34,7 +34,7 @@ namespace Shared.Mapping
             new Repository<Payment>();
             new Repository<Favorite>();
 
-            Database.Instance.Connection.Execute("PRAGMA user_version = 1");
+            Database.Instance.Connection.Execute("PRAGMA user_version = " + Version);
             return Task.CompletedTask;
         }
     }
