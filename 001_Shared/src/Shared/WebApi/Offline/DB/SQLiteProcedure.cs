@@ -22,7 +22,6 @@ namespace Shared.WebApi.Offline.DB
         private List<string> parameters = new List<string>();
         private List<string> variables = new List<string>();
         private List<SQLiteLine> commands = new List<SQLiteLine>();
-        private User user;
         private DateTime lastLoadDateTime = DateTime.Now;
 
         public string LastLine => lastLine;
@@ -50,7 +49,6 @@ namespace Shared.WebApi.Offline.DB
 
         public SQLiteProcedure(string fileName, bool runPostProcessing = true)
         {
-            this.user = user;
             settingsReader = new SettingsReader(Settings.Instance);
             this.fileName = fileName;
             this.runPostProcessing = runPostProcessing;
