@@ -75,10 +75,10 @@ namespace Shared.WebApi.Offline.DB
             commands.Clear();
             lastLoadDateTime = DateTime.Now;
 
-            string fileName2 = FileSystem.Path + "/Offline" + "/" + fileName;
-            string testFile = FileSystem.ReadAllText(fileName2);
+            string filePath = FileSystem.Path + "/Offline" + "/" + fileName;
+            string fileText = FileSystem.ReadAllText(filePath);
             string cleanText = "";
-            string[] cleanLines = testFile.Split('\n');
+            string[] cleanLines = fileText.Split('\n');
             foreach (string cleanLine in cleanLines)
             {
                 string tempLine = cleanLine.Replace("\t", "").Replace("\r", "").Replace("\n", "").Trim();
@@ -168,9 +168,9 @@ namespace Shared.WebApi.Offline.DB
 
             try
             {
-                using (SQLiteConnection tg = new SQLiteConnection(sqliteDatabase, true))
+                using (SQLiteConnection connection = new SQLiteConnection(sqliteDatabase, true))
                 {
-                    SQLiteCommand cmd = tg.CreateCommand("");
+                    SQLiteCommand cmd = connection.CreateCommand("");
 
                     cmd.CommandText = "PRAGMA temp_store = 2;";
                     cmd.ExecuteNonQuery();
@@ -288,7 +288,7 @@ namespace Shared.WebApi.Offline.DB
                         }
                     }
 
-                    tg.Close();
+                    connection.Close();
                 }
             }
             catch (Exception ex)
