@@ -142,8 +142,7 @@ namespace Shared.WebApi.Offline.DB
             int startPos = line.IndexOf('(');
             int endPos = line.IndexOf(')');
 
-            string sub = line.Substring(startPos + 1, endPos - startPos - 1);
-            return sub;
+            return line.Substring(startPos + 1, endPos - startPos - 1);
         }
 
         public List<SQLiteResult> Execute(User user, List<ClientOfflineProperty> properties)
@@ -650,8 +649,6 @@ namespace Shared.WebApi.Offline.DB
                                 JObject obj = (JObject)jToken;
                                 foreach (JProperty property in obj.Properties())
                                 {
-                                    string test = property.Value.ToString().ToLower();
-                                    string test2 = lineValue.ToLower();
                                     if (property.Value.ToString().ToLower() == lineValue.ToLower())
                                         result = obj.ToString();
                                 }
