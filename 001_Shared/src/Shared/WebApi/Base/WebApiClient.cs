@@ -160,8 +160,7 @@ namespace Shared.WebApi.Base
             byte[] bytes = System.IO.File.ReadAllBytes(fileToInclude);
             var ifs = DependencyService.Get<IFileSystem>();
             var stream = ifs.GetStream(fileToInclude);
-            long num = stream.Length;
-            stream.Read(bytes, 0, (int)num);
+            stream.Read(bytes, 0, (int)stream.Length);
             stream.Dispose();
 
             int retries = 3;
