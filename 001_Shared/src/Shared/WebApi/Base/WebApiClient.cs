@@ -58,7 +58,7 @@ namespace Shared.WebApi.Base
         {
             string stringContent = contentToJSON(obj);
 
-            int retries = 3;
+            int retries = maximumAttempts;
             int attempt = 0;
 
             bool successful = false;
@@ -91,7 +91,7 @@ namespace Shared.WebApi.Base
         protected async Task<string> Get(string route)
 
         {
-            int retries = 3;
+            int retries = maximumAttempts;
             int attempt = 0;
 
             bool successful = false;
@@ -122,7 +122,7 @@ namespace Shared.WebApi.Base
             PostResult<T> postResult = new PostResult<T>();
             string stringContent = contentToJSON(obj);
 
-            int retries = 3;
+            int retries = maximumAttempts;
             int attempt = 0;
 
             bool successful = false;
@@ -163,7 +163,7 @@ namespace Shared.WebApi.Base
             stream.Read(bytes, 0, (int)stream.Length);
             stream.Dispose();
 
-            int retries = 3;
+            int retries = maximumAttempts;
             int attempt = 0;
 
             bool successful = false;
