@@ -17,7 +17,7 @@ namespace Shared.Customization
     public interface ICustomizer
     {
         void PostActivateActions();
-        Page GetCustomCustomerList(INavigation naviation, HeaderArchitect architect, Legacy.Objects.CustomerSet customerSet, List<Customer> customers, Delegates.Delegates.OnHeaderCreatedDelegate onHeaderCreated);
+        Page GetCustomCustomerList(INavigation navigation, HeaderArchitect architect, Legacy.Objects.CustomerSet customerSet, List<Customer> customers, Delegates.Delegates.OnHeaderCreatedDelegate onHeaderCreated);
         ICustomCreator GetCreator(INavigation navigation, Settings settings, Order order);
         ICustomStarter GetStarter(INavigation navigation, Settings settings, Order order);
         ICustomPostSend GetPostSend();
