@@ -77,8 +77,7 @@ namespace Shared.Data.Repositories
         /// </summary>
         public List<T> Test(string query)
         {
-            var rows = connection.Query<T>(query);
-            return rows;
+            return connection.Query<T>(query);
         }
 
         /// <summary>
@@ -86,8 +85,7 @@ namespace Shared.Data.Repositories
         /// </summary>
         public T Get(long id)
         {
-            T item = connection.Find<T>(id);
-            return item;
+            return connection.Find<T>(id);
         }
 
         // Expression<Func<T, bool>> predicate   
