@@ -46,8 +46,7 @@ namespace Shared.Extensions
 
         public static List<T> FindAll<T>(this ObservableCollection<T> list, Func<T, bool> condition)
         {
-            var foundList = list.Where(condition).ToList();
-            return foundList;
+            return list.Where(condition).ToList();
         }
     }
 }
