@@ -27,23 +27,23 @@ namespace Shared.Data
         {
             prepare();
 
-            AssetDetails a = Get(url);
+            AssetDetails asset = Get(url);
 
-            if (a == null)
+            if (asset == null)
             {
-                a = new AssetDetails
+                asset = new AssetDetails
                 {
                     Url = url,
                     LastModified = lastModified,
                     Size = size
                 };
 
-                assets.Collection.Add(a);
+                assets.Collection.Add(asset);
             }
             else
             {
-                a.LastModified = lastModified;
-                a.Size = size;
+                asset.LastModified = lastModified;
+                asset.Size = size;
             }
 
             save(assets);
@@ -53,11 +53,11 @@ namespace Shared.Data
         {
             prepare();
 
-            AssetDetails a = Get(url);
+            AssetDetails asset = Get(url);
 
-            if (a != null)
+            if (asset != null)
             {
-                assets.Collection.Remove(a);
+                assets.Collection.Remove(asset);
             }
 
             // Saves even when no entry matched.
