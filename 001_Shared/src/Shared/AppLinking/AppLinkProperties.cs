@@ -46,11 +46,11 @@ namespace Shared.AppLinking
             if (!string.IsNullOrEmpty(uri.Query))
             {
                 // For example, "?a=1&b" gives a → "1" and b → ""; a repeated key keeps its last value.
-                var q = uri.Query.Replace("?", "").Split('&');
+                var pairs = uri.Query.Replace("?", "").Split('&');
 
-                foreach (string query in q)
+                foreach (string pair in pairs)
                 {
-                    var kvp = query.Split('=');
+                    var kvp = pair.Split('=');
                     string key = kvp[0];
                     string value = kvp.Length > 1 ? kvp[1] : string.Empty;
                     Query[key] = value;
