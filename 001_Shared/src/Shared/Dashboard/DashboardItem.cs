@@ -52,7 +52,7 @@ namespace Shared.Dashboard
             {
                 if (string.IsNullOrEmpty(Margin))
                 {
-                    return new Thickness((double)extra);
+                    return new Thickness(extra);
                 }
 
                 string[] array = Margin.Split(new[] { ',' });
@@ -61,7 +61,7 @@ namespace Shared.Dashboard
                 // ignored.
                 if (array.Length < 4)
                 {
-                    return new Thickness((double)extra);
+                    return new Thickness(extra);
                 }
 
                 // Parsing follows the current culture, and a non-numeric part throws
