@@ -190,8 +190,6 @@ namespace Shared.Dashboard
             /// </summary>
             public LayoutOptions GetHorizontalIconAlign()
             {
-                LayoutOptions output = LayoutOptions.Center;
-
                 if (! string.IsNullOrEmpty(HorizontalIconAlign))
                 {
                     if (HorizontalIconAlign.ToLower() == "end")
@@ -217,8 +215,6 @@ namespace Shared.Dashboard
             /// </summary>
             public LayoutOptions GetVerticalIconAlign()
             {
-                LayoutOptions output = LayoutOptions.Center;
-
                 if (!string.IsNullOrEmpty(VerticalIconAlign))
                 {
                     if (VerticalIconAlign.ToLower() == "end")
