@@ -240,9 +240,9 @@ namespace Shared.ViewPopups.Filtering
 
                             foreach (View child in view.GetChildren(false))
                             {
-                                if ((child as View)?.GetPropertyIfItExists(v => v.IsEnabled) is bool _vb && !_vb)
+                                if (child?.GetPropertyIfItExists(v => v.IsEnabled) is bool _vb && !_vb)
                                     continue;
-                                if ((child as View)?.GetPropertyIfItExists(v => v.IsVisible) is bool __vb && !__vb)
+                                if (child?.GetPropertyIfItExists(v => v.IsVisible) is bool __vb && !__vb)
                                     continue;
 
                                 // Frames bound to an ObservableUpdateObject are skipped along with

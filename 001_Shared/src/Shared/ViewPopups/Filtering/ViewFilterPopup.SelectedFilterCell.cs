@@ -29,7 +29,7 @@ namespace Shared.ViewPopups.Filtering
             var imageResource = new ImageResourceExtension { Source = "Shared.Resources.Images.circle_done.png" };
             var icon = new ColorizedImage
             {
-                Source = (ImageSource)((IMarkupExtension)imageResource).ProvideValue(null),
+                Source = (ImageSource)imageResource.ProvideValue(null),
                 HorizontalOptions = LayoutOptions.Center,
                 Margin = new Thickness(5d, 0d, 0d, 0d)
             };

@@ -86,7 +86,7 @@ namespace Shared.ViewPopups.Filtering {
         private static ImageSource LoadImageResource(string resource) {
             // ProvideValue gets a null service provider, so only the Source string is used to
             // locate the embedded resource.
-            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = resource }).ProvideValue(null);
+            return (ImageSource)new ImageResourceExtension { Source = resource }.ProvideValue(null);
         }
 
         /// <summary>
