@@ -198,21 +198,21 @@ namespace Shared.ViewPopups.Filtering
                         var index = 0;
                         foreach (var ch in choices)
                         {
-                            var _choice = ch.Split('§');
-                            values.Add(new ViewBind { Command = new Command(x => ((ObservableUpdateObject)view.BindingContext).SetValue(view.Tag.ToStringOrEmpty(), x)), FilterField = _choice[0], FilterDataType = _choice[1], Id = index++, Value = _choice[3].ToStringOrEmpty(), View = view });
+                            var parts = ch.Split('§');
+                            values.Add(new ViewBind { Command = new Command(x => ((ObservableUpdateObject)view.BindingContext).SetValue(view.Tag.ToStringOrEmpty(), x)), FilterField = parts[0], FilterDataType = parts[1], Id = index++, Value = parts[3].ToStringOrEmpty(), View = view });
                         }
                         return;
                     }
                     else
                     {
-                        var __id = view.GetPropertySafelyIfExists<object>("ID");
-                        if (__id != null)
+                        var viewId = view.GetPropertySafelyIfExists<object>("ID");
+                        if (viewId != null)
                         {
-                            var __id_ = __id;
+                            var boundId = viewId;
                             // Seconds are dropped from dates so that values compare at minute
                             // precision.
-                            if (__id is DateTime) __id_ = ((DateTime)__id_).GetDateWithoutSeconds();
-                            values.Add(new ViewBind { Command = new Command(x => ((ObservableUpdateObject)view.BindingContext).SetValue(view.Tag.ToStringOrEmpty(), x)), FilterField = view.FilterField, FilterDataType = view.FilterDataType, Id = __id_, Value = view.GetValue(false), View = view });
+                            if (viewId is DateTime) boundId = ((DateTime)boundId).GetDateWithoutSeconds();
+                            values.Add(new ViewBind { Command = new Command(x => ((ObservableUpdateObject)view.BindingContext).SetValue(view.Tag.ToStringOrEmpty(), x)), FilterField = view.FilterField, FilterDataType = view.FilterDataType, Id = boundId, Value = view.GetValue(false), View = view });
                         }
                     }
                 }
@@ -240,9 +240,9 @@ namespace Shared.ViewPopups.Filtering
 
                             foreach (View child in view.GetChildren(false))
                             {
-                                if (child?.GetPropertyIfItExists(v => v.IsEnabled) is bool _vb && !_vb)
+                                if (child?.GetPropertyIfItExists(v => v.IsEnabled) is bool childEnabled && !childEnabled)
                                     continue;
-                                if (child?.GetPropertyIfItExists(v => v.IsVisible) is bool __vb && !__vb)
+                                if (child?.GetPropertyIfItExists(v => v.IsVisible) is bool childVisible && !childVisible)
                                     continue;
 
                                 // Frames bound to an ObservableUpdateObject are skipped along with
