@@ -48,7 +48,7 @@ namespace Shared.ViewPopups.Filtering
                                 var previous = uiFilters[indexof - 1] as FilterOption;
                                 if (previous != null)
                                 {
-                                    if (previous.FilterChildren.Any(c => (c).Name == movetoFirst.Name))
+                                    if (previous.FilterChildren.Any(c => c.Name == movetoFirst.Name))
                                     {
                                         // RemoveAt followed by Insert at indexof - 1 keeps the
                                         // list length the same, so indexof stays valid for the
