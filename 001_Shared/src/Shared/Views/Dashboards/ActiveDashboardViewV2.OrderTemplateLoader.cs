@@ -107,18 +107,18 @@ namespace Shared.Views.Dashboards
                 labelOrderDate.FontAttributes = FontAttributes.Bold;
                 gridRow.Children.Add(labelOrderDate);
 
-                var labelDisplayName = new Label();
-                labelDisplayName.Margin = new Thickness(6.0, 0.0, 36.0, 0.0);
-                labelDisplayName.SetBinding(Label.TextProperty, "CustomerNumber");
-                labelDisplayName.TextColor = Color.DimGray;
-                Grid.SetRow(labelDisplayName, 1);
-                labelDisplayName.HorizontalOptions = LayoutOptions.Fill;
-                labelDisplayName.VerticalOptions = LayoutOptions.Fill;
-                labelDisplayName.HorizontalTextAlignment = TextAlignment.Start;
-                labelDisplayName.VerticalTextAlignment = TextAlignment.Center;
-                labelDisplayName.FontSize = 16;
-                labelDisplayName.FontAttributes = FontAttributes.Bold;
-                gridRow.Children.Add(labelDisplayName);
+                var labelCustomerNumber = new Label();
+                labelCustomerNumber.Margin = new Thickness(6.0, 0.0, 36.0, 0.0);
+                labelCustomerNumber.SetBinding(Label.TextProperty, "CustomerNumber");
+                labelCustomerNumber.TextColor = Color.DimGray;
+                Grid.SetRow(labelCustomerNumber, 1);
+                labelCustomerNumber.HorizontalOptions = LayoutOptions.Fill;
+                labelCustomerNumber.VerticalOptions = LayoutOptions.Fill;
+                labelCustomerNumber.HorizontalTextAlignment = TextAlignment.Start;
+                labelCustomerNumber.VerticalTextAlignment = TextAlignment.Center;
+                labelCustomerNumber.FontSize = 16;
+                labelCustomerNumber.FontAttributes = FontAttributes.Bold;
+                gridRow.Children.Add(labelCustomerNumber);
 
                 var labelCustomer = new Label();
                 labelCustomer.Margin = new Thickness(6.0, 0.0, 36.0, 0.0);
@@ -135,31 +135,31 @@ namespace Shared.Views.Dashboards
 
                 // The first total is pushed to the bottom of row 2 and the second to the top of
                 // row 3, so together they read as one tight two-line block.
-                var labelBorderQtyUom1 = new Label();
-                labelBorderQtyUom1.Margin = new Thickness(12.0, 0.0, 6.0, 0.0);
-                Grid.SetRow(labelBorderQtyUom1, 2);
-                Grid.SetColumnSpan(labelBorderQtyUom1, 1);
-                labelBorderQtyUom1.FontSize = 14;
-                labelBorderQtyUom1.FontAttributes = FontAttributes.Bold;
-                labelBorderQtyUom1.SetBinding(Label.TextProperty, "TotalLine1");
-                labelBorderQtyUom1.HorizontalOptions = LayoutOptions.Fill;
-                labelBorderQtyUom1.VerticalOptions = LayoutOptions.Fill;
-                labelBorderQtyUom1.HorizontalTextAlignment = TextAlignment.Start;
-                labelBorderQtyUom1.VerticalTextAlignment = TextAlignment.End;
-                gridRow.Children.Add(labelBorderQtyUom1);
+                var labelTotalLine1 = new Label();
+                labelTotalLine1.Margin = new Thickness(12.0, 0.0, 6.0, 0.0);
+                Grid.SetRow(labelTotalLine1, 2);
+                Grid.SetColumnSpan(labelTotalLine1, 1);
+                labelTotalLine1.FontSize = 14;
+                labelTotalLine1.FontAttributes = FontAttributes.Bold;
+                labelTotalLine1.SetBinding(Label.TextProperty, "TotalLine1");
+                labelTotalLine1.HorizontalOptions = LayoutOptions.Fill;
+                labelTotalLine1.VerticalOptions = LayoutOptions.Fill;
+                labelTotalLine1.HorizontalTextAlignment = TextAlignment.Start;
+                labelTotalLine1.VerticalTextAlignment = TextAlignment.End;
+                gridRow.Children.Add(labelTotalLine1);
 
-                var labelBorderQtyUom2 = new Label();
-                labelBorderQtyUom2.Margin = new Thickness(12.0, 0.0, 6.0, 0.0);
-                Grid.SetRow(labelBorderQtyUom2, 3);
-                Grid.SetColumnSpan(labelBorderQtyUom2, 1);
-                labelBorderQtyUom2.FontSize = 14;
-                labelBorderQtyUom2.FontAttributes = FontAttributes.Bold;
-                labelBorderQtyUom2.SetBinding(Label.TextProperty, "TotalLine2");
-                labelBorderQtyUom2.HorizontalOptions = LayoutOptions.Fill;
-                labelBorderQtyUom2.VerticalOptions = LayoutOptions.Fill;
-                labelBorderQtyUom2.HorizontalTextAlignment = TextAlignment.Start;
-                labelBorderQtyUom2.VerticalTextAlignment = TextAlignment.Start;
-                gridRow.Children.Add(labelBorderQtyUom2);
+                var labelTotalLine2 = new Label();
+                labelTotalLine2.Margin = new Thickness(12.0, 0.0, 6.0, 0.0);
+                Grid.SetRow(labelTotalLine2, 3);
+                Grid.SetColumnSpan(labelTotalLine2, 1);
+                labelTotalLine2.FontSize = 14;
+                labelTotalLine2.FontAttributes = FontAttributes.Bold;
+                labelTotalLine2.SetBinding(Label.TextProperty, "TotalLine2");
+                labelTotalLine2.HorizontalOptions = LayoutOptions.Fill;
+                labelTotalLine2.VerticalOptions = LayoutOptions.Fill;
+                labelTotalLine2.HorizontalTextAlignment = TextAlignment.Start;
+                labelTotalLine2.VerticalTextAlignment = TextAlignment.Start;
+                gridRow.Children.Add(labelTotalLine2);
 
                 var labelStatus = new Label();
                 Grid.SetRow(labelStatus, 4);
