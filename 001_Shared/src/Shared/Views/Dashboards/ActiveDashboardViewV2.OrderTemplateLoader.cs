@@ -195,7 +195,7 @@ namespace Shared.Views.Dashboards
                 imageBackground.SetDynamicResource(ColorizedImage.ColorProperty, "colorBackgroundDark");
                 // ProvideValue is called with a null service provider. This works only if the
                 // extension needs nothing from that provider to resolve an embedded resource path.
-                imageBackground.Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = "Shared.Resources.Images.circle_background.png" }).ProvideValue(null);
+                imageBackground.Source = (ImageSource)new ImageResourceExtension { Source = "Shared.Resources.Images.circle_background.png" }.ProvideValue(null);
                 imageBackground.HorizontalOptions = LayoutOptions.Fill;
                 imageBackground.VerticalOptions = LayoutOptions.Start;
                 imageBackground.InputTransparent = true;
@@ -204,7 +204,7 @@ namespace Shared.Views.Dashboards
                 imageUnchecked.SetBinding(VisualElement.IsVisibleProperty, "IsNotSelected");
                 Grid.SetColumn(imageUnchecked, 1);
                 imageUnchecked.SetDynamicResource(ColorizedImage.ColorProperty, "colorBackgroundLight");
-                imageUnchecked.Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = "Shared.Resources.Images.circle_empty.png" }).ProvideValue(null);
+                imageUnchecked.Source = (ImageSource)new ImageResourceExtension { Source = "Shared.Resources.Images.circle_empty.png" }.ProvideValue(null);
                 imageUnchecked.HorizontalOptions = LayoutOptions.Fill;
                 imageUnchecked.VerticalOptions = LayoutOptions.Start;
                 imageUnchecked.InputTransparent = true;
@@ -213,7 +213,7 @@ namespace Shared.Views.Dashboards
                 imageChecked.SetBinding(VisualElement.IsVisibleProperty, "IsSelected");
                 Grid.SetColumn(imageChecked, 1);
                 imageChecked.SetDynamicResource(ColorizedImage.ColorProperty, "colorBackgroundLight");
-                imageChecked.Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = "Shared.Resources.Images.circle_done.png" }).ProvideValue(null);
+                imageChecked.Source = (ImageSource)new ImageResourceExtension { Source = "Shared.Resources.Images.circle_done.png" }.ProvideValue(null);
                 imageChecked.HorizontalOptions = LayoutOptions.Fill;
                 imageChecked.VerticalOptions = LayoutOptions.Start;
                 imageChecked.InputTransparent = true;

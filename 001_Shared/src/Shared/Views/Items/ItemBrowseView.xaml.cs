@@ -57,7 +57,7 @@ namespace Shared.Views.Items
         /// </summary>
         private static ImageSource LoadImage(string source)
         {
-            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = source }).ProvideValue(null);
+            return (ImageSource)new ImageResourceExtension { Source = source }.ProvideValue(null);
         }
 
         /// <summary>

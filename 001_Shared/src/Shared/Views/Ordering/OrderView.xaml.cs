@@ -56,7 +56,7 @@ namespace Shared.Views.Ordering
         /// </summary>
         private static ImageSource LoadImageResource(string source)
         {
-            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = source }).ProvideValue(null);
+            return (ImageSource)new ImageResourceExtension { Source = source }.ProvideValue(null);
         }
 
         /// <summary>
