@@ -45,7 +45,7 @@ namespace Shared.Views.Creation
             lstCustomers.DataSource.GroupDescriptors.Add(new GroupDescriptor()
             {
                 PropertyName = "ActiveOrderText",
-                KeySelector = (object obj1) => (obj1 as CustomerViewCellModel).ActiveOrderText
+                KeySelector = (object customer) => (customer as CustomerViewCellModel).ActiveOrderText
             });
 
 
@@ -61,18 +61,18 @@ namespace Shared.Views.Creation
             var borderColor = parameters.GetParameterValue("BUTTON BORDERCOLOR");
             var cornerRadius = parameters.GetParameterIntValue("BUTTON CORNER RADIUS");
 
-            var color1 = ResourceContainer.Get<Color>("colorBackgroundDark");
+            var buttonBackColor = ResourceContainer.Get<Color>("colorBackgroundDark");
             // An empty colour parameter keeps the theme colour.
             if (!string.IsNullOrEmpty(backColor))
-                color1 = Color.FromHex(backColor);
+                buttonBackColor = Color.FromHex(backColor);
             
-            var color2 = ResourceContainer.Get<Color>("fontLight");
+            var buttonFontColor = ResourceContainer.Get<Color>("fontLight");
             if (!string.IsNullOrEmpty(fontColor))
-                color2  = Color.FromHex(fontColor);
+                buttonFontColor  = Color.FromHex(fontColor);
 
-            var color3 = ResourceContainer.Get<Color>("colorBackgroundLight");
+            var buttonBorderColor = ResourceContainer.Get<Color>("colorBackgroundLight");
             if (!string.IsNullOrEmpty(borderColor))
-                color3 = Color.FromHex(borderColor);
+                buttonBorderColor = Color.FromHex(borderColor);
 
             // A zero or negative radius falls back to 3.
             if (cornerRadius <= 0)
@@ -91,11 +91,11 @@ namespace Shared.Views.Creation
                 // With the HotButton as context, the command binds to its TappedCommand and is
                 // passed the HotButton itself.
                 button.BindingContext = hotButton;
-                button.BorderColor = color3;
+                button.BorderColor = buttonBorderColor;
                 button.BorderWidth = 1;
                 button.CornerRadius = cornerRadius;
-                button.BackgroundColor = color1;
-                button.TextColor = color2;
+                button.BackgroundColor = buttonBackColor;
+                button.TextColor = buttonFontColor;
                 button.SetBinding(Button.CommandProperty, "TappedCommand");
                 button.SetBinding(Button.CommandParameterProperty, ".");
 
