@@ -25,9 +25,9 @@ namespace Shared.ViewModels.FTNI
 
       this.ApplyCommand = new TapCommand(new Action(applyMethod), tapThresholdMillis: 1000);
     }
-    public override void ViewAppearing(bool firstApperance)
+    public override void ViewAppearing(bool firstAppearance)
     {
-      base.ViewAppearing(firstApperance);
+      base.ViewAppearing(firstAppearance);
     }
     private async void applyMethod()
     {

@@ -60,14 +60,14 @@ namespace Shared.ViewModels.FTNI
       this.PayCommand = new TapCommand(new Action(payMethod), tapThresholdMillis: 1000);
     }
 
-    public override void ViewAppearing(bool firstApperance)
+    public override void ViewAppearing(bool firstAppearance)
     {
       // Loads only on first appearance, so coming back from the payment list does not add the
       // invoices a second time.
-      if (firstApperance)
+      if (firstAppearance)
         this.populateInvoices();
 
-      base.ViewAppearing(firstApperance);
+      base.ViewAppearing(firstAppearance);
     }
     private async void populateInvoices()
     {

@@ -60,16 +60,16 @@ namespace Shared.ViewModels.FTNI
 
         #region news applied to base class
 
-        public override void ViewAppearing(bool firstApperance)
+        public override void ViewAppearing(bool firstAppearance)
         {
             // Loading only on first appearance keeps accounts from being appended again when the
             // page reappears.
-            if(firstApperance)
+            if(firstAppearance)
             {
                 populateInvoices();
             }
 
-            base.ViewAppearing(firstApperance);
+            base.ViewAppearing(firstAppearance);
         }
 
         #endregion
