@@ -66,7 +66,7 @@ namespace Shared.ViewModels.FTNI
             // page reappears.
             if(firstAppearance)
             {
-                populateInvoices();
+                populatePayments();
             }
 
             base.ViewAppearing(firstAppearance);
@@ -76,7 +76,7 @@ namespace Shared.ViewModels.FTNI
 
         #region pull data
 
-        private async void populateInvoices()
+        private async void populatePayments()
         {
             await ShowWaitScreen("loading saved payment methods...");
 
