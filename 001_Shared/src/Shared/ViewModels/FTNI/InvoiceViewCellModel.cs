@@ -39,9 +39,9 @@ namespace Shared.ViewModels.FTNI
     {
       get
       {
-        float fl = 0;
-        float.TryParse(OpenAmount, out fl);
-        return fl;
+        float amount = 0;
+        float.TryParse(OpenAmount, out amount);
+        return amount;
       }
     }
     public string OpenAmount { get => Invoice.OpenAmount.ToString("F2"); }
