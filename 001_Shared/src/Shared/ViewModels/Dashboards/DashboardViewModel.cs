@@ -44,8 +44,8 @@ namespace Shared.ViewModels.Dashboards
         }
         void proceed()
         {
-            HeaderArchitect headerArchected = new HeaderArchitect();
-            HeaderCreator headerCreator = new HeaderCreator(navigation, settings, headerArchected, headerCreated);
+            HeaderArchitect headerArchitect = new HeaderArchitect();
+            HeaderCreator headerCreator = new HeaderCreator(navigation, settings, headerArchitect, headerCreated);
             headerCreator.Next();
         }
 
