@@ -420,7 +420,7 @@ namespace Shared.ViewModels.Dashboards
 			ItemTappedCommand = new TapCommand(itemTappedMethod, 1000);
 			CartCommand = new TapCommand(cartMethod, 1000);
 
-			populateDasboardButtons(order.DashboardItems);
+			populateDashboardButtons(order.DashboardItems);
 		}
 
 		public override async Task BeforeHomeAction() 
@@ -974,9 +974,9 @@ namespace Shared.ViewModels.Dashboards
 			}
 
 			var categoryService = new WebApiCategory(settings);
-			var categoryResponce = await categoryService.Get(settings.User, order, categories);
+			var categoryResponse = await categoryService.Get(settings.User, order, categories);
 
-			var orderCategoryView = new OrderCategoryView(order, categoryResponce.CategorySet, categoryResponce.Categories, categories);
+			var orderCategoryView = new OrderCategoryView(order, categoryResponse.CategorySet, categoryResponse.Categories, categories);
 			await navigation.PushAsync(orderCategoryView, false);
 
 			await HideWaitScreen();
@@ -1071,7 +1071,7 @@ namespace Shared.ViewModels.Dashboards
 			}
 		}
 
-		private async void populateDasboardButtons(List<DashboardItem> dashboardItems)
+		private async void populateDashboardButtons(List<DashboardItem> dashboardItems)
 		{
 			// Sections are matched case-insensitively. The carousel is cleared only when it has
 			// new items.
