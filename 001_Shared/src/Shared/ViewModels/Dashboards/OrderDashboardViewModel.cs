@@ -398,8 +398,7 @@ namespace Shared.ViewModels.Dashboards
 					return header.ToUpper();
 				}
 
-				header = new OrderHeaderHelper(order).TypeHeader;
-				return header;
+				return new OrderHeaderHelper(order).TypeHeader;
 			}
 		}
 		#endregion
