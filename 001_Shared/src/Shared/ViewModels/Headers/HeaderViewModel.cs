@@ -70,8 +70,8 @@ namespace Shared.ViewModels.Headers
           return logo;
         if (App.Brand.UseProcedureLogo)
         {
-          SettingsReader _settings = new SettingsReader(this.settings);
-          string filePath = _settings.ClientLogo;
+          SettingsReader reader = new SettingsReader(this.settings);
+          string filePath = reader.ClientLogo;
           if (DependencyService.Get<IFileSystem>().FileExists(filePath))
             return new FileImageSource { File = filePath };
         }
