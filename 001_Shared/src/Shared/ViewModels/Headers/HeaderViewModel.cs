@@ -188,7 +188,7 @@ namespace Shared.ViewModels.Headers
     {
       // Only "new" is handled here, and going offline with no or old data first offers offline
       // data; every other slideout action goes to the base class.
-      if (obj.ToString().ToLower().ToLower() == "new")
+      if (obj.ToString().ToLower() == "new")
         NewCommand.Execute(null);
       else if (obj.ToString() == OfflineOptionHelper.GoOffline && offlinePromptFrequencyHasElapsed())
       {
