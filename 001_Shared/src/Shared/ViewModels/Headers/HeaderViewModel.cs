@@ -237,18 +237,18 @@ namespace Shared.ViewModels.Headers
       }
       else
       {
-        OrderViewCellModel order = obj as OrderViewCellModel;
-        if (order.SwipeRightCommand.HappenedRecently) return;
+        OrderViewCellModel cell = obj as OrderViewCellModel;
+        if (cell.SwipeRightCommand.HappenedRecently) return;
 
         // Routing uses the TypeOfHeader parameter: check-in, survey, and anything else opens as an
         // order.
-        ParameterReader reader = new ParameterReader(order.Order.Parameters);
+        ParameterReader reader = new ParameterReader(cell.Order.Parameters);
         if (reader.TypeOfHeader == Ordering.Enums.TypeOfHeader.CheckIn)
-          new CheckInStarter(this.navigation, settings, order.Order).Start();
+          new CheckInStarter(this.navigation, settings, cell.Order).Start();
         else if (reader.TypeOfHeader == Ordering.Enums.TypeOfHeader.Survey)
-          new SurveyStarter(this.navigation, settings, order.Order).Start();
+          new SurveyStarter(this.navigation, settings, cell.Order).Start();
         else
-          new OrderStarter(this.navigation, settings, order.Order).Start();
+          new OrderStarter(this.navigation, settings, cell.Order).Start();
       }
     }
     private async void newMethod()
