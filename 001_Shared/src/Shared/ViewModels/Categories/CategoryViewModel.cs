@@ -452,7 +452,7 @@ namespace Shared.ViewModels.Categories
                 // NavigationStack is copied first so that RemovePage calls inside the loop do not
                 // change the list being indexed. If the stack has no dashboard, or the dashboard
                 // is already the top page, nothing happens.
-                int dashboardIndex = navigationStack.FindIndex(x => x is OrderDashboardView); ;
+                int dashboardIndex = navigationStack.FindIndex(x => x is OrderDashboardView);
                 int lastIndex = navigation.NavigationStack.Count - 1;
 
                 if (dashboardIndex < 0)
