@@ -1,17 +1,9 @@
 // Stand-in for P42.Utils: only the names the app imports without using anything from them
-// (P42.Utils, P42.Utils.Constants, P42.Utils.ReflectionExtended).
+// (P42.Utils, P42.Utils.Constants).
 namespace P42.Utils
 {
-    // Only imported (`using static` in ViewFilterPopup.2.xaml.cs); it makes the namespace exist.
+    // Only imported (`using static` in ViewFilterPopup.Layout.cs); it makes the namespace exist.
     public static class Constants
-    {
-    }
-}
-
-namespace P42.Utils.ReflectionExtended
-{
-    // Only imported (ItemBrowseView.2.xaml.cs); it makes the namespace exist.
-    public static class ReflectionExtensions
     {
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the outside grid framework (Shared.Classes) that ViewFilterPopup.5 calls: DataGrid<T>
-// holds the page's filter inputs; VariableStack is a stack of filter inputs filled from
+// Stand-in for the outside grid framework (Shared.Classes) that ViewFilterPopup.GridFilters.cs calls:
+// DataGrid<T> holds the page's filter inputs; VariableStack is a stack of filter inputs filled from
 // FilterObjects; ViewBind ties an input to its field, its value and a command; the View helpers
 // read inputs, their tags and their parents.
 using System;

@@ -75,7 +75,7 @@ namespace Shared.Setup
         public bool? OfflineStopPostSend => get("OfflineStopPostSend") == null ? (bool?)null : getBool("OfflineStopPostSend");
 
         public int OfflinePullFrequencyMinutes => getInt("OfflinePullFrequencyMinutes");
-        public int OfflineOldAgeMintues => getInt("OfflineOldAgeMinutes");
+        public int OfflineOldAgeMinutes => getInt("OfflineOldAgeMinutes");
 
         public Color? BackcolorDark => getColor("BackcolorDark");
         public Color? BackcolorLight => getColor("BackcolorLight");

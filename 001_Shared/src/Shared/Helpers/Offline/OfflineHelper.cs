@@ -56,7 +56,7 @@ namespace Shared.Helpers.Offline
 
         /// <summary>
         /// With no server time the result is false, and with no local time it is true. Otherwise
-        /// the server data must be newer by at least OfflineOldAgeMintues. For example, with a
+        /// the server data must be newer by at least OfflineOldAgeMinutes. For example, with a
         /// threshold of 30, local 10:00 and server 10:20 give false.
         /// </summary>
         public async Task<Boolean> IsDataNew()
@@ -74,7 +74,7 @@ namespace Shared.Helpers.Offline
 
             if (newDateTime.Value.CompareTo(old.Value) > 0)
             {
-                int oldAgeMinutes = settingsReader.OfflineOldAgeMintues;
+                int oldAgeMinutes = settingsReader.OfflineOldAgeMinutes;
                 if (newDateTime.Value.Subtract(old.Value).TotalMinutes >= oldAgeMinutes)
                     return true;
             }
