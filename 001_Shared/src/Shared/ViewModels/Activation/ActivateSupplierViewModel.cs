@@ -32,7 +32,7 @@ namespace Shared.ViewModels.Activation
 
         public ActivateSupplierViewModel(INavigation navigation) : base(navigation)
         {
-            ActivateCommand = new TapCommand(new Action(activateMethod), tapThresholdMillis: 1000);
+            ActivateCommand = new TapCommand(activateMethod, tapThresholdMillis: 1000);
         }
 
         private async void activateMethod()

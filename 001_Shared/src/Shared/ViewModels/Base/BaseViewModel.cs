@@ -36,8 +36,8 @@ namespace Shared.ViewModels.Base
             this.settings = Settings.Instance;
             this.fileSystem = DependencyService.Get<IFileSystem>();
 
-            BackCommand = new TapCommand(new Action(BackMethod), tapThresholdMillis: 1000);
-            SlideoutCommand = new TapCommand(new Action<object>(async obj => await SlideoutAction(obj)), tapThresholdMillis: 1000);
+            BackCommand = new TapCommand(BackMethod, tapThresholdMillis: 1000);
+            SlideoutCommand = new TapCommand(async obj => await SlideoutAction(obj), tapThresholdMillis: 1000);
         }
 
         public virtual string PrimaryHeaderDisplayString

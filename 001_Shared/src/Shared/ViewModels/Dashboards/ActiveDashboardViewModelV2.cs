@@ -45,12 +45,12 @@ namespace Shared.ViewModels.Dashboards
             this.architect = architect;
             this.onHeaderSelected = onHeaderSelected;
 
-            NewCommand = new TapCommand(new Action(() => onHeaderSelected?.Invoke(architect, null, true)), tapThresholdMillis: 1000);
-            OrderTappedCommand = new TapCommand(new Action<object>(orderTapped), tapThresholdMillis: 1000);
-            ToggleCommand = new TapCommand(new Action(() => { showSent = !showSent; inSelectMode = false; load(); }), tapThresholdMillis: 500);
-            SelectCommand = new TapCommand(new Action(() => { showSent = false; inSelectMode = true; load(); }), tapThresholdMillis: 500);
-            CancelCommand = new TapCommand(new Action(() => { inSelectMode = false; load(); }), tapThresholdMillis: 500);
-            SendCommand = new TapCommand(new Action(send), tapThresholdMillis: 1000);
+            NewCommand = new TapCommand(() => onHeaderSelected?.Invoke(architect, null, true), tapThresholdMillis: 1000);
+            OrderTappedCommand = new TapCommand(orderTapped, tapThresholdMillis: 1000);
+            ToggleCommand = new TapCommand(() => { showSent = !showSent; inSelectMode = false; load(); }, tapThresholdMillis: 500);
+            SelectCommand = new TapCommand(() => { showSent = false; inSelectMode = true; load(); }, tapThresholdMillis: 500);
+            CancelCommand = new TapCommand(() => { inSelectMode = false; load(); }, tapThresholdMillis: 500);
+            SendCommand = new TapCommand(send, tapThresholdMillis: 1000);
         }
 
         public override string SecondaryHeaderDisplayString => "ACTIVE ORDERS";
@@ -92,7 +92,7 @@ namespace Shared.ViewModels.Dashboards
             foreach (var group in headers.Where(x => x.Types.Count > 0).GroupBy(x => x.Types[0].Value))
             {
                 var cell = new DashboardTypeViewCellModel(group.First().Types[0], group.Count(), group.Key == typeFilter);
-                cell.itemTappedCommand = new TapCommand(new Action<object>(typeTapped), tapThresholdMillis: 500);
+                cell.itemTappedCommand = new TapCommand(typeTapped, tapThresholdMillis: 500);
                 types.Add(cell);
             }
             if (!types.Any(x => x.IsSelected))
@@ -103,7 +103,7 @@ namespace Shared.ViewModels.Dashboards
             {
                 var row = new ActiveOrderViewCellModel(header) { InSelectMode = inSelectMode };
                 row.TappedCommand = OrderTappedCommand;
-                row.LongPressCommand = new TapCommand(new Action(() => { if (!showSent) { inSelectMode = true; load(); select(header); } }), tapThresholdMillis: 1000);
+                row.LongPressCommand = new TapCommand(() => { if (!showSent) { inSelectMode = true; load(); select(header); } }, tapThresholdMillis: 1000);
                 orders.Add(row);
             }
 

@@ -23,7 +23,7 @@ namespace Shared.ViewModels.FTNI
     {
       this.order = order;
 
-      this.ApplyCommand = new TapCommand(new Action(applyMethod), tapThresholdMillis: 1000);
+      this.ApplyCommand = new TapCommand(applyMethod, tapThresholdMillis: 1000);
     }
     public override void ViewAppearing(bool firstAppearance)
     {

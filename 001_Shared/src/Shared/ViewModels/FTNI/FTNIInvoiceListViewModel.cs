@@ -57,7 +57,7 @@ namespace Shared.ViewModels.FTNI
     {
       this.order = order;
       this.InvoiceTappedCommand = new Xamarin.Forms.Command(invoiceMethod);
-      this.PayCommand = new TapCommand(new Action(payMethod), tapThresholdMillis: 1000);
+      this.PayCommand = new TapCommand(payMethod, tapThresholdMillis: 1000);
     }
 
     public override void ViewAppearing(bool firstAppearance)

@@ -34,7 +34,7 @@ namespace Shared.ViewModels.Headers
             Cash = ar.Cash.ToString("F2");
             Check = ar.Check.ToString("F2");
             CheckNumber = ar.CheckNumber;
-            SaveCommand = new TapCommand(new Action(saveMethod), tapThresholdMillis: 1000);
+            SaveCommand = new TapCommand(saveMethod, tapThresholdMillis: 1000);
         }
 
         public override void ViewAppearing(bool firstAppearance)

@@ -123,9 +123,9 @@ namespace Shared.ViewModels.Headers
     {
       settingsReader = new SettingsReader(settings);
 
-      NewCommand = new TapCommand(new Action(newMethod), tapThresholdMillis: 1000);
-      SendCommand = new TapCommand(new Action(sendMethod), new Func<bool>(sendCanExecute), tapThresholdMillis: 1000);
-      HeaderTappedCommand = new TapCommand(new Action<object>(headerTappedMethod), tapThresholdMillis: 1000);
+      NewCommand = new TapCommand(newMethod, tapThresholdMillis: 1000);
+      SendCommand = new TapCommand(sendMethod, sendCanExecute, tapThresholdMillis: 1000);
+      HeaderTappedCommand = new TapCommand(headerTappedMethod, tapThresholdMillis: 1000);
     }
 
     public override void ViewAppearing(bool firstAppearance)

@@ -49,12 +49,12 @@ namespace Shared.ViewModels.Headers
 
       this.OrderModel = new OrderViewCellModel(order);
 
-      this.MetaCommand = new TapCommand(new Action(metaMethod), tapThresholdMillis: 1000);
-      this.SendCommand = new TapCommand(new Action(sendMethod), tapThresholdMillis: 1000);
-      this.ReceiptCommand = new TapCommand(new Action(receiptMethod), tapThresholdMillis: 1000);
-      this.LabelsCommand = new TapCommand(new Action(labelsMethod), tapThresholdMillis: 1000);
-      this.DeleteCommand = new TapCommand(new Action(deleteMethod), tapThresholdMillis: 1000);
-      this.CloseCommand = new TapCommand(new Action(closeMethod), tapThresholdMillis: 1000);
+      this.MetaCommand = new TapCommand(metaMethod, tapThresholdMillis: 1000);
+      this.SendCommand = new TapCommand(sendMethod, tapThresholdMillis: 1000);
+      this.ReceiptCommand = new TapCommand(receiptMethod, tapThresholdMillis: 1000);
+      this.LabelsCommand = new TapCommand(labelsMethod, tapThresholdMillis: 1000);
+      this.DeleteCommand = new TapCommand(deleteMethod, tapThresholdMillis: 1000);
+      this.CloseCommand = new TapCommand(closeMethod, tapThresholdMillis: 1000);
 
     }
 
